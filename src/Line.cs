@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base type for the line-based track helpers.
+/// </summary>
+public class Line : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Vellatix.Gui;
+
+[UIListItemType(typeof(ListCommand))]
+public class UICommandView : UIListItem
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class UIGear : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+
+	}
+	
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Vellatix.TrialXtreme.Gui
+{
+    /// <summary>
+    /// Carries no behaviour of its own.
+    /// </summary>
+    public class UITitle : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Vellatix.TrialXtreme
+{
+    public class IOSBadgeController : MonoBehaviour {
+    }
+}

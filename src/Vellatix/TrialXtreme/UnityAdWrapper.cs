@@ -1,0 +1,41 @@
+using UnityEngine;
+using System;
+
+namespace Vellatix.TrialXtreme {
+	public class UnityAdWrapper : AbstractAdsProvider {
+
+		[SerializeField]
+		private string gameIDiOS = "YOUR_UNITY_ADS_IOS_GAME_ID";
+		[SerializeField]
+		private string gameIDAndroid = "YOUR_UNITY_ADS_ANDROID_GAME_ID";
+
+		private string placementId = "interstitial";
+
+		/// <summary>
+		/// Initialises once; skipped when the platform is unsupported or already initialised.
+		/// </summary>
+		public override void InitProvider () {
+			if (!UnityEngine.Advertisements.Advertisement.isInitialized && UnityEngine.Advertisements.Advertisement.isSupported) {
+				// The Android game id is used on every platform.
+				UnityEngine.Advertisements.Advertisement.Initialize (gameIDAndroid);
+			}
+		}
+
+		public override void ShowFullscreen(Action callBack) {
+			// When the placement is not ready nothing is shown and the callback is never invoked.
+			if (UnityEngine.Advertisements.Advertisement.IsReady(placementId)) {
+				UnityEngine.Advertisements.Advertisement.Show(placementId);
+				if (callBack != null) {
+					callBack();
+				}
+			}
+		}
+			
+		public override void PreloadFullscreen() {
+		}
+
+		public override void WaitCachedAndShow () {
+			ShowFullscreen (null);
+		}
+	}
+}
