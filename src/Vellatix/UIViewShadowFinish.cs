@@ -1,6 +1,5 @@
 using Vellatix.Gui;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Vellatix
 {

@@ -1,8 +1,6 @@
 namespace Vellatix.TrialXtreme
 {
     using GoogleMobileAds.Api;
-    using Parse;
-    using Parse.Common.Internal;
     using System;
     using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Vellatix.Json;
-using P31RestKit;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

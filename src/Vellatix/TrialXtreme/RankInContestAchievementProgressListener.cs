@@ -4,7 +4,6 @@ using UnityEngine;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GooglePlay;
 
 namespace Vellatix.TrialXtreme
 {

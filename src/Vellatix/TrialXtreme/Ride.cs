@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 namespace Vellatix.TrialXtreme
 {
     public class BikeTestingRide : SingleRide

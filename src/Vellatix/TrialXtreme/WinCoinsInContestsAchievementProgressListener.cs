@@ -4,7 +4,6 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GooglePlay;
 
 namespace Vellatix.TrialXtreme
 {

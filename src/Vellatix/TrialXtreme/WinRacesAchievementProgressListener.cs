@@ -2,7 +2,6 @@ using Vellatix.Zenmetor;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GooglePlay;
 
 namespace Vellatix.TrialXtreme
 {
