@@ -1,4 +1,5 @@
 using UnityEngine;
+using Vellatix.TrialXtreme;
 using Vellatix.Gui;
 
 public class UIButtonMessageCharacterInfo : UIButtonMessageArg

@@ -1,3 +1,4 @@
+using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Gui;
 
 /// <summary>

@@ -68,10 +68,10 @@ namespace Vellatix.TrialXtreme
             if (player == GameServer.profileId)
             {
                 myTurnIsFirst = true;
-                state = KnockoutState.Pending;
+                state = KnockoutState.TheirsTurn;
                 if (results.Count % 2 == 0)
                 {
-                    state = KnockoutState.Finished;
+                    state = KnockoutState.MyTurn;
                 }
 
                 // From here the fields are the other rider's, whichever side of the duel they were
@@ -89,10 +89,10 @@ namespace Vellatix.TrialXtreme
             else if (opponent == GameServer.profileId)
             {
                 myTurnIsFirst = false;
-                state = KnockoutState.Pending;
+                state = KnockoutState.TheirsTurn;
                 if (results.Count % 2 != 0)
                 {
-                    state = KnockoutState.Finished;
+                    state = KnockoutState.MyTurn;
                 }
 
                 opponentId = player;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AssetData;
 using Vellatix.Json;
 using UnityEngine;
 
@@ -90,9 +89,9 @@ namespace Vellatix.TrialXtreme
 
         public string title => package.GetLevelTitle(this);
 
-        public LevelInfo prevLevel => package.levels.GetPrev(l => l == this);
+        public LevelInfo prevLevel => package.levels.ElementAtOrDefault(package.levels.IndexOf(this) - 1);
 
-        public LevelInfo nextLevel => package.levels.GetNext(l => l == this);
+        public LevelInfo nextLevel => package.levels.ElementAtOrDefault(package.levels.IndexOf(this) + 1);
 
         /// <summary>
         /// True when the level sits past the free open levels and neither it, its previous level

@@ -152,11 +152,11 @@ namespace Vellatix.TrialXtreme.Gui
 			if (_currentPrize)
 			{
 				int units, total;
-				Ride.selectedPackage.GetProgress(out units,out total);
+				Ride.selectedPackage.GetProgress(out total,out units);
 				_prize.SetActive(true);
 				// The shown progress is capped at the prize's star target, e.g. 14 of 10 stars
 				// shows as 10/10.
-				_prizeProgress.text = StringUtils.Fmt("{0}/{1}", Mathf.Min(total, _currentPrize.stars), _currentPrize.stars);
+				_prizeProgress.text = StringUtils.Fmt("{0}/{1}", Mathf.Min(units, _currentPrize.stars), _currentPrize.stars);
 				_prizeProgress.gameObject.SetActive(true);
 				UIUtils.SetTexture(_prizeSponsorIcon, AssetUtils.GetIcon(_currentPrize.sponsor));
 				_prizeSponsorIcon.gameObject.SetActive(true);

@@ -1,0 +1,6 @@
+public enum QualityLevels
+{
+	Bad,
+	Normal,
+	Good
+}

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using Vellatix.Gui;
+
+namespace Vellatix.TrialXtreme
+{
+	/// <summary>
+	/// A pack of levels: the LevelInfo assets naming it, in their order. The first openLevelsCount
+	/// levels can be played before the pack is bought.
+	/// </summary>
+	public class Package : ShopAsset
+	{
+		public int openLevelsCount;
+		public bool extra;
+		public MotoInfo onlyForBike;
+		public LevelInfo testDriveLevel;
+		public UIFrameInfo levelsFrame;
+
+		List<LevelInfo> _levels;
+
+		public List<LevelInfo> levels
+		{
+			get
+			{
+				if (_levels == null)
+				{
+					_levels = new List<LevelInfo>();
+					foreach (var level in Assets.GetItems<LevelInfo>())
+					{
+						if (level.package == this)
+						{
+							_levels.Add(level);
+						}
+					}
+					_levels.Sort((a, b) => a.order.CompareTo(b.order));
+				}
+				return _levels;
+			}
+		}
+
+		public bool isUnlocked { get { return isBought; } }
+
+		public int levelCups { get { return levels.FindAll(level => level.gotCup).Count; } }
+
+		public Package nextPack
+		{
+			get
+			{
+				var packs = allVisible;
+				int index = packs.IndexOf(this);
+				return index >= 0 && index + 1 < packs.Count ? packs[index + 1] : null;
+			}
+		}
+
+		/// <summary>
+		/// Stars of all levels, and stars won.
+		/// </summary>
+		public void GetProgress(out int total, out int units)
+		{
+			total = units = 0;
+			foreach (var level in levels)
+			{
+				foreach (var star in level.stars)
+				{
+					total++;
+					if (star.isCompleted)
+					{
+						units++;
+					}
+				}
+			}
+		}
+
+		public PackagePrize GetCurrentPrize()
+		{
+			foreach (var prize in Assets.GetItems<PackagePrize>())
+			{
+				if (prize.package == this && !prize.IsCompleted)
+				{
+					return prize;
+				}
+			}
+			return null;
+		}
+
+		public LevelPlayState GetLevelState(LevelInfo level)
+		{
+			if (!isUnlocked && levels.IndexOf(level) >= openLevelsCount)
+			{
+				return LevelPlayState.PackageNotBought;
+			}
+			if (level.NeedComplelePrevious())
+			{
+				return LevelPlayState.PrevNotBeaten;
+			}
+			return level.unlockTask && level.needCompleteTraining ? LevelPlayState.ConditionNotAchieved : LevelPlayState.CanPlay;
+		}
+
+		public string GetLevelTitle(LevelInfo level)
+		{
+			return GetString("title") + " " + (levels.IndexOf(level) + 1);
+		}
+
+		public static IEnumerable<Package> all { get { return Assets.GetItems<Package>(); } }
+
+		public static List<Package> allVisible { get { return Select(pack => !pack.extra); } }
+
+		public static List<Package> extraPackages { get { return Select(pack => pack.extra); } }
+
+		public static List<Package> vehiclePackages { get { return Select(pack => pack.onlyForBike); } }
+
+		static List<Package> Select(System.Predicate<Package> match)
+		{
+			return new List<Package>(all).FindAll(match);
+		}
+
+		public static int totalLevelsCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (var pack in all)
+				{
+					count += pack.levels.Count;
+				}
+				return count;
+			}
+		}
+
+		public static int totalCompletedLevelsCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (var pack in all)
+				{
+					count += pack.levels.FindAll(level => level.isCompleted).Count;
+				}
+				return count;
+			}
+		}
+
+		public static int totalStarsDoneCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (var pack in all)
+				{
+					int total, units;
+					pack.GetProgress(out total, out units);
+					count += units;
+				}
+				return count;
+			}
+		}
+	}
+}
