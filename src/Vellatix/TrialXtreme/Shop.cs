@@ -67,7 +67,7 @@ namespace Vellatix.TrialXtreme
 	{
 	}
 
-	public class ShopXmas : Shop<ShopXmas>
+	public class ShopXmas : ShopXmas2016
 	{
 	}
 }
