@@ -1,3 +1,4 @@
+using Vellatix;
 using Vellatix.TrialXtreme;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 
 using Object = UnityEngine.Object;
 using Vellatix.Json;
-using Vellatix.Persistance;
 using Vellatix.Social;
 
 namespace Vellatix

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31.ClrUnityExtensions;
 using Vellatix;
 
 namespace Vellatix.Analytics {

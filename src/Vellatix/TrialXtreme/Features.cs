@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Vellatix.UnityExtensions;
 using UnityEngine;
 using System.Collections;
 using System.Linq;

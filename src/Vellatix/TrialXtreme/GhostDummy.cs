@@ -1,4 +1,3 @@
-using Vellatix.JsonUtils.Extensions;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme {

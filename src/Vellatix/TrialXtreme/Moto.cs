@@ -2,7 +2,6 @@ using Vellatix.TrialXtreme.Ghost;
 using UnityEngine;
 using System;
 using Vellatix.TrialXtreme;
-using Vellatix.UnityExtensions;
 
 namespace Vellatix.TrialXtreme
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using  Vellatix;
 using Vellatix.TrialXtreme;
 using UnityEngine;
-using Vellatix.UnityExtensions;
 using System;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ClrPlayerView;
-using Vellatix.JsonUtils.Extensions;
 using Vellatix.Paramanager;
 
 namespace Vellatix.TrialXtreme {
