@@ -1,17 +1,5 @@
 namespace Vellatix.TrialXtreme
 {
-	public interface IContext
-	{
-		string contextId { get; }
-	}
-
-	public interface IIdentity
-	{
-		string playerId { get; }
-		string[] playerIds { get; }
-		string playerName { get; }
-	}
-
 	public interface IRider
 	{
 		MotoInfo.Descriptor moto { get; }
@@ -27,9 +15,5 @@ namespace Vellatix.TrialXtreme
 		int league { get; }
 		int bet { get; }
 		int prize { get; }
-	}
-
-	public interface IAchievementProgressListener
-	{
 	}
 }
