@@ -81,7 +81,11 @@ namespace Vellatix.TrialXtreme
 	public class CharacterPartInfo : ShopAsset
 	{
 		public CharacterInfo character;
-		public CharacterPartType type;
+		[SerializeField]
+		CharacterPartType _type;
+
+		public CharacterPartType type { get { return _type; } }
+
 		public CharacterShopCategory cat;
 		public bool available = true;
 	}

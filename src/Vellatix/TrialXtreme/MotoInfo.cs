@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Vellatix.Json;
+using UnityEngine;
 
 namespace Vellatix.TrialXtreme
 {
@@ -103,7 +104,11 @@ namespace Vellatix.TrialXtreme
 	public class MotoPartInfo : ShopAsset
 	{
 		public MotoInfo moto;
-		public MotoPartType type;
+		[SerializeField]
+		MotoPartType _type;
+
+		public MotoPartType type { get { return _type; } }
+
 		public MotoPartInfo next;
 		public bool isUpgrade;
 	}
