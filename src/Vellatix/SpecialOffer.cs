@@ -49,7 +49,7 @@ namespace Vellatix
 			type = (SoType)soType;
 			hash.TryGet("description", out description);
 			hash.TryGet("auto", out auto);
-			hash.TryGet("isBought", out isBought);
+			hash.TryGet("bought", out isBought);
 			hash.TryGet("newPrice", out newPrice);
 			hash.TryGet("newItem", out newItem);
 			hash.TryGet("limit", out limit);

@@ -2,25 +2,25 @@ namespace Vellatix.TrialXtreme
 {
 	public enum ServerEventType
 	{
+		Message,
+		Present,
 		Challenge,
 		DuelReward,
 		DuelLose,
-		KnockoutReward,
-		KnockoutLose,
-		KnockoutFail,
-		KnockoutMiss,
-		KnockoutRevenge,
-		KnockoutRevengeDecline,
-		KnockoutRevengeCanceled,
 		ContestReward,
 		TournamentReward,
 		SinglePlayerReward,
-		CvcLost,
-		CupReward,
+		KnockoutReward,
+		KnockoutLose,
+		KnockoutMiss,
+		KnockoutFail,
+		KnockoutRevenge,
+		KnockoutRevengeDecline,
+		KnockoutRevengeCanceled,
 		SeasonReward,
+		CupReward,
 		AchievementReward,
-		Present,
-		Message,
+		CvcLost,
 		InfoLink
 	}
 }
