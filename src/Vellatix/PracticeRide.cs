@@ -11,11 +11,11 @@ namespace Vellatix
         /// </summary>
         public class PracticeRide : SingleRide
         {
-            public override State state
+            public override Ride.State state
             {
                 get
                 {
-                    return State.Single;
+                    return Ride.State.Single;
                 }
             }
 

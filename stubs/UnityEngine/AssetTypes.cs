@@ -36,6 +36,13 @@ namespace UnityEngine
 		public void SetPixels(Color[] colors) { }
 		public bool Resize(int width, int height) { this.width = width; this.height = height; return true; }
 		public void Compress(bool highQuality) { }
+
+		public Rect[] PackTextures(Texture2D[] textures, int padding)
+		{
+			var rects = new Rect[textures.Length];
+			for (int i = 0; i < rects.Length; i++) rects[i] = new Rect((float)i / rects.Length, 0f, 1f / rects.Length, 1f);
+			return rects;
+		}
 	}
 
 	public class RenderTexture : Texture

@@ -456,9 +456,14 @@ namespace Vellatix.TrialXtreme
             get { return false; }
         }
 
-        public bool CanRestart( int restartCount )
+        public virtual bool CanRestart( int restartCount )
         {
             return false;
+        }
+
+        public virtual bool CanContinue( )
+        {
+            return true;
         }
 
         public int RestartsLeft( int restartCount )

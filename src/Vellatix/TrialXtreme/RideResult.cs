@@ -18,6 +18,7 @@ namespace Vellatix.TrialXtreme
         public int position;
         public int positionOld;
         public int opponentPosition;
+        public int masterCounter;
 
         public RideResult(JsonHash hash)
         {
@@ -33,6 +34,7 @@ namespace Vellatix.TrialXtreme
             hash.TryGet("myPos", out position);
             hash.TryGet("myPosOld", out positionOld);
             hash.TryGet("opponentPos", out opponentPosition);
+            hash.TryGet("masterCounter", out masterCounter);
         }
     }
 }

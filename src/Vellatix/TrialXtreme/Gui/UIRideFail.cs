@@ -36,9 +36,10 @@ namespace Vellatix.TrialXtreme.Gui
     {
       EveryplayController.Pause();
       
-      continueButton.SetActive(UIHelper.ActivateRestartCounter(restart.gameObject, restartIcon, restartCounterWidgets, restartCounter, 
+      var leaderboardRide = Ride.concreteRide as LeaderboardRide;
+      continueButton.SetActive((UIHelper.ActivateRestartCounter(restart.gameObject, restartIcon, restartCounterWidgets, restartCounter, 
         restartForAdsIcon, _gumblerRestartPrice, _gumblerRestartCurrency, _gumblerRestartCost, _gumblerRestartFree) 
-        || Ride.lastCheckpoint != null || Ride.concreteRide is LeaderboardRide);
+        || Ride.lastCheckpoint != null || leaderboardRide != null) && (leaderboardRide == null || leaderboardRide.CanContinue()));
       
       // Exit is hidden during the tutorial so the player has to retry.
       exit.gameObject.SetActive(!Config.needShowTutorial);
