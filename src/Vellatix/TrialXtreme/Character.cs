@@ -6,10 +6,13 @@ namespace Vellatix.TrialXtreme
 	{
 		public Moto moto;
 
-		public CharacterInfo info;
-
 		[SerializeField]
 		AudioClip[] _grunts;
+
+		public CharacterInfo info
+		{
+			get { return GetComponent<CharacterSkin>().info; }
+		}
 
 		public void Grunt()
 		{
