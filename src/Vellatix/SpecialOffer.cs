@@ -43,10 +43,8 @@ namespace Vellatix
 
 		public SpecialOffer(JsonHash hash)
 		{
-			int soType;
 			hash.TryGet("_id", out id);
-			hash.TryGet("type", out soType);
-			type = (SoType)soType;
+			hash.TryGet("type", out type);
 			hash.TryGet("description", out description);
 			hash.TryGet("auto", out auto);
 			hash.TryGet("bought", out isBought);
