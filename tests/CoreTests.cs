@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using Vellatix;
+using Vellatix.Json;
 using Xunit;
 
 public class CoreTests
@@ -37,5 +40,33 @@ public class CoreTests
 		Messenger.RemoveListener(RideEvent.Allow, new Action(Allow));
 		Messenger.Invoke(RideEvent.Allow);
 		Assert.Equal(1, _allowed);
+	}
+
+	[Fact]
+	public void JsonHashKeepsTheShapesCallersReadThroughText()
+	{
+		var hash = new JsonHash() { { "status", RideEvent.Allow }, { "bet", 500 }, { "record", new byte[] { 1, 2 } } };
+		hash.GetChild("score", true).Set("ids", new[] { "a", "b" });
+		var read = JsonHash.FromString(hash.ToString());
+		Assert.Equal("Allow", read.GetString("status"));
+		Assert.Equal(500L, read["bet"]);
+		byte[] record;
+		Assert.True(read.TryGet("record", out record));
+		Assert.Equal(new byte[] { 1, 2 }, record);
+		string[] ids;
+		read.GetChild("score").TryGetStrings("ids", out ids);
+		Assert.Equal(new[] { "a", "b" }, ids);
+		int missing;
+		Assert.False(read.TryGet("missing", out missing, -1));
+		Assert.Equal(-1, missing);
+	}
+
+	[Fact]
+	public void RegistryReloadsWhatWasSaved()
+	{
+		Registry.settings.Set("launchCount", 3);
+		Registry.Save();
+		typeof(Registry).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Assert.Equal(3, Registry.settings.GetInt("launchCount"));
 	}
 }
