@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 
-using p31;
 
 namespace Vellatix.TrialXtreme
 {
