@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Vellatix.Gui;
 using Vellatix.TrialXtreme;
-using P31.Internals;
-using SimpleDebugSystem;
 using UnityEngine;
 
 namespace Vellatix.Social {

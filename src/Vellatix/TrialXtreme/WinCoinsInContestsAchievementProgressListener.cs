@@ -1,10 +1,8 @@
-using Vellatix.Zenmetor;
 using Vellatix.TrialXtreme.Gui;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GooglePlay;
 
 namespace Vellatix.TrialXtreme
 {

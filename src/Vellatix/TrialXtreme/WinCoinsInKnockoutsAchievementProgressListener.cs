@@ -1,4 +1,3 @@
-using Vellatix.Zenmetor;
 using Vellatix.TrialXtreme.Gui;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;

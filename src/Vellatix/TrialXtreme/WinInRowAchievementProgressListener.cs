@@ -1,9 +1,7 @@
-using Vellatix.Zenmetor;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GooglePlay;
 
 namespace Vellatix.TrialXtreme
 {

@@ -1,0 +1,6 @@
+namespace Vellatix.Social
+{
+	public class EditorSocial : DefaultSocial
+	{
+	}
+}
