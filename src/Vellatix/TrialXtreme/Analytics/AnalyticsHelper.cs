@@ -848,7 +848,7 @@ namespace Vellatix.TrialXtreme.Analytics
 			{
 				SocialEvent(SOCIAL_GOOGLE_NAME, "Connected", null);
 			}
-			CheckSocialReward(Mathf.FloorToInt(Config.globalSettings["twitterLogin"]), SOCIAL_GOOGLE_NAME,
+			CheckSocialReward(Mathf.FloorToInt(Config.globalSettings["googleLogin"]), SOCIAL_GOOGLE_NAME,
 				SOCIAL_ACTION_CONNECT);
 		}
 

@@ -224,7 +224,7 @@ namespace Vellatix.TrialXtreme.Gui
                 }
 
                 print("opponent = " + FacebookSocial.PureIdToWrapped(opponentFbId));
-                _becomeFriends.gameObject.SetActive(!friends.Contains(FacebookSocial.PureIdToWrapped(opponentFbId)));
+                _becomeFriends.gameObject.SetActive(!friends.Contains(opponentFbId));
             });
         }
 
