@@ -4,7 +4,6 @@ using Vellatix.Gui;
 using Vellatix.Json;
 using Vellatix.Social;
 using Vellatix.TrialXtreme;
-using Vellatix.TrialXtreme.Billing;
 using Vellatix.TrialXtreme.Gui;
 
 public class FacebookCustomEvents : MonoBehaviour

@@ -101,6 +101,14 @@ namespace Vellatix.Analytics
 				return EventType.FlurryEvent;
 			}
 		}
+
+		public override void ProcessEvent(GAEvent e)
+		{
+			if (e != null)
+			{
+				FlurrySDK.Flurry.LogEvent(e.category + " " + e.action, new Dictionary<string, string>() { { "label", e.label }, { "value", e.value.ToString() } });
+			}
+		}
 	}
 	
 	

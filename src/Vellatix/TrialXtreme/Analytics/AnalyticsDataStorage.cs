@@ -174,10 +174,10 @@ namespace Vellatix.TrialXtreme.Analytics
 
 		private void Awake()
 		{
+			CheckInstance();
 			Load();
 			RemoveFinishedDuels();
 			RemoveFinishedTournaments();
-			CheckInstance();
 		}
 		
 		void OnEnable()
@@ -518,9 +518,6 @@ namespace Vellatix.TrialXtreme.Analytics
 			_adsWatched = _data.GetInt( "adsWatched", 0);
 			_gumblerClicked = _data.GetInt( "gumblerClicked", 0);
 			
-			// GetArray returns empty arrays while AnalyticsHelper is not initialized. If it is not
-			// ready during Awake, stored ids and leagues load as empty and the next Save
-			// overwrites them.
 			GetArray("serverEventIds", out _serverEventIds);
 			GetArray("savedLeagues", out _savedLeagues);
 			

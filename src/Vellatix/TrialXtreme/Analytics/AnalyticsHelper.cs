@@ -224,7 +224,7 @@ namespace Vellatix.TrialXtreme.Analytics
 
 		private void OnDisable()
 		{
-			Messenger.RemoveListener<System.Exception>(UILogin.EventType.Login, OnLogin);
+			Messenger.RemoveListener<UnityEngine.UnityException>(UILogin.EventType.Login, OnLogin);
 			Ride.rideCreated -= OnRideCreated;
 			Ride.rideStarted -= OnRideStarted;
 			Ride.rideFinished -= OnRideFinished;
@@ -311,7 +311,7 @@ namespace Vellatix.TrialXtreme.Analytics
 			FireGameAnalyticsDesignEvent("Returning", "From", type.ToString());
 		}
 
-		private FrameName _lastFrame = null;
+		private FrameName _lastFrame = new FrameName();
 		private void OnPostShow(UIFrameInfo frame)
 		{
 			if (!isInitialized)
@@ -955,7 +955,7 @@ namespace Vellatix.TrialXtreme.Analytics
 
 		#region Rides
 
-		private void OnRideCreated(Vellatix.Ride ride)
+		private void OnRideCreated(Ride ride)
 		{
 			if (!isInitialized)
 			{
@@ -979,7 +979,7 @@ namespace Vellatix.TrialXtreme.Analytics
 						FireGameAnalyticsDesignEvent(GetLeagueName(duel.league), "Duel", "Bet " + duel.bet, "Created");
 					}
 					duel.status = AnalyticsDuel.DuelStatus.Started;
-					if (AnalyticsDataStorage.instance.firstDuelStatus == AnalyticsRide.RideStatus.Created)
+					if (AnalyticsDataStorage.instance.firstDuelStatus == AnalyticsRide.RideStatus.None)
 					{
 						// These first-duel stats are sent only when the reported knockout count is
 						// exactly 1.
@@ -1013,7 +1013,7 @@ namespace Vellatix.TrialXtreme.Analytics
 					AnalyticsDataStorage.instance.coinsLose += tournament.bet;
 					CurrencyFlowSink(tournament.bet, "Tournament", tournament.tournamentName);
 
-					if (AnalyticsDataStorage.instance.firstTounamentRideStatus == AnalyticsRide.RideStatus.Created)
+					if (AnalyticsDataStorage.instance.firstTounamentRideStatus == AnalyticsRide.RideStatus.None)
 					{
 						int completedLevels = 0;
 						AnalyticsDataStorage.instance.firstTounamentRideStatus = AnalyticsRide.RideStatus.Created;

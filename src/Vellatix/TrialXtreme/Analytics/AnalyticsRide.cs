@@ -9,7 +9,7 @@ namespace Vellatix.TrialXtreme.Analytics {
 	/// </summary>
 	public class AnalyticsRide {
 		public enum RideType {
-			Tutorial1,
+			Tutorial,
 			Tutorial2,
 			Single,
 			ForCash,
@@ -73,7 +73,7 @@ namespace Vellatix.TrialXtreme.Analytics {
 			// pending.
 			if (Ride.context == null) {
 				if (Config.needShowTutorial) {
-					analyticsRide.type = RideType.Tutorial1;
+					analyticsRide.type = RideType.Tutorial;
 				} else {
 					analyticsRide.type = RideType.Single;
 				}
