@@ -13,8 +13,8 @@ namespace GameServerStandIn
 {
 	public enum EventType
 	{
-		Challenge, DuelReward, DuelLose, KnockoutReward, KnockoutLose, KnockoutFail, KnockoutMiss, KnockoutRevenge, KnockoutRevengeDecline, KnockoutRevengeCanceled,
-		ContestReward, TournamentReward, SinglePlayerReward, CvcLost, CupReward, SeasonReward, AchievementReward, Present, Message, InfoLink
+		Message, Present, Challenge, DuelReward, DuelLose, ContestReward, TournamentReward, SinglePlayerReward, KnockoutReward, KnockoutLose,
+		KnockoutMiss, KnockoutFail, KnockoutRevenge, KnockoutRevengeDecline, KnockoutRevengeCanceled, SeasonReward, CupReward, AchievementReward, CvcLost, InfoLink
 	}
 
 	public class Server
@@ -34,12 +34,13 @@ namespace GameServerStandIn
 		}
 
 		const double TurnMs = 24 * 3600 * 1000;
+		const int SaleAll = 7;
 		readonly JsonObject _data;
 		readonly HttpListener _listener = new HttpListener();
 		readonly List<Player> _players = new List<Player>();
 		readonly List<JsonObject> _scores = new List<JsonObject>();
 		readonly List<JsonObject> _knockouts = new List<JsonObject>();
-		readonly JsonArray _contests;
+		readonly JsonArray _contests, _offers;
 		readonly Random _random = new Random();
 		JsonObject _changes;
 		int _lastId;
@@ -48,10 +49,17 @@ namespace GameServerStandIn
 		{
 			_data = JsonNode.Parse(dataJson).AsObject();
 			_contests = (_data["contests"] as JsonArray) ?? new JsonArray();
+			_offers = (_data["specialOffers"] as JsonArray) ?? new JsonArray();
 			foreach (JsonObject c in _contests)
 			{
 				c["end"] = Now + Num(c["remain"]);
 				c["scores"] = new JsonArray();
+			}
+			foreach (JsonObject so in _offers) so["end"] = Now + Num(so["remain"]) * 1000;
+			foreach (JsonObject r in _data["riders"] as JsonArray ?? new JsonArray())
+			{
+				var p = Join(Str(r["deviceId"]), Str(r["userName"]), Str(r["country"]));
+				foreach (JsonObject s in r["scores"] as JsonArray ?? new JsonArray()) _scores.Add(Score(p, s));
 			}
 		}
 
@@ -155,8 +163,8 @@ namespace GameServerStandIn
 				case "GetAdvertisementSettings": return Advertisement(p);
 				case "RegisterPurchase": return RegisterPurchase(p, q);
 				case "RegisterSubscription": Set(p, "subscription", !string.IsNullOrEmpty(Str(q["token"]))); return Done(Bool(p.profile["subscription"]));
-				case "PullSpecialOffers": return SpecialOffers(p);
-				case "UpdateSpecialOfferStats": foreach (var id in q["bought"] as JsonArray ?? new JsonArray()) Set(p, Str(id) + "@soBought", true); return null;
+				case "PullSpecialOffers": return new JsonObject { ["offers"] = Copy(Offers(p)) };
+				case "UpdateSpecialOfferStats": foreach (var id in Names(q["bought"])) Set(p, id + "@soBought", true); return null;
 				case "TestServerGetProfile": return new JsonObject { ["profile"] = p.profile.DeepClone() };
 				case "TestServerGetKnockouts": return FetchKnockouts(p, new JsonObject());
 			}
@@ -167,14 +175,7 @@ namespace GameServerStandIn
 		JsonObject Login(JsonObject q)
 		{
 			string device = Str(q["deviceId"]);
-			var p = _players.FirstOrDefault(x => x.device == device);
-			if (p == null)
-			{
-				p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject() };
-				p.profile["userName"] = Str(q["userName"]) ?? "Rider" + _lastId;
-				p.profile["country"] = Str(q["country"]) ?? "xx";
-				_players.Add(p);
-			}
+			var p = _players.FirstOrDefault(x => x.device == device) ?? Join(device, Str(q["userName"]), Str(q["country"]));
 			p.ids = new JsonArray(new JsonNode[] { device }.Concat((q["ids"] as JsonArray ?? new JsonArray()).Select(i => i?.DeepClone())).ToArray());
 			int today = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
 			int last = (int)Num(p.profile["lastLoginDay"]);
@@ -191,6 +192,16 @@ namespace GameServerStandIn
 				["profileId"] = p.id, ["userName"] = p.profile["userName"]?.DeepClone(), ["country"] = p.profile["country"]?.DeepClone(),
 				["globalSettings"] = _data["globalSettings"]?.DeepClone() ?? new JsonObject(), ["globalStrings"] = _data["globalStrings"]?.DeepClone() ?? new JsonObject()
 			};
+		}
+
+		Player Join(string device, string name, string country)
+		{
+			var p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject() };
+			p.ids.Add(device);
+			p.profile["userName"] = name ?? "Rider" + _lastId;
+			p.profile["country"] = country ?? "xx";
+			_players.Add(p);
+			return p;
 		}
 
 		JsonObject LoginGetBonus(Player p)
@@ -221,8 +232,15 @@ namespace GameServerStandIn
 
 		JsonObject Buy(Player p, JsonObject q)
 		{
-			Pay(p, Num(q["price"]), Num(q["priceFame"]));
-			foreach (var item in q["items"] as JsonArray ?? new JsonArray()) Set(p, Str(item) + "@bought", true);
+			var items = (q["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+			var offers = Bool(q["offers"]) ? Offers(p).Where(o => Num(o["remain"]) > 0 && !Bool(o["bought"])).ToList() : new List<JsonObject>();
+			var saleAll = offers.FirstOrDefault(o => Num(o["type"]) == SaleAll);
+			var used = offers.Where(o => o != saleAll && items.Any(i => Names(o["items"]).Contains(Str(i["name"])))).ToList();
+			var rest = items.Where(i => !used.Any(o => Names(o["items"]).Contains(Str(i["name"]))));
+			double factor = saleAll == null ? 1 : (100 - Num(saleAll["newPrice"])) * 0.01;
+			Pay(p, used.Sum(o => Num(o["newPrice"])) + rest.Sum(i => Math.Floor(factor * Num(i["price"]))), items.Sum(i => Num(i["fame"])));
+			foreach (var o in used) Set(p, Str(o["_id"]) + "@soBought", true);
+			foreach (var item in items) Set(p, Str(item["name"]) + "@bought", true);
 			return Done(true);
 		}
 
@@ -253,11 +271,15 @@ namespace GameServerStandIn
 			return Done(verified);
 		}
 
-		JsonObject SpecialOffers(Player p)
+		IEnumerable<JsonObject> Offers(Player p)
 		{
-			var offers = (_data["specialOffers"] as JsonArray ?? new JsonArray()).DeepClone().AsArray();
-			foreach (JsonObject so in offers) so["isBought"] = Bool(p.profile[Str(so["_id"]) + "@soBought"]);
-			return new JsonObject { ["offers"] = offers };
+			return _offers.OfType<JsonObject>().Select(o =>
+			{
+				var so = o.DeepClone().AsObject();
+				so["bought"] = Bool(p.profile[Str(o["_id"]) + "@soBought"]);
+				so["remain"] = (Num(o["end"]) - Now) / 1000;
+				return so;
+			});
 		}
 
 		JsonObject Advertisement(Player p)
@@ -284,7 +306,6 @@ namespace GameServerStandIn
 			string country = Str(p.profile["country"]);
 			Func<Player, bool> filter = x => true;
 			if (Str(q["filter"]) == "local") filter = x => Str(x.profile["country"]) == country;
-			else if (Str(q["filter"]) == "friends") filter = x => Shares(x.ids, q["ids"]);
 			return new JsonObject { ["items"] = Board(filter, "moneyEarned"), ["resetTime"] = (long)(reset - now).TotalMilliseconds };
 		}
 
@@ -309,10 +330,11 @@ namespace GameServerStandIn
 
 		JsonObject ProcessEvents(Player p, JsonObject q)
 		{
-			var ids = (q["ids"] as JsonArray ?? new JsonArray()).Select(Str).ToList();
+			var ids = Names(q["ids"]);
+			double factor = Bool(q["shared"]) ? Math.Max(1, Num(_data["globalSettings"]?["shareMultiplier"])) : 1;
 			foreach (var e in p.events.OfType<JsonObject>().Where(e => ids.Contains(Str(e["_id"]))).ToList())
 			{
-				Add(p, "coins", Num(e["reward"]));
+				Add(p, "coins", Num(e["reward"]) * factor);
 				Add(p, "fame", Num(e["fame"]));
 				p.events.Remove(e);
 			}
@@ -694,10 +716,14 @@ namespace GameServerStandIn
 			return new JsonArray(items.Select(i => i.DeepClone()).ToArray());
 		}
 
+		static List<string> Names(JsonNode list)
+		{
+			return (list as JsonArray ?? new JsonArray()).Select(Str).ToList();
+		}
+
 		static bool Shares(JsonNode a, JsonNode b)
 		{
-			var set = (b as JsonArray ?? new JsonArray()).Select(Str).ToList();
-			return (a as JsonArray ?? new JsonArray()).Any(i => set.Contains(Str(i)));
+			return Names(a).Intersect(Names(b)).Any();
 		}
 
 		static double Num(JsonNode n)
