@@ -111,7 +111,7 @@ namespace Vellatix.TrialXtreme
 			return goods;
 		}
 
-		static JsonHash Ride(RideData data)
+		static JsonHash RideArgs(RideData data)
 		{
 			var tasks = new List<object>();
 			foreach (var task in data.completedTasks)
@@ -211,29 +211,29 @@ namespace Vellatix.TrialXtreme
 
 		public static void ReportScore(RideData data, Score opponent, Action<RideResult> callback)
 		{
-			Call("ReportScore", Ride(data), reply => callback(new RideResult(reply)));
+			Call("ReportScore", RideArgs(data), reply => callback(new RideResult(reply)));
 		}
 
 		public static void ReportTrainingScore(RideData data, Score opponent, Action<RideResult> callback)
 		{
-			Call("ReportTrainingScore", Ride(data), reply => callback(new RideResult(reply)));
+			Call("ReportTrainingScore", RideArgs(data), reply => callback(new RideResult(reply)));
 		}
 
 		public static void ReportLeaderboardScore(RideData data, Score opponent, Action<RideResult> callback)
 		{
-			Call("ReportLeaderboardScore", Ride(data), reply => callback(new RideResult(reply)));
+			Call("ReportLeaderboardScore", RideArgs(data), reply => callback(new RideResult(reply)));
 		}
 
 		public static void ReportKnockout(RideData data, string knockoutId, Action<Knockout> callback, Action onFail)
 		{
-			var args = Ride(data);
+			var args = RideArgs(data);
 			args.Set("knockoutId", knockoutId);
 			Call("ReportKnockout", args, reply => callback(Item(reply, "knockout", h => new Knockout(h))), (error, info) => onFail());
 		}
 
 		public static void ContestReport(RideData data, string contestId, Action<int, int, int, float> callback)
 		{
-			var args = Ride(data);
+			var args = RideArgs(data);
 			args.Set("contestId", contestId);
 			Call("ContestReport", args, reply => callback(reply.GetInt("position"), reply.GetInt("prize"), reply.GetInt("prizeFame"), reply.GetSingle("bestTime", 0f)));
 		}
