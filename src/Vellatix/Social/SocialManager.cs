@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Vellatix.Gui;
 using Vellatix.TrialXtreme;
-using SimpleDebugSystem;
 using UnityEngine;
 
 namespace Vellatix.Social {

@@ -1,4 +1,3 @@
-using Vellatix.Zenmetor;
 using Vellatix.TrialXtreme.Gui;
 using UnityEngine;
 using GooglePlayGames;
