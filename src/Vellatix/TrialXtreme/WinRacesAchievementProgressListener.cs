@@ -1,4 +1,3 @@
-using Vellatix.Zenmetor;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
