@@ -225,8 +225,7 @@ namespace Vellatix.TrialXtreme {
                 return;
             }
 			
-            // First throws if the purchased product is missing from the queried list.
-            var selectedSKU = _productList.Where(sku => sku.productId == purchase.productId).First();
+            var selectedSKU = _productList.Where(sku => sku.productId == purchase.productId).FirstOrDefault() ?? new GoogleSkuInfo();
             GameServer.RegisterPurchase(purchase, verified =>
             {
                 Debug.Log("Product " + purchase.productId + " successfully registered on server. Verified: " + verified);
@@ -292,6 +291,10 @@ namespace Vellatix.TrialXtreme {
 
         void Buy(InappItem item, string developerPayload, System.Action<bool> onComplete, System.Action<string> onFailed, System.Action<string>onCancelled)
         {
+            purchaseInProgress?.Invoke(true);
+            onComplete += verified => purchaseInProgress?.Invoke(false);
+            onFailed += error => purchaseInProgress?.Invoke(false);
+            onCancelled += error => purchaseInProgress?.Invoke(false);
             this._onPurchaseFailedEvent = (string error, int data) =>
             {
                 // An error containing -1005 is treated as a user cancel instead of a failure.
