@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vellatix.Utils;
 
 namespace Vellatix
 {

@@ -273,7 +273,7 @@ namespace Vellatix.Gui {
 			Show(info, true, null, null);
 		}
 
-		public void Show(UIFrameInfo info, object arg, Func<ServerResponse> onPreLoad) {
+		public void Show(UIFrameInfo info, object arg, Func<ServerResponse> onPreLoad = null) {
 			Show(info, true, arg, onPreLoad);
 		}
 
@@ -282,7 +282,7 @@ namespace Vellatix.Gui {
 		/// made while another show is running is rejected, and showing the current frame does
 		/// nothing.
 		/// </summary>
-		public void Show(UIFrameInfo info, bool immediate, object arg, Func<ServerResponse> onPreLoad) {
+		public void Show(UIFrameInfo info, bool immediate, object arg, Func<ServerResponse> onPreLoad = null) {
 			if (!info)
 				return;
 			if (_showing) {
@@ -627,7 +627,7 @@ namespace Vellatix.Gui {
 			return ShowUnifiedMessage(string.Empty, text, okText, okHandler, _unifiedQuestionBox, false);
 		}
 
-		public bool ShowUnifiedMessage(string text, Action okHandler) {
+		public bool ShowUnifiedMessage(string text, Action okHandler = null) {
 			return ShowUnifiedMessage(text, okHandler, "ok".Localize());
 		}
 
@@ -698,7 +698,7 @@ namespace Vellatix.Gui {
 			return ShowCustomNotification(okHandler, _levelCupsNotification, disableFrame, null);
 		}
 
-		public bool ShowCustomNotification(Action<bool> okHandler, Asset contextPanel, bool disableFrame, object arg) {
+		public bool ShowCustomNotification(Action<bool> okHandler, Asset contextPanel, bool disableFrame = false, object arg = null) {
 			if(_messageBoxInstance && _messageBoxInstance.gameObject.activeInHierarchy) {
 				Debug.LogError("Trying to show message while one already on screen.");
 				return false;

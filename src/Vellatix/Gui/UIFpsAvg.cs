@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using z;
 
 namespace Vellatix.Gui {
 	public class UIFpsAvg : MonoBehaviour {

@@ -8,7 +8,7 @@ namespace Vellatix.Gui {
 
 		public static Action<UIFrameInfo> afterShow = (f) => {};
 
-		public void Show(object arg) {
+		public void Show(object arg = null) {
 			UI.instance.Show(this, arg);
 		}
 
@@ -23,7 +23,7 @@ namespace Vellatix.Gui {
 			Show(arg);
 		}
 
-		public void ShowOnScene(string sceneName, object arg, Action onAfterShow) {
+		public void ShowOnScene(string sceneName, object arg = null, Action onAfterShow = null) {
 			_onAfterShow = onAfterShow;
 			UI.instance.LoadSceneAndShow(sceneName, this, arg);
 		}

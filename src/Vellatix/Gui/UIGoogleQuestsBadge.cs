@@ -1,6 +1,5 @@
 using Vellatix.TrialXtreme;
 using UnityEngine;
-using z;
 
 namespace Vellatix.Gui {
 	public class UIGoogleQuestsBadge : MonoBehaviour {

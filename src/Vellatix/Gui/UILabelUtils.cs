@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using z;
 
 namespace Vellatix.Gui {
 	public static class UILabelUtils {

@@ -12,7 +12,7 @@ namespace Vellatix.Gui
         public static bool IsLeft(this UIList.Pivot pivot)
         {
             return pivot == UIList.Pivot.Left ||
-                pivot == UIList.Pivot.Topleft ||
+                pivot == UIList.Pivot.TopLeft ||
                 pivot == UIList.Pivot.BottomLeft;
         }
 
@@ -33,7 +33,7 @@ namespace Vellatix.Gui
         public static bool IsTop(this UIList.Pivot pivot)
         {
             return pivot == UIList.Pivot.Top ||
-                pivot == UIList.Pivot.Topleft ||
+                pivot == UIList.Pivot.TopLeft ||
                 pivot == UIList.Pivot.TopRight;
         }
 

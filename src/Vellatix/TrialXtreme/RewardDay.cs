@@ -1,6 +1,5 @@
 using Vellatix.Json;
 using System.Collections.Generic;
-using TrialXtreme;
 using UnityEngine;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using System;
 using Vellatix.Gui;
 using Vellatix.TrialXtreme.Analytics;
-using Vellatix.TrialXtreme.AssetUpdater;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vellatix.RsManagment;
 using Vellatix.Gui;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using ExtensionMethods;
 
 using Vellatix.Gui;
 
 using UnityEngine;
 
-using Param = Vellatix.Parameter;
 
 namespace Vellatix.TrialXtreme.Gui
 {

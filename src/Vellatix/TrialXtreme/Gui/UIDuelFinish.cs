@@ -2,8 +2,6 @@ using System.Collections;
 using System.Linq;
 using Vellatix.Gui;
 using Vellatix.Social;
-using Vellatix.TrialXtreme.Core;
-using Vellatix.TrialXtreme.Network;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,8 +1,5 @@
-using Vellatix.Core;
 using Vellatix.Gui;
 using Vellatix.Social;
-using Vellatix.TrialXtreme.Core;
-using Vellatix.TrialXtreme.Network;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,7 +1,4 @@
 using System.Collections;
-using Billing;
-using TrialXtreme;
-using TrialXtreme;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

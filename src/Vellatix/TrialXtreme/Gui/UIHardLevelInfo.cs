@@ -1,6 +1,5 @@
 using UnityEngine;
 using Vellatix.Json;
-using TrialXtreme;
 
 namespace Vellatix.TrialXtreme.Gui
 {

@@ -1,7 +1,6 @@
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme.Analytics;
-using Vellatix.TrialXtreme.Rides;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Vellatix.Core;
 using Vellatix.Gui;
-using Vellatix.TrialXtreme.Core;
 
 namespace Vellatix.TrialXtreme.Gui
 {

@@ -1,4 +1,3 @@
-using Vellatix.Serialization;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

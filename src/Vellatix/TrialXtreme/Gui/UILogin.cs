@@ -7,8 +7,6 @@ using Vellatix.TrialXtreme.Analytics;
 
 namespace Vellatix.TrialXtreme.Gui
 {
-	using Analytics = Analytics.Analytics;
-	using Social = Social.Social;
 
 	/// <summary>
 	/// Startup screen: analytics, country lookup, social sign-ins, then game server login, with

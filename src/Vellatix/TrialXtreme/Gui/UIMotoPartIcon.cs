@@ -1,6 +1,4 @@
 using Vellatix.Gui;
-using TrialXtreme;
-using TrialXtreme;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

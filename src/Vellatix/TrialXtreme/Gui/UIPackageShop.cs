@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TrialXtreme;
 using Vellatix.Gui;
 using UnityEngine;
 using Vellatix.TrialXtreme.Analytics;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Vellatix.Gui;
-using Vellatix.TrialXtreme.TileFab;
 
 namespace Vellatix.TrialXtreme.Gui
 {

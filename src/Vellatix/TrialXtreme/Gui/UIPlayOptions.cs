@@ -3,7 +3,6 @@ using Vellatix.Social;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TrialXtreme;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,12 +1,6 @@
 using Vellatix.Achievement;
-using Vellatix.Bank;
-using Vellatix.contest;
 using Vellatix.Gui;
-using Vellatix.GUI.Tooltip;
-using Vellatix.Penalty;
-using Vellatix.Rewards;
 using Vellatix.Social;
-using Vellatix.TV;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

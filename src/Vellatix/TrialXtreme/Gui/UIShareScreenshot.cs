@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Vellatix.DataExt.Localization;
 using Vellatix.Gui;
 using Vellatix.Social;
 using UnityEngine;

@@ -1,8 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Vellatix.Core.Social;
-using Vellatix.DataExt.Assets;
-using Vellatix.DataExt.Server;
 using Vellatix.Gui;
 using UnityEngine;
 

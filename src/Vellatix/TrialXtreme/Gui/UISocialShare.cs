@@ -1,6 +1,5 @@
 using System;
 using Vellatix.Social;
-using Loading;
 using Prime31;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Vellatix.Gui;
-using Vellatix.ResourceSystem;
 using UnityEngine;
-using Subscription = Vellatix.TrialXtreme.Subscription;
+using Subscription = Vellatix.Subscription;
 
 namespace Vellatix.TrialXtreme.Gui
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using Vellatix.Gui;
-using Vellatix.TrialXtreme.Core;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

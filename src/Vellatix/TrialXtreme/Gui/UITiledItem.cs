@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Vellatix.Gui;
-using Vellatix.TrialXtreme.Core;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

@@ -1,0 +1,6 @@
+namespace Vellatix.Gui
+{
+	public class UIContextItemInfo : Asset
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Vellatix.TrialXtreme.Gui
+{
+	public class UIContestCountryVsCountryScoreItem : UIContestScoreItem
+	{
+	}
+}
