@@ -61,16 +61,7 @@ namespace Vellatix
 
 		static List<Asset> GetAssets(string[] names)
 		{
-			var result = new List<Asset>();
-			foreach (var name in names ?? new string[0])
-			{
-				var asset = Assets.GetItem<Asset>(name);
-				if (asset)
-				{
-					result.Add(asset);
-				}
-			}
-			return result;
+			return (names ?? new string[0]).Select(name => Assets.GetItem<Asset>(name)).SelectNotNull().ToList();
 		}
 
 		public float secondsRemain { get { return _remain - (float)(DateTime.Now - _receiveTime).TotalSeconds; } }

@@ -21,17 +21,9 @@ namespace Vellatix.TrialXtreme
 			return GetFree<CharacterInfo>();
 		}
 
-		List<CharacterPartInfo> GetParts(Predicate<CharacterPartInfo> match)
+		IEnumerable<CharacterPartInfo> GetParts(Func<CharacterPartInfo, bool> match)
 		{
-			var result = new List<CharacterPartInfo>();
-			foreach (var part in Assets.GetItems<CharacterPartInfo>())
-			{
-				if (part.character == this && match(part))
-				{
-					result.Add(part);
-				}
-			}
-			return result;
+			return Assets.GetItems<CharacterPartInfo>().Where(part => part.character == this && match(part));
 		}
 
 		public class Descriptor : PartsDescriptor<CharacterInfo, CharacterPartInfo>

@@ -28,19 +28,12 @@ namespace Vellatix.TrialXtreme
 		/// </summary>
 		public InappItem GetSaleIap(float salePrice)
 		{
-			foreach (var item in Assets.GetItems<InappItem>())
-			{
-				if (item.coins == coins && UnityEngine.Mathf.Approximately(item.price, salePrice))
-				{
-					return item;
-				}
-			}
-			return null;
+			return Assets.GetItems<InappItem>().FirstOrDefault(item => item.coins == coins && UnityEngine.Mathf.Approximately(item.price, salePrice));
 		}
 
 		public static List<InappItem> GetInapps()
 		{
-			return new List<InappItem>(Assets.GetItems<InappItem>()).FindAll(item => !item.hidden);
+			return Assets.GetItems<InappItem>().Where(item => !item.hidden).ToList();
 		}
 	}
 

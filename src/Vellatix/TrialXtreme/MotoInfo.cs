@@ -12,21 +12,7 @@ namespace Vellatix.TrialXtreme
 		public bool hidden;
 		public List<BetInfo> bets;
 
-		public List<MotoPartInfo> parts
-		{
-			get
-			{
-				var result = new List<MotoPartInfo>();
-				foreach (var part in Assets.GetItems<MotoPartInfo>())
-				{
-					if (part.moto == this)
-					{
-						result.Add(part);
-					}
-				}
-				return result;
-			}
-		}
+		public List<MotoPartInfo> parts { get { return Assets.GetItems<MotoPartInfo>().Where(part => part.moto == this).ToList(); } }
 
 		public IEnumerable<MotoPartInfo> lastBoughtParts { get { return new Descriptor(this).activeParts; } }
 
@@ -64,7 +50,7 @@ namespace Vellatix.TrialXtreme
 
 			public IEnumerable<MotoPartInfo> GetNewParts()
 			{
-				return new List<MotoPartInfo>(activeParts).FindAll(part => !part.isBought);
+				return activeParts.Where(part => !part.isBought);
 			}
 
 			public int CalculateParts()

@@ -21,25 +21,13 @@ namespace Vellatix.TrialXtreme
 		{
 			get
 			{
-				if (_levels == null)
-				{
-					_levels = new List<LevelInfo>();
-					foreach (var level in Assets.GetItems<LevelInfo>())
-					{
-						if (level.package == this)
-						{
-							_levels.Add(level);
-						}
-					}
-					_levels.Sort((a, b) => a.order.CompareTo(b.order));
-				}
-				return _levels;
+				return _levels ?? (_levels = Assets.GetItems<LevelInfo>().Where(level => level.package == this).SortToList(level => level.order));
 			}
 		}
 
 		public bool isUnlocked { get { return isBought; } }
 
-		public int levelCups { get { return levels.FindAll(level => level.gotCup).Count; } }
+		public int levelCups { get { return levels.Where(level => level.gotCup).Count(); } }
 
 		public Package nextPack
 		{
@@ -72,14 +60,7 @@ namespace Vellatix.TrialXtreme
 
 		public PackagePrize GetCurrentPrize()
 		{
-			foreach (var prize in Assets.GetItems<PackagePrize>())
-			{
-				if (prize.package == this && !prize.IsCompleted)
-				{
-					return prize;
-				}
-			}
-			return null;
+			return Assets.GetItems<PackagePrize>().FirstOrDefault(prize => prize.package == this && !prize.IsCompleted);
 		}
 
 		public LevelPlayState GetLevelState(LevelInfo level)
@@ -108,9 +89,9 @@ namespace Vellatix.TrialXtreme
 
 		public static List<Package> vehiclePackages { get { return Select(pack => pack.onlyForBike); } }
 
-		static List<Package> Select(System.Predicate<Package> match)
+		static List<Package> Select(System.Func<Package, bool> match)
 		{
-			return new List<Package>(all).FindAll(match);
+			return all.Where(match).ToList();
 		}
 
 		public static int totalLevelsCount
@@ -133,7 +114,7 @@ namespace Vellatix.TrialXtreme
 				int count = 0;
 				foreach (var pack in all)
 				{
-					count += pack.levels.FindAll(level => level.isCompleted).Count;
+					count += pack.levels.Where(level => level.isCompleted).Count();
 				}
 				return count;
 			}

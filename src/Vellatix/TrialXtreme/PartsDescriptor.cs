@@ -23,9 +23,7 @@ namespace Vellatix.TrialXtreme
 		protected PartsDescriptor(JsonHash hash)
 			: this(Assets.GetItem<TInfo>(hash.GetString("info")), new List<TPart>())
 		{
-			string[] names;
-			hash.TryGetStrings("parts", out names);
-			foreach (var name in names ?? new string[0])
+			foreach (var name in hash.GetEnum<string>("parts"))
 			{
 				var part = Assets.GetItem<TPart>(name);
 				if (part)
@@ -64,13 +62,8 @@ namespace Vellatix.TrialXtreme
 
 		public void Encode(JsonHash hash)
 		{
-			var names = new List<string>();
-			foreach (var part in activeParts)
-			{
-				names.Add(part.name);
-			}
-			hash.Set("info", info.name);
-			hash.Set("parts", names.ToArray());
+			hash.Set("info", info);
+			hash.Set("parts", new List<TPart>(activeParts));
 		}
 	}
 }

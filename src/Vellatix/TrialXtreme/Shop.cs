@@ -21,14 +21,7 @@ namespace Vellatix.TrialXtreme
 		public static SpecialOffer GetSpecialOffer(Asset item)
 		{
 			bool inapp = item is InappItem;
-			foreach (var so in specialOffersList)
-			{
-				if (so.isLive && (so.itemsAssets.Contains(item) || so.type == SoType.SaleAll && !inapp || so.type == SoType.DoubleCoins && inapp))
-				{
-					return so;
-				}
-			}
-			return null;
+			return specialOffersList.FirstOrDefault(so => so.isLive && (so.itemsAssets.Contains(item) || so.type == SoType.SaleAll && !inapp || so.type == SoType.DoubleCoins && inapp));
 		}
 
 		public static SpecialOffer GetTournamentsBonusSpecialOffer()
@@ -48,14 +41,7 @@ namespace Vellatix.TrialXtreme
 
 		static SpecialOffer GetLive(SoType type)
 		{
-			foreach (var so in specialOffersList)
-			{
-				if (so.isLive && so.type == type)
-				{
-					return so;
-				}
-			}
-			return null;
+			return specialOffersList.FirstOrDefault(so => so.isLive && so.type == type);
 		}
 	}
 

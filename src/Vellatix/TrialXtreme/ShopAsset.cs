@@ -30,14 +30,7 @@ namespace Vellatix.TrialXtreme
 
 		protected static T GetFree<T>() where T : ShopAsset
 		{
-			foreach (var item in Assets.GetItems<T>())
-			{
-				if (item.priceCoins <= 0)
-				{
-					return item;
-				}
-			}
-			return null;
+			return Assets.GetItems<T>().FirstOrDefault(item => item.priceCoins <= 0);
 		}
 	}
 }
