@@ -234,7 +234,7 @@ namespace GameServerStandIn
 		{
 			var items = (q["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
 			var offers = Bool(q["offers"]) ? Offers(p).Where(o => Num(o["remain"]) > 0 && !Bool(o["bought"])).ToList() : new List<JsonObject>();
-			var saleAll = offers.FirstOrDefault(o => Num(o["type"]) == SaleAll);
+			var saleAll = offers.FirstOrDefault(o => Num(o["type"]) == SaleAll || Str(o["type"]) == "SaleAll");
 			var used = offers.Where(o => o != saleAll && items.Any(i => Names(o["items"]).Contains(Str(i["name"])))).ToList();
 			var rest = items.Where(i => !used.Any(o => Names(o["items"]).Contains(Str(i["name"]))));
 			double factor = saleAll == null ? 1 : (100 - Num(saleAll["newPrice"])) * 0.01;

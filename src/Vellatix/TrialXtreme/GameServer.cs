@@ -456,7 +456,8 @@ namespace Vellatix.TrialXtreme
 				foreach (var hash in reply.GetEnum<JsonHash>("offers"))
 				{
 					var shop = hash.GetString("shop") == "halloween" ? ShopHalloween.specialOffers : hash.GetString("shop") == "xmas" ? ShopXmas2016.specialOffers : Shop.specialOffers;
-					var offer = hash.GetInt("type") == (int)SoType.Package ? new SpecialOfferPackage(hash) : new SpecialOffer(hash);
+					var offer = new SpecialOffer(hash);
+					if (offer.type == SoType.Package) offer = new SpecialOfferPackage(hash);
 					shop[offer.id] = offer;
 				}
 				if (completed != null) completed();
