@@ -43,6 +43,7 @@ namespace GameServerStandIn
 		readonly JsonArray _contests, _offers;
 		readonly Random _random = new Random();
 		JsonObject _changes;
+		Player _asking;
 		int _lastId;
 
 		public Server(string dataJson)
@@ -97,7 +98,7 @@ namespace GameServerStandIn
 			try
 			{
 				var q = string.IsNullOrEmpty(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
-				var p = _players.FirstOrDefault(x => x.id == Str(q["profileId"]));
+				var p = _asking = _players.FirstOrDefault(x => x.id == Str(q["profileId"]));
 				if (p == null && command != "Login" && command != "Ping") throw new Refusal(102, "Not logged in");
 				var reply = Handle(command, q, p) ?? new JsonObject();
 				reply["profile"] = _changes;
@@ -186,6 +187,7 @@ namespace GameServerStandIn
 				p.profile["lastLoginDay"] = today;
 				p.videoAds = 0;
 			}
+			_asking = p;
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
 			{
@@ -697,7 +699,7 @@ namespace GameServerStandIn
 		void Set(Player p, string key, JsonNode value)
 		{
 			p.profile[key] = value;
-			_changes[key] = value?.DeepClone();
+			if (p == _asking) _changes[key] = value?.DeepClone();
 		}
 
 		void Add(Player p, string key, double amount)
