@@ -1,4 +1,5 @@
 using System;
+using Vellatix;
 using Vellatix.TrialXtreme;
 using GooglePlayGames;
 using UnityEngine;

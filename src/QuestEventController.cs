@@ -1,3 +1,4 @@
+using Vellatix;
 using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Gui;
 using GooglePlayGames;

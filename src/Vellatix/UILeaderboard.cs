@@ -62,14 +62,14 @@ namespace Vellatix
                     if (!Registry.settings.GetBool("tutorial_Leaderboard", false))
                     {
                         TipController.CleanupTips(GetComponent<UIFrame>().info, 10);
-                        Gui.UI.instance.ShowTip("leaderboard_help", 
+                        UI.instance.ShowTip("leaderboard_help", 
                             () =>
                             {
                                 Registry.settings.Set("tutorial_Leaderboard", true);
                                 
                                 if (!Registry.settings.GetBool("tutorial_LeaderboardDecrease", false))
                                 {
-                                    Gui.UI.instance.ShowTip("leaderboard_decrease", 
+                                    UI.instance.ShowTip("leaderboard_decrease", 
                                         () =>
                                         {
                                             Registry.settings.Set("tutorial_LeaderboardDecrease", true);
@@ -78,7 +78,7 @@ namespace Vellatix
                             });
                     }
                     
-                    UIAddFriends.Activate(false);
+                    UIAddFriends.Activate(false, UIAnchor.Side.Bottom);
                     _gpgsLeaderboardButton.SetActive(false);
                     _gameCenterLeaderboardButton.SetActive(false);
 					// Only the Google Play Games button may appear; the Game Center button stays
@@ -94,7 +94,7 @@ namespace Vellatix
                     _curretTab = active;
                     // The fade lasts until response.done is set, so every exit from the callback
                     // must set it.
-                    Gui.UI.instance.ExecuteInFade(
+                    UI.instance.ExecuteInFade(
                         () => // fade callback
                         {
                             ServerResponse response = new ServerResponse {done = false};
@@ -115,7 +115,7 @@ namespace Vellatix
                                     // handed to the list.
                                     var ordered = new System.Collections.Generic.List<LeaderboardItem>(items);
                                     
-                                    UIAddFriends.Activate(active.arg == _friendsArg);
+                                    UIAddFriends.Activate(active.arg == _friendsArg, UIAnchor.Side.Bottom);
                                     // An empty friends list hides the user list and offers a
                                     // Facebook connect if not logged in.
                                     if (active.arg == _friendsArg && ClrUnityUtils.Count(items) == 0)
@@ -218,7 +218,7 @@ namespace Vellatix
 
                 void G_ShowHint()
                 {
-                    Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("leaderboard_help"), () => { });
+                    UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("leaderboard_help"), () => { });
                 }
 
                 /// <summary>

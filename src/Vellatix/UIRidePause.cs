@@ -72,7 +72,7 @@ namespace Vellatix
                 {
                     EveryplayController.Stop();
 
-                    Gui.UI.instance.currentFrame.SendMessageToContext("OnExit", null);
+                    Vellatix.Gui.UI.instance.currentFrame.SendMessageToContext("OnExit", null);
 
                     // Order matters only if these ride types derive from one another: the first
                     // matching type wins, and any other ride falls back to the pack screen.
@@ -95,7 +95,7 @@ namespace Vellatix
                 {
                     EveryplayController.Stop();
 
-                    Gui.UI.instance.currentFrame.SendMessageToContext("OnExit", null);
+                    Vellatix.Gui.UI.instance.currentFrame.SendMessageToContext("OnExit", null);
 
                     UIHelper.instance.RestartLevel();
                 }
@@ -114,7 +114,7 @@ namespace Vellatix
                             RestartInternal,
                             () =>
                             {
-                                Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("adsFailed"), null);
+                                Vellatix.Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("adsFailed"), null);
                             }
                         );
                     }

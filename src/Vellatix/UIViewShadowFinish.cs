@@ -77,7 +77,7 @@ namespace Vellatix
                 
                 public void PressBack()
                 {
-                    Gui.UI.instance.currentFrame.BackOnScene("_Main");
+                    UI.instance.currentFrame.BackOnScene("_Main");
                 }
             }
         }

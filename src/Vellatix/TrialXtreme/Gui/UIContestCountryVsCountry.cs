@@ -140,7 +140,7 @@ namespace Vellatix.TrialXtreme.Gui
                             _cup = cup;
                             // The World Cup button appears only when this contest is the player's
                             // current one in the cup.
-                            _worldCupButton.SetActive(_cup.GetMyCurrentContest(contest) == contest);
+                            _worldCupButton.SetActive(_cup.GetMyCurrentContest(new[] { contest }) == contest);
 
                             cupGotten = true;
                             result.done = scoresGotten && cupGotten;
@@ -165,7 +165,7 @@ namespace Vellatix.TrialXtreme.Gui
                 {
                     UIHelper.instance.TakeContest(_contest, false, false, () =>
                         {
-                            UIHelper.instance.PlayContest(_contest);
+                            UIHelper.instance.PlayContest(_contest, false, null);
                         }); 
                 });
             

@@ -217,7 +217,7 @@ namespace Vellatix.TrialXtreme.Gui
             {
                 UIHelper.instance.TakeContest(_contest, false, _myScore != null, delegate
                 {
-                    UIHelper.instance.PlayContest(_contest);
+                    UIHelper.instance.PlayContest(_contest, false, null);
                 });
             });
         }

@@ -112,7 +112,7 @@ namespace Vellatix.TrialXtreme.Gui
                 return;
             }
 
-            UIHelper.instance.HandleRacesCount();
+            UIHelper.instance.HandleRacesCount(null);
             StartCoroutine(C_RidepositionReceived(rideResult, gotCup));
         }
 

@@ -79,7 +79,7 @@ namespace Vellatix.TrialXtreme.Gui
                 return;
             }
 
-            UIHelper.instance.HandleRacesCount();
+            UIHelper.instance.HandleRacesCount(null);
         }
 
         private void updateState()

@@ -156,12 +156,12 @@ namespace Vellatix.TrialXtreme.Gui
 
         public void PressNext()
         {
-            TrialXtreme.Gui.UI.instance.currentFrame.BackOnScene("_Main");
+            Vellatix.Gui.UI.instance.currentFrame.BackOnScene("_Main");
         }
 
         public void PressBack()
         {
-            TrialXtreme.Gui.UI.instance.currentFrame.BackOnScene("_Main");
+            Vellatix.Gui.UI.instance.currentFrame.BackOnScene("_Main");
         }
     }
 }

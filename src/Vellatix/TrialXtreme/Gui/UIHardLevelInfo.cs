@@ -14,7 +14,7 @@ namespace Vellatix.TrialXtreme.Gui
             // A level that needs the previous one and is not yet completed shows the locked
             // message instead of being selected.
             if(li.NeedComplelePrevious() && !li.isCompleted) {
-				TrialXtreme.Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("Hard_levelLocked"), null);
+				Vellatix.Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("Hard_levelLocked"), null);
             } else {
                 base.Select ();
             }

@@ -5,6 +5,7 @@ using Vellatix.Analytics;
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme.Analytics;
+using AnalyticsHelper = Vellatix.TrialXtreme.Analytics.AnalyticsHelper;
 using UnityEngine;
 using System.IO;
 

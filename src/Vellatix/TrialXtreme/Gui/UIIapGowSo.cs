@@ -40,7 +40,7 @@ namespace Vellatix.TrialXtreme.Gui
         private void InitFields(InappItem item, GOW_SpecialOffer specialOffer)
         {
             // Price and currency come from the billing product looked up by the item's name.
-            var product = Billing.Billing.GetProduct(item.name);
+            var product = Billing.GetProduct(item.name);
             _priceLabel.text = string.Format("{0} {1}", product.currency, product.price);
 
             _offerTitle.text = LanguageUtils.Localize("specialOfferCoinsSale");

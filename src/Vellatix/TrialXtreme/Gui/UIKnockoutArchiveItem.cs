@@ -50,7 +50,7 @@ namespace Vellatix.TrialXtreme.Gui
             _revengeButton.SetActive(knockout.canRevenge && Config.abRevengeAvailable);
 
             Texture2D opponentCountry = CountryDetection.instance.LoadFlag(_knockout.opponentCountry);
-            _playerAvatar.Init(knockout.opponentName, opponentCountry);
+            _playerAvatar.Init(knockout.opponentName, opponentCountry, 0);
          
             SocialManager.GetAvatar(knockout.opponentIds, delegate(Texture2D texture)
             {

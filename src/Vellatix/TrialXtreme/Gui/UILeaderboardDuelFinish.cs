@@ -100,7 +100,7 @@ namespace Vellatix.TrialXtreme.Gui
         private void RidePositionReceived(RideResult rideResult)
         {
             if (this == null) return;
-            UIHelper.instance.HandleRacesCount();
+            UIHelper.instance.HandleRacesCount(null);
             StartCoroutine(C_RidepositionReceived(rideResult));
         }
 

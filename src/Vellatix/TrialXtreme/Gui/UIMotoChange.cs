@@ -237,7 +237,7 @@ namespace Vellatix.TrialXtreme.Gui
 						}
 					});
 				});
-				UIHelper.instance.CheckMoney(priceToShow, go, canceled: () => {
+				UIHelper.instance.CheckMoney(priceToShow, go, null, () => {
 					_buyButton.isEnabled = true;
 				});
 			} else {

@@ -117,7 +117,7 @@ namespace Vellatix.TrialXtreme.Gui
                 {
                     // Range(1, 1000) on ints excludes 1000, so the avatar key is between 1 and
                     // 999.
-                    UIUtils.SetTexture(tex, defaults.GetAvatar("" + UnityEngine.Random.Range(1, 1000)));
+                    UIUtils.SetTexture(tex, defaults.GetAvatar(new[] { "" + UnityEngine.Random.Range(1, 1000) }));
                 }
                 cache++;
             }
@@ -248,14 +248,14 @@ namespace Vellatix.TrialXtreme.Gui
 
         void RaceForFun()
         {
-            TrialXtreme.UIHelper.instance.PlaySingle(Ride.selectedLevel.name);
+            UIHelper.instance.PlaySingle(Ride.selectedLevel.name);
         }
 
         void RaceForMoney()
         {
             if (_score != null)
             {
-                TrialXtreme.UIHelper.instance.PlayRegular(Ride.selectedLevel.name, _score.playerId);
+                UIHelper.instance.PlayRegular(Ride.selectedLevel.name, _score.playerId, null);
             }
         }
 

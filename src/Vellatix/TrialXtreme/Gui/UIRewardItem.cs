@@ -241,7 +241,7 @@ namespace Vellatix.TrialXtreme.Gui
 					break;
 				case ServerEventType.SeasonReward:
 					_leagueIcon.gameObject.SetActive(true);
-					_leagueIcon.Init(_serverEvent.league, _serverEvent.division, 0);
+					_leagueIcon.Init(_serverEvent.league, _serverEvent.division, 0, 0);
 					_backgroundSprite.color = _selectionColor;
 					// The same season text goes to both labels so the zero-reward case can swap to
 					// the info label without rebuilding the string.

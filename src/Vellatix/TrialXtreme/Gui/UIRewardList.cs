@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Vellatix.Analytics;
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme.Analytics;

@@ -197,7 +197,7 @@ namespace Vellatix.TrialXtreme.Gui {
                     // The tournament reward item is processed only after Twitter reports success,
                     // including a success after retries.
                     ShareTwitterVictoryFromEvent(() => {
-                        UIRewardItem.ProcessActiveItem();
+                        UIRewardItem.ProcessActiveItem(true, true);
                     });
                 });
                 break;
@@ -240,7 +240,7 @@ namespace Vellatix.TrialXtreme.Gui {
         private static void DialogCompletedWithUrlEvent(string urlResult) {
             Debug.Log(" ==== urlResult == " + urlResult);
             if( urlResult.Contains("post_id") ) {
-                UIRewardItem.ProcessActiveItem();
+                UIRewardItem.ProcessActiveItem(true, true);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Vellatix.TrialXtreme.Gui {
         /// share type.
         /// </summary>
         private static void ShareDialogSucceeded(string postId) {
-            UIRewardItem.ProcessActiveItem();
+            UIRewardItem.ProcessActiveItem(true, true);
         }
 
         private void ShareFbVictoryFromEvent() {

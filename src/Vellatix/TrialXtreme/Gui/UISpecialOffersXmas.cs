@@ -42,8 +42,6 @@ public class UISpecialOffersXmas : MonoBehaviour
             var _view = _specialOfferViewSource.Clone<UISpecialOfferXmas>(_t);
             _view.transform.localScale = Vector3.one;
             _view.name = String.Format("Pack{0:000}", _i++);
-            _view.Init(_cl, _offer);
-            _view.UpdateItem(this);
         }
 
         _grid.Reposition();
@@ -113,7 +111,7 @@ public class UISpecialOffersXmas : MonoBehaviour
                 continue;
             }
 
-            _specialOffersStarterPackTimer.text = StringUtils.TotalHoursToString(_secondsRemain);
+            _specialOffersStarterPackTimer.text = StringUtils.HoursToStringFull(_secondsRemain);
             yield return new WaitForSeconds(1);
         }
 
