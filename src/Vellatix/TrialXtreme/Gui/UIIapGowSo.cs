@@ -1,4 +1,3 @@
-using Billing;
 using Vellatix.Gui;
 using UnityEngine;
 
