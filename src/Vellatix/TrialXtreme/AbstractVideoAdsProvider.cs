@@ -7,7 +7,7 @@ namespace Vellatix.TrialXtreme
 	[RequireComponent(typeof(AssetResource))]
 	public abstract class AbstractVideoAdsProvider : MonoBehaviour
 	{
-        public static event Action<AdsProviderInfo> adRequested;
+        public static event Action<VideoAdsProviderInfo> adRequested;
         public static event Action AdFailed;
 
         public virtual void InitProvider()
@@ -36,10 +36,10 @@ namespace Vellatix.TrialXtreme
         protected void AdRequested()
         {
             // The AssetResource is guaranteed by RequireComponent; its asset is cast with "as", so
-            // listeners get null if it is not an AdsProviderInfo.
+            // listeners get null if it is not a VideoAdsProviderInfo.
             var res = GetComponent<AssetResource>();
             if (adRequested != null)
-				adRequested(res.asset as AdsProviderInfo);
+				adRequested(res.asset as VideoAdsProviderInfo);
         }
 	}
 }

@@ -294,8 +294,6 @@ namespace Vellatix.TrialXtreme
                 _provider.transform.parent = transform;
             }
 
-            _offerwallProviderInfo = null;
-
             if (_offerwallProviderInfo != null)
             {
                 _offerwallProvider = _offerwallProviderInfo.provider;

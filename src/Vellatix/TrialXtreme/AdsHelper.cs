@@ -26,7 +26,7 @@ namespace Vellatix.TrialXtreme
 
         private static int _checksIndex = 1;
 
-        private static float _lastTimeShown = -10f;
+        private static float _lastTimeShown = -60f;
 
         private static int _checkSeed = 2;
         private static int _startRaceCount = 3;
@@ -92,11 +92,6 @@ namespace Vellatix.TrialXtreme
 
         private IEnumerator C_ShowAdsOnStart()
         {
-            if (!adsEnabled)
-            {
-                yield break;
-            }
-
             while (!_mainMenuLoaded || !AdsController.inited)
             {
                 yield return null;

@@ -1,6 +1,5 @@
 namespace Vellatix.TrialXtreme
 {
-    using Common;
     using UnityEngine;
 
     /// <summary>

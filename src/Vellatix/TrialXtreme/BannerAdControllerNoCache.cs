@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Billing;
 using Vellatix.Gui;
 using GoogleMobileAds.Api;
-using TrialXtreme;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme

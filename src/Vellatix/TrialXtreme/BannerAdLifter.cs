@@ -1,7 +1,6 @@
 namespace Vellatix.TrialXtreme
 {
     using Vellatix.Gui;
-    using Vellatix.Trunk.Frame;
     using UnityEngine;
 
     public class BannerAdLifter : MonoBehaviour
@@ -63,7 +62,7 @@ namespace Vellatix.TrialXtreme
             }
         }
 
-        private void OnFrameChanged(Gui.UIFrameInfo info)
+        private void OnFrameChanged(UIFrameInfo info)
         {
             this.BannerHide();
         }
