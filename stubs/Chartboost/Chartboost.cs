@@ -1,4 +1,4 @@
-// Stand-in for the Chartboost SDK: interstitials and more-apps show at once and never fail, with no network.
+// Stand-in for the Chartboost SDK: interstitials and more-apps show at once (logged) and never fail, with no network.
 using System;
 
 namespace ChartboostSDK
@@ -42,10 +42,12 @@ namespace ChartboostSDK
 
 		public static void showInterstitial(CBLocation location)
 		{
+			UnityEngine.Debug.Log("Chartboost: interstitial shown at " + location);
 		}
 
 		public static void showMoreApps(CBLocation location)
 		{
+			UnityEngine.Debug.Log("Chartboost: more apps shown at " + location);
 		}
 	}
 }

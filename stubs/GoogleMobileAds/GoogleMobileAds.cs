@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads (AdMob) SDK: ads load and show at once, with no network.
+// Stand-in for the Google Mobile Ads (AdMob) SDK: ads load and show at once, with no network; shows and hides are logged.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -54,6 +54,7 @@ namespace GoogleMobileAds.Api
 
 		public void Show()
 		{
+			UnityEngine.Debug.Log("AdMob: interstitial shown");
 			_loaded = false;
 		}
 
@@ -74,6 +75,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
+			UnityEngine.Debug.Log("AdMob: banner loaded and shown");
 			if (OnAdLoaded != null)
 			{
 				OnAdLoaded(this, EventArgs.Empty);
@@ -82,14 +84,17 @@ namespace GoogleMobileAds.Api
 
 		public void Show()
 		{
+			UnityEngine.Debug.Log("AdMob: banner shown");
 		}
 
 		public void Hide()
 		{
+			UnityEngine.Debug.Log("AdMob: banner hidden");
 		}
 
 		public void Destroy()
 		{
+			UnityEngine.Debug.Log("AdMob: banner removed");
 		}
 	}
 }
