@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using NGUITools = NGUITools;
 using UIButtonMessage = UIButtonMessage;
-using Vellatix.SimpleTypes;
 using Vellatix;
 
 namespace Vellatix.Analytics {
