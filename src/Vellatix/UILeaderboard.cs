@@ -8,6 +8,7 @@ namespace Vellatix
     {
         namespace Gui
         {
+            using Gui = Vellatix.Gui;
             /// <summary>
             /// Leaderboard screen with filter tabs, a reset countdown and a Facebook prompt for an
             /// empty friends list.
@@ -78,7 +79,7 @@ namespace Vellatix
                             });
                     }
                     
-                    UIAddFriends.Activate(false);
+                    UIAddFriends.Activate(false, UIAnchor.Side.Bottom);
                     _gpgsLeaderboardButton.SetActive(false);
                     _gameCenterLeaderboardButton.SetActive(false);
 					// Only the Google Play Games button may appear; the Game Center button stays
@@ -115,7 +116,7 @@ namespace Vellatix
                                     // handed to the list.
                                     var ordered = new System.Collections.Generic.List<LeaderboardItem>(items);
                                     
-                                    UIAddFriends.Activate(active.arg == _friendsArg);
+                                    UIAddFriends.Activate(active.arg == _friendsArg, UIAnchor.Side.Bottom);
                                     // An empty friends list hides the user list and offers a
                                     // Facebook connect if not logged in.
                                     if (active.arg == _friendsArg && ClrUnityUtils.Count(items) == 0)

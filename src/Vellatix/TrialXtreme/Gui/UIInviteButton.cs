@@ -1,3 +1,4 @@
+using Vellatix.Gui;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui

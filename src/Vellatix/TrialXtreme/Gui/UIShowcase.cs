@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Vellatix.Gui;
+using Vellatix.Social;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme.Gui
