@@ -1,4 +1,3 @@
-using Vellatix.Achievement;
 using Vellatix.Gui;
 using Vellatix.Social;
 using UnityEngine;
