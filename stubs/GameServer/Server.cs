@@ -186,6 +186,7 @@ namespace GameServerStandIn
 				p.profile["lastLoginDay"] = today;
 				p.videoAds = 0;
 			}
+			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
 			{

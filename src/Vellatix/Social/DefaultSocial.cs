@@ -12,6 +12,11 @@ namespace Vellatix.Social
 			get { return _loggedIn; }
 		}
 
+		public override string playerName
+		{
+			get { return SystemInfo.deviceName; }
+		}
+
 		public override void Login()
 		{
 			_loggedIn = true;
