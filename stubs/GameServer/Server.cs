@@ -188,6 +188,7 @@ namespace GameServerStandIn
 				p.videoAds = 0;
 			}
 			_asking = p;
+			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
 			{
