@@ -63,14 +63,14 @@ namespace Vellatix
                     if (!Registry.settings.GetBool("tutorial_Leaderboard", false))
                     {
                         TipController.CleanupTips(GetComponent<UIFrame>().info, 10);
-                        Gui.UI.instance.ShowTip("leaderboard_help", 
+                        UI.instance.ShowTip("leaderboard_help", 
                             () =>
                             {
                                 Registry.settings.Set("tutorial_Leaderboard", true);
                                 
                                 if (!Registry.settings.GetBool("tutorial_LeaderboardDecrease", false))
                                 {
-                                    Gui.UI.instance.ShowTip("leaderboard_decrease", 
+                                    UI.instance.ShowTip("leaderboard_decrease", 
                                         () =>
                                         {
                                             Registry.settings.Set("tutorial_LeaderboardDecrease", true);
@@ -95,7 +95,7 @@ namespace Vellatix
                     _curretTab = active;
                     // The fade lasts until response.done is set, so every exit from the callback
                     // must set it.
-                    Gui.UI.instance.ExecuteInFade(
+                    UI.instance.ExecuteInFade(
                         () => // fade callback
                         {
                             ServerResponse response = new ServerResponse {done = false};
@@ -219,7 +219,7 @@ namespace Vellatix
 
                 void G_ShowHint()
                 {
-                    Gui.UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("leaderboard_help"), () => { });
+                    UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("leaderboard_help"), () => { });
                 }
 
                 /// <summary>
