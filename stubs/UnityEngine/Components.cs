@@ -228,6 +228,7 @@ namespace UnityEngine
 		public Transform transform { get { return collider ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Vector3 relativeVelocity { get; set; }
+		public Vector3 impactForceSum { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 	}
 
@@ -293,6 +294,8 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
 		public RenderTexture targetTexture { get; set; }
 		public float[] layerCullDistances { get; set; } = new float[32];
 		public bool layerCullSpherical { get; set; }
@@ -563,6 +566,7 @@ namespace UnityEngine
 		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = new Color[5];
 		public Vector3 force { get; set; }
+		public float damping { get; set; } = 1f;
 	}
 
 	public class ParticleRenderer : Renderer { }

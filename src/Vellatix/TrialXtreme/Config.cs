@@ -277,6 +277,7 @@ namespace Vellatix.TrialXtreme
 
     public static Dictionary<string, float> globalSettings { get; set; }
     public static Dictionary<string, string> globalStrings { get; set; }
+    public static List<RewardDay> rewardDays { get; set; }
     public static Dictionary<string, IEnumerable<string>> iapVisibility { get; set; }
 
     public static int googleQuestsTotalCount

@@ -150,6 +150,7 @@ namespace Vellatix.TrialXtreme
 				{
 					Config.globalStrings[pair.Key] = Convert.ToString(pair.Value);
 				}
+				Config.rewardDays = RewardDay.CreateFromJson(reply);
 				loggedIn = true;
 				callback(true, null, null);
 				if (userLogged != null) userLogged();
