@@ -109,6 +109,7 @@ namespace UnityEngine
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (!_asset) Cloner.FillDefaults(c);
 			Attach(c);
 			if (!_asset && c is MonoBehaviour mb && activeInHierarchy)
 			{

@@ -28,7 +28,8 @@ namespace UnityEngine
 			if (!_cache.TryGetValue(path, out var obj))
 			{
 				var file = Path.Combine(root, path + ".json");
-				if (File.Exists(file)) obj = Parse(path, JsonDocument.Parse(File.ReadAllText(file)).RootElement);
+				if (File.Exists(file) && type == typeof(TextAsset)) obj = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+				else if (File.Exists(file)) obj = Parse(path, JsonDocument.Parse(File.ReadAllText(file)).RootElement);
 				else if (_placeholders.Any(p => p.IsAssignableFrom(type) || type.IsAssignableFrom(p) && type != typeof(Object)))
 					obj = Placeholder(type == typeof(Texture) ? typeof(Texture2D) : type, path);
 				else return null;
@@ -65,13 +66,18 @@ namespace UnityEngine
 			{
 				var pending = new List<(object, JsonElement)>();
 				var go = Build(json, null, pending);
-				foreach (var (target, fields) in pending) SetFields(target, fields, go);
+				foreach (var (target, fields) in pending)
+				{
+					SetFields(target, fields, go);
+					Cloner.FillDefaults(target);
+				}
 				return go;
 			}
 			var asset = (Object)Activator.CreateInstance(FindType(typeName.GetString()), true);
 			asset.name = Path.GetFileName(path);
 			_cache[path] = asset;
 			SetFields(asset, json, null);
+			Cloner.FillDefaults(asset);
 			EngineLoop.Call(asset, "Awake");
 			EngineLoop.Call(asset, "OnEnable");
 			return asset;
@@ -227,6 +233,24 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(type.GetGenericArguments()[0]);
 			if (typeof(Delegate).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return false;
 			return type.Namespace == "UnityEngine" || type.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		internal static void FillDefaults(object obj)
+		{
+			for (var t = obj.GetType(); t != null && t.Namespace != "UnityEngine" && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(Members))
+				{
+					if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType) || f.GetValue(obj) != null) continue;
+					var type = f.FieldType;
+					if (type == typeof(string)) f.SetValue(obj, "");
+					else if (type.IsArray) f.SetValue(obj, Array.CreateInstance(type.GetElementType(), 0));
+					else if (!typeof(Object).IsAssignableFrom(type) && !type.IsValueType)
+					{
+						var value = Activator.CreateInstance(type, true);
+						if (!type.IsGenericType) FillDefaults(value);
+						f.SetValue(obj, value);
+					}
+				}
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)

@@ -36,7 +36,7 @@ namespace Vellatix.TrialXtreme
         
         public int rewardCoins
         {
-            get { return 999999888; }
+            get { return _rewardCoins; }
             set
             {
                 if(value >= 0)
