@@ -1,4 +1,3 @@
-using Vellatix.Audio;
 using UnityEngine;
 
 /// <summary>

@@ -162,9 +162,18 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public int fontSize { get; set; }
+		public FontStyle fontStyle { get; set; }
+		public GUIStyleState normal { get; } = new GUIStyleState();
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
 	}
+
+	public class GUIStyleState
+	{
+		public Color textColor { get; set; }
+	}
+
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class GUIContent
 	{

@@ -293,6 +293,8 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
 		public RenderTexture targetTexture { get; set; }
 		public float[] layerCullDistances { get; set; } = new float[32];
 		public bool layerCullSpherical { get; set; }

@@ -261,6 +261,8 @@ namespace UnityEngine
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
 		public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
+		public Vector2 min { get { return new Vector2(x, y); } set { width += x - value.x; height += y - value.y; x = value.x; y = value.y; } }
+		public Vector2 max { get { return new Vector2(xMax, yMax); } set { width = value.x - x; height = value.y - y; } }
 		public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
 		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
 	}

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ClrPlayerView;
-using Vellatix.Paramanager;
 
 namespace Vellatix.TrialXtreme {
     public static class ServerKnockoutsUtils {
