@@ -229,6 +229,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Vector3 relativeVelocity { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+		public Vector3 impactForceSum { get; set; }
 	}
 
 	public struct RaycastHit
@@ -319,9 +320,12 @@ namespace UnityEngine
 		public LightShadows shadows { get; set; }
 		public float shadowStrength { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
+		public LightType type { get; set; } = LightType.Point;
+		public float shadowBias { get; set; } = 0.05f;
 	}
 
 	public enum LightShadows { None, Hard, Soft }
+	public enum LightType { Spot, Directional, Point, Area }
 
 	public class AudioSource : Behaviour
 	{
@@ -480,6 +484,7 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys = new Keyframe[0];
+		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public int length { get { return keys.Length; } }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
@@ -559,6 +564,7 @@ namespace UnityEngine
 		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = new Color[5];
 		public Vector3 force { get; set; }
+		public float damping { get; set; } = 1f;
 	}
 
 	public class ParticleRenderer : Renderer { }
