@@ -150,6 +150,7 @@ namespace Vellatix.TrialXtreme
 				{
 					Config.globalStrings[pair.Key] = Convert.ToString(pair.Value);
 				}
+				Config.rewardDays = RewardDay.CreateFromJson(reply);
 				loggedIn = true;
 				callback(true, null, null);
 				if (userLogged != null) userLogged();
@@ -456,7 +457,8 @@ namespace Vellatix.TrialXtreme
 				foreach (var hash in reply.GetEnum<JsonHash>("offers"))
 				{
 					var shop = hash.GetString("shop") == "halloween" ? ShopHalloween.specialOffers : hash.GetString("shop") == "xmas" ? ShopXmas2016.specialOffers : Shop.specialOffers;
-					var offer = hash.GetInt("type") == (int)SoType.Package ? new SpecialOfferPackage(hash) : new SpecialOffer(hash);
+					var offer = new SpecialOffer(hash);
+					if (offer.type == SoType.Package) offer = new SpecialOfferPackage(hash);
 					shop[offer.id] = offer;
 				}
 				if (completed != null) completed();
