@@ -163,7 +163,7 @@ namespace UnityEngine
 	{
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public GUIStyleState normal { get; } = new GUIStyleState();
+		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
 	}

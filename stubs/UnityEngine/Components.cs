@@ -228,6 +228,7 @@ namespace UnityEngine
 		public Transform transform { get { return collider ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Vector3 relativeVelocity { get; set; }
+		public Vector3 impactForceSum { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 	}
 
@@ -565,6 +566,7 @@ namespace UnityEngine
 		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = new Color[5];
 		public Vector3 force { get; set; }
+		public float damping { get; set; } = 1f;
 	}
 
 	public class ParticleRenderer : Renderer { }
