@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameAnalyticsSDK;
 using Vellatix;
+using Vellatix.Analytics;
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme;

@@ -5,7 +5,6 @@ using Vellatix.Analytics;
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme.Analytics;
-using AnalyticsHelper = Vellatix.TrialXtreme.Analytics.AnalyticsHelper;
 using UnityEngine;
 using System.IO;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Vellatix.Analytics;
 using Vellatix.Gui;
 using Vellatix.Social;
 using Vellatix.TrialXtreme.Analytics;
