@@ -95,7 +95,7 @@ public static class Program
 	static bool Clickable(Transform t)
 	{
 		var collider = t.GetComponent<Collider>();
-		return collider != null && collider.enabled;
+		return (collider == null || collider.enabled) && t.GetComponents<MonoBehaviour>().Any(c => c.enabled && c.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
 	}
 
 	public static GameObject Find(string path)
