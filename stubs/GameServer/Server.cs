@@ -187,11 +187,8 @@ namespace GameServerStandIn
 				p.profile["lastLoginDay"] = today;
 				p.videoAds = 0;
 			}
-<<<<<<< HEAD
 			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
-=======
 			_asking = p;
->>>>>>> server
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
 			{
