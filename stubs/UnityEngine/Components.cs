@@ -229,6 +229,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Vector3 relativeVelocity { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+		public Vector3 impactForceSum { get; set; }
 	}
 
 	public struct RaycastHit
@@ -320,7 +321,7 @@ namespace UnityEngine
 		public float shadowStrength { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
 		public LightType type { get; set; } = LightType.Point;
-		public float shadowBias { get; set; }
+		public float shadowBias { get; set; } = 0.05f;
 	}
 
 	public enum LightShadows { None, Hard, Soft }
@@ -563,6 +564,7 @@ namespace UnityEngine
 		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = new Color[5];
 		public Vector3 force { get; set; }
+		public float damping { get; set; } = 1f;
 	}
 
 	public class ParticleRenderer : Renderer { }
