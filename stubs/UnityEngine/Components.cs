@@ -228,8 +228,8 @@ namespace UnityEngine
 		public Transform transform { get { return collider ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Vector3 relativeVelocity { get; set; }
-		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 		public Vector3 impactForceSum { get; set; }
+		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 	}
 
 	public struct RaycastHit
@@ -294,6 +294,8 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
 		public RenderTexture targetTexture { get; set; }
 		public float[] layerCullDistances { get; set; } = new float[32];
 		public bool layerCullSpherical { get; set; }
@@ -321,7 +323,7 @@ namespace UnityEngine
 		public float shadowStrength { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
 		public LightType type { get; set; } = LightType.Point;
-		public float shadowBias { get; set; } = 0.05f;
+		public float shadowBias { get; set; }
 	}
 
 	public enum LightShadows { None, Hard, Soft }
