@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
+using System.Collections.Generic;
 using Vellatix;
+using Vellatix.Json;
 using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Ghost;
 using Xunit;
@@ -32,7 +34,18 @@ public class RideTests
 		Vellatix.Social.SocialManager.LoginDefault();
 		bool done = false;
 		GameServer.Login(() => done = true);
-		EngineLoop.RunUntil(() => done);
+		Wait(() => done);
+	}
+
+	static void Wait(System.Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done());
 	}
 
 	Ride Level(Ride.IRide kind)
@@ -69,11 +82,61 @@ public class RideTests
 		Enter(_finish);
 		RideResult result = null;
 		single.SubscribeResult(r => result = r);
-		EngineLoop.RunUntil(() => result != null);
+		Wait(() => result != null);
 		Assert.Equal(Ride.State.Single, ride.state);
 		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
 		Assert.All(ride.level.stars, task => Assert.True(task.isCompleted));
+	}
+
+	static byte[] Record(float seconds)
+	{
+		var bike = Bike();
+		EngineLoop.Frame();
+		var writer = new GhostWriter();
+		for (int i = 0; i <= 10; i++)
+		{
+			bike.transform.position = Vector3.forward * i * 10;
+			writer.Put(seconds * i / 10, bike);
+		}
+		Object.Destroy(bike.gameObject);
+		return writer.Compress();
+	}
+
+	static string Rival(float time)
+	{
+		var score = new JsonHash { { "level", "Forest1" }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
+		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
+		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
+	}
+
+	[Theory]
+	[InlineData(3f, Ride.State.Victory)]
+	[InlineData(1f, Ride.State.Defeat)]
+	public void DuelAgainstTheRivalsGhostIsWonOrLostAsTheTimesSay(float rivalTime, Ride.State state)
+	{
+		EngineLoop.Reset();
+		Online(Rival(rivalTime));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Score2 rival = null;
+		GameServer.RideStart("Forest1", null, s => rival = s);
+		Wait(() => rival != null);
+		var duel = new DuelRide(rival, false);
+		var ride = Level(duel);
+		Enter(_start);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(0.5f / rivalTime, ride.opponentProgress, 1);
+		EngineLoop.Run(1.5f);
+		Enter(_finish);
+		RideResult result = null;
+		duel.SubscribeResult((r, cups) => result = r);
+		Wait(() => result != null);
+		Assert.Equal(state, ride.state);
+		Assert.Equal(rivalTime, result.opponentTime);
+		Assert.Equal(state == Ride.State.Victory ? 1000 : 0, result.coinsForDuel);
+		Assert.True(duel.CanRestart(2));
+		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
+		Assert.False(duel.CanRestart(4));
 	}
 
 	static Moto Bike()
