@@ -48,14 +48,14 @@ public class RideTests
 		Assert.True(done());
 	}
 
-	Ride Level(Ride.IRide kind)
+	Ride Level(Ride.IRide kind, string level = "Forest1")
 	{
-		Application.LoadLevel("Forest1");
+		Application.LoadLevel(level);
 		var camera = new GameObject("Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		Ride.concreteRide = kind;
-		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
 		_start = new GameObject("Start").AddComponent<RideStartPoint>();
 		_start.respawn = _start.transform;
 		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
@@ -103,9 +103,9 @@ public class RideTests
 		return writer.Compress();
 	}
 
-	static string Rival(float time)
+	static string Rival(float time, string level = "Forest1")
 	{
-		var score = new JsonHash { { "level", "Forest1" }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
+		var score = new JsonHash { { "level", level }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
 		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
 		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
 	}
@@ -137,6 +137,79 @@ public class RideTests
 		Assert.True(duel.CanRestart(2));
 		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
 		Assert.False(duel.CanRestart(4));
+	}
+
+	static T Start<T>(System.Action<System.Action<Score2>> start, System.Func<Score2, T> kind)
+	{
+		Score2 rival = null;
+		start(s => rival = s);
+		Wait(() => rival != null);
+		return kind(rival);
+	}
+
+	[Fact]
+	public void LeaderboardRideReportsAndAHardLevelAllowsNoContinueOrRestart()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3));
+		var hard = Start(s => GameServer.RideStartLeaderboard("Forest1", null, s), s => new HardRide(s));
+		var ride = Level(hard);
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		RideResult result = null;
+		hard.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.Equal(Ride.State.Victory, ride.state);
+		Assert.Equal(1, result.position);
+		Assert.Equal(2, result.opponentPosition);
+		Assert.True(new LeaderboardRide(null).CanContinue());
+		Assert.False(hard.CanContinue());
+		Assert.False(hard.CanRestart(0));
+	}
+
+	[Fact]
+	public void WinningWithTwoFlipsGivesFinishTimeFirstAndFlipStars()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3, "Forest2"));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest2");
+		var duel = Start(s => GameServer.RideStart("Forest2", null, s), s => new DuelRide(s, false));
+		var ride = Level(duel, "Forest2");
+		Enter(_start);
+		for (int i = 0; i < 20; i++)
+		{
+			ride.moto.transform.Rotate(40, 0, 0);
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		bool reported = false;
+		duel.SubscribeResult((r, cups) => reported = true);
+		Wait(() => reported);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+	}
+
+	[Fact]
+	public void CleanRideOnTheBackWheelGivesCleanAndOneWheelStars()
+	{
+		EngineLoop.Reset();
+		Online();
+		var single = new SingleRide();
+		var ride = Level(single, "Desert1");
+		Enter(_start);
+		var dynamic = ride.moto.GetComponent<MotoDynamic>();
+		dynamic.rearWheel.inContact = true;
+		for (int i = 0; i < 60; i++)
+		{
+			ride.moto.transform.position += Vector3.forward * 0.1f;
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		RideResult result = null;
+		single.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+		Assert.Equal(ride.level.starsAndStyle.Sum(task => task.prize), result.coinsForTasks);
 	}
 
 	static Moto Bike()
