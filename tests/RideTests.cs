@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
+using System.Collections.Generic;
 using Vellatix;
+using Vellatix.Json;
 using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Ghost;
 using Xunit;
@@ -32,17 +34,28 @@ public class RideTests
 		Vellatix.Social.SocialManager.LoginDefault();
 		bool done = false;
 		GameServer.Login(() => done = true);
-		EngineLoop.RunUntil(() => done);
+		Wait(() => done);
 	}
 
-	Ride Level(Ride.IRide kind)
+	static void Wait(System.Func<bool> done)
 	{
-		Application.LoadLevel("Forest1");
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done());
+	}
+
+	Ride Level(Ride.IRide kind, string level = "Forest1")
+	{
+		Application.LoadLevel(level);
 		var camera = new GameObject("Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		Ride.concreteRide = kind;
-		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
 		_start = new GameObject("Start").AddComponent<RideStartPoint>();
 		_start.respawn = _start.transform;
 		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
@@ -69,11 +82,134 @@ public class RideTests
 		Enter(_finish);
 		RideResult result = null;
 		single.SubscribeResult(r => result = r);
-		EngineLoop.RunUntil(() => result != null);
+		Wait(() => result != null);
 		Assert.Equal(Ride.State.Single, ride.state);
 		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
 		Assert.All(ride.level.stars, task => Assert.True(task.isCompleted));
+	}
+
+	static byte[] Record(float seconds)
+	{
+		var bike = Bike();
+		EngineLoop.Frame();
+		var writer = new GhostWriter();
+		for (int i = 0; i <= 10; i++)
+		{
+			bike.transform.position = Vector3.forward * i * 10;
+			writer.Put(seconds * i / 10, bike);
+		}
+		Object.Destroy(bike.gameObject);
+		return writer.Compress();
+	}
+
+	static string Rival(float time, string level = "Forest1")
+	{
+		var score = new JsonHash { { "level", level }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
+		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
+		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
+	}
+
+	[Theory]
+	[InlineData(3f, Ride.State.Victory)]
+	[InlineData(1f, Ride.State.Defeat)]
+	public void DuelAgainstTheRivalsGhostIsWonOrLostAsTheTimesSay(float rivalTime, Ride.State state)
+	{
+		EngineLoop.Reset();
+		Online(Rival(rivalTime));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Score2 rival = null;
+		GameServer.RideStart("Forest1", null, s => rival = s);
+		Wait(() => rival != null);
+		var duel = new DuelRide(rival, false);
+		var ride = Level(duel);
+		Enter(_start);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(0.5f / rivalTime, ride.opponentProgress, 1);
+		EngineLoop.Run(1.5f);
+		Enter(_finish);
+		RideResult result = null;
+		duel.SubscribeResult((r, cups) => result = r);
+		Wait(() => result != null);
+		Assert.Equal(state, ride.state);
+		Assert.Equal(rivalTime, result.opponentTime);
+		Assert.Equal(state == Ride.State.Victory ? 1000 : 0, result.coinsForDuel);
+		Assert.True(duel.CanRestart(2));
+		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
+		Assert.False(duel.CanRestart(4));
+	}
+
+	static T Start<T>(System.Action<System.Action<Score2>> start, System.Func<Score2, T> kind)
+	{
+		Score2 rival = null;
+		start(s => rival = s);
+		Wait(() => rival != null);
+		return kind(rival);
+	}
+
+	[Fact]
+	public void LeaderboardRideReportsAndAHardLevelAllowsNoContinueOrRestart()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3));
+		var hard = Start(s => GameServer.RideStartLeaderboard("Forest1", null, s), s => new HardRide(s));
+		var ride = Level(hard);
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		RideResult result = null;
+		hard.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.Equal(Ride.State.Victory, ride.state);
+		Assert.Equal(1, result.position);
+		Assert.Equal(2, result.opponentPosition);
+		Assert.True(new LeaderboardRide(null).CanContinue());
+		Assert.False(hard.CanContinue());
+		Assert.False(hard.CanRestart(0));
+	}
+
+	[Fact]
+	public void WinningWithTwoFlipsGivesFinishTimeFirstAndFlipStars()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3, "Forest2"));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest2");
+		var duel = Start(s => GameServer.RideStart("Forest2", null, s), s => new DuelRide(s, false));
+		var ride = Level(duel, "Forest2");
+		Enter(_start);
+		for (int i = 0; i < 20; i++)
+		{
+			ride.moto.transform.Rotate(40, 0, 0);
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		bool reported = false;
+		duel.SubscribeResult((r, cups) => reported = true);
+		Wait(() => reported);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+	}
+
+	[Fact]
+	public void CleanRideOnTheBackWheelGivesCleanAndOneWheelStars()
+	{
+		EngineLoop.Reset();
+		Online();
+		var single = new SingleRide();
+		var ride = Level(single, "Desert1");
+		Enter(_start);
+		var dynamic = ride.moto.GetComponent<MotoDynamic>();
+		dynamic.rearWheel.inContact = true;
+		for (int i = 0; i < 60; i++)
+		{
+			ride.moto.transform.position += Vector3.forward * 0.1f;
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		RideResult result = null;
+		single.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+		Assert.Equal(ride.level.starsAndStyle.Sum(task => task.prize), result.coinsForTasks);
 	}
 
 	static Moto Bike()
