@@ -193,7 +193,7 @@ namespace GameServerStandIn
 			return new JsonObject
 			{
 				["profileId"] = p.id, ["userName"] = p.profile["userName"]?.DeepClone(), ["country"] = p.profile["country"]?.DeepClone(),
-				["globalSettings"] = _data["globalSettings"]?.DeepClone() ?? new JsonObject(), ["globalStrings"] = _data["globalStrings"]?.DeepClone() ?? new JsonObject()
+				["globalSettings"] = _data["globalSettings"]?.DeepClone() ?? new JsonObject(), ["globalStrings"] = _data["globalStrings"]?.DeepClone() ?? new JsonObject(), ["dailyBonus"] = _data["dailyBonus"]?.DeepClone()
 			};
 		}
 
