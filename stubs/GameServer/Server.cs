@@ -309,6 +309,7 @@ namespace GameServerStandIn
 			string country = Str(p.profile["country"]);
 			Func<Player, bool> filter = x => true;
 			if (Str(q["filter"]) == "local") filter = x => Str(x.profile["country"]) == country;
+			else if (Str(q["filter"]) == "friends") filter = x => x == p || Shares(x.ids, q["ids"]);
 			return new JsonObject { ["items"] = Board(filter, "moneyEarned"), ["resetTime"] = (long)(reset - now).TotalMilliseconds };
 		}
 

@@ -349,7 +349,8 @@ namespace Vellatix.TrialXtreme
 		#region Players
 		public static void GetLeaderboard(string filter, Action<IEnumerable<LeaderboardItem>, long> callback)
 		{
-			Call("GetLeaderboard", Args("filter", filter), reply => callback(Items(reply, "items", h => new LeaderboardItem(h)), reply.GetLong("resetTime", 0L)));
+			SocialManager.GetFriends(friendIds => Call("GetLeaderboard", Args("filter", filter, "ids", friendIds),
+				reply => callback(Items(reply, "items", h => new LeaderboardItem(h)), reply.GetLong("resetTime", 0L))));
 		}
 
 		public static void GetLeaderboardRanks(Action<int, int, int> callback)
