@@ -36,7 +36,7 @@ namespace Vellatix.Gui
 
 		public void Init(UIGrid.Arrangement arrangement, float pageWidth, float pageHeight)
 		{
-			_dots.ForEach(dot => Destroy(dot.gameObject));
+			_dots.ForEach(dot => DestroyImmediate(dot.gameObject));
 			_dots.Clear();
 			_pages.Clear();
 			foreach (Transform child in transform)
