@@ -1,0 +1,241 @@
+using System.Linq;
+using UnityEngine;
+using System.Collections.Generic;
+using Vellatix;
+using Vellatix.Json;
+using Vellatix.TrialXtreme;
+using Vellatix.TrialXtreme.Ghost;
+using Xunit;
+
+public class RideTests
+{
+	public RideTests()
+	{
+		var dir = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "Resources/Bikes")))
+			dir = System.IO.Path.GetDirectoryName(dir.TrimEnd('/'));
+		Resources.root = System.IO.Path.Combine(dir, "Resources");
+	}
+
+	static GameServerStandIn.Server _server;
+	RideStartPoint _start;
+	RideFinishPoint _finish;
+
+	static void Online(string data = "{}")
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
+		_server?.Stop();
+		_server = new GameServerStandIn.Server(data);
+		_server.Start(port);
+		Vellatix.Social.SocialManager.LoginDefault();
+		bool done = false;
+		GameServer.Login(() => done = true);
+		Wait(() => done);
+	}
+
+	static void Wait(System.Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done());
+	}
+
+	Ride Level(Ride.IRide kind, string level = "Forest1")
+	{
+		Application.LoadLevel(level);
+		var camera = new GameObject("Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		Ride.concreteRide = kind;
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
+		_start = new GameObject("Start").AddComponent<RideStartPoint>();
+		_start.respawn = _start.transform;
+		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
+		_finish.transform.position = Vector3.forward * 100;
+		var ride = new GameObject("Ride").AddComponent<Ride>();
+		EngineLoop.Frame();
+		return ride;
+	}
+
+	static void Enter(Component point, string part = "Frame")
+	{
+		point.SendMessage("OnTriggerEnter", Ride.instance.moto.transform.Find(part).GetComponent<Collider>());
+	}
+
+	[Fact]
+	public void TrainingRideReportsItsTimeAndTasks()
+	{
+		EngineLoop.Reset();
+		Online();
+		var single = new SingleRide();
+		var ride = Level(single);
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		RideResult result = null;
+		single.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.Equal(Ride.State.Single, ride.state);
+		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
+		Assert.Equal(ride.distanceTime, result.bestTime, 3);
+		Assert.All(ride.level.stars, task => Assert.True(task.isCompleted));
+	}
+
+	static byte[] Record(float seconds)
+	{
+		var bike = Bike();
+		EngineLoop.Frame();
+		var writer = new GhostWriter();
+		for (int i = 0; i <= 10; i++)
+		{
+			bike.transform.position = Vector3.forward * i * 10;
+			writer.Put(seconds * i / 10, bike);
+		}
+		Object.Destroy(bike.gameObject);
+		return writer.Compress();
+	}
+
+	static string Rival(float time, string level = "Forest1")
+	{
+		var score = new JsonHash { { "level", level }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
+		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
+		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
+	}
+
+	[Theory]
+	[InlineData(3f, Ride.State.Victory)]
+	[InlineData(1f, Ride.State.Defeat)]
+	public void DuelAgainstTheRivalsGhostIsWonOrLostAsTheTimesSay(float rivalTime, Ride.State state)
+	{
+		EngineLoop.Reset();
+		Online(Rival(rivalTime));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Score2 rival = null;
+		GameServer.RideStart("Forest1", null, s => rival = s);
+		Wait(() => rival != null);
+		var duel = new DuelRide(rival, false);
+		var ride = Level(duel);
+		Enter(_start);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(0.5f / rivalTime, ride.opponentProgress, 1);
+		EngineLoop.Run(1.5f);
+		Enter(_finish);
+		RideResult result = null;
+		duel.SubscribeResult((r, cups) => result = r);
+		Wait(() => result != null);
+		Assert.Equal(state, ride.state);
+		Assert.Equal(rivalTime, result.opponentTime);
+		Assert.Equal(state == Ride.State.Victory ? 1000 : 0, result.coinsForDuel);
+		Assert.True(duel.CanRestart(2));
+		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
+		Assert.False(duel.CanRestart(4));
+	}
+
+	static T Start<T>(System.Action<System.Action<Score2>> start, System.Func<Score2, T> kind)
+	{
+		Score2 rival = null;
+		start(s => rival = s);
+		Wait(() => rival != null);
+		return kind(rival);
+	}
+
+	[Fact]
+	public void LeaderboardRideReportsAndAHardLevelAllowsNoContinueOrRestart()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3));
+		var hard = Start(s => GameServer.RideStartLeaderboard("Forest1", null, s), s => new HardRide(s));
+		var ride = Level(hard);
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		RideResult result = null;
+		hard.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.Equal(Ride.State.Victory, ride.state);
+		Assert.Equal(1, result.position);
+		Assert.Equal(2, result.opponentPosition);
+		Assert.True(new LeaderboardRide(null).CanContinue());
+		Assert.False(hard.CanContinue());
+		Assert.False(hard.CanRestart(0));
+	}
+
+	[Fact]
+	public void WinningWithTwoFlipsGivesFinishTimeFirstAndFlipStars()
+	{
+		EngineLoop.Reset();
+		Online(Rival(3, "Forest2"));
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest2");
+		var duel = Start(s => GameServer.RideStart("Forest2", null, s), s => new DuelRide(s, false));
+		var ride = Level(duel, "Forest2");
+		Enter(_start);
+		for (int i = 0; i < 20; i++)
+		{
+			ride.moto.transform.Rotate(40, 0, 0);
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		bool reported = false;
+		duel.SubscribeResult((r, cups) => reported = true);
+		Wait(() => reported);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+	}
+
+	[Fact]
+	public void CleanRideOnTheBackWheelGivesCleanAndOneWheelStars()
+	{
+		EngineLoop.Reset();
+		Online();
+		var single = new SingleRide();
+		var ride = Level(single, "Desert1");
+		Enter(_start);
+		var dynamic = ride.moto.GetComponent<MotoDynamic>();
+		dynamic.rearWheel.inContact = true;
+		for (int i = 0; i < 60; i++)
+		{
+			ride.moto.transform.position += Vector3.forward * 0.1f;
+			EngineLoop.Frame();
+		}
+		Enter(_finish);
+		RideResult result = null;
+		single.SubscribeResult(r => result = r);
+		Wait(() => result != null);
+		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
+		Assert.Equal(ride.level.starsAndStyle.Sum(task => task.prize), result.coinsForTasks);
+	}
+
+	static Moto Bike()
+	{
+		return new MotoInfo.Descriptor(Assets.GetItem<MotoInfo>("Bike1")).CreateMoto();
+	}
+
+	[Fact]
+	public void GhostGivesBackTheRecordedFrames()
+	{
+		EngineLoop.Reset();
+		var bike = Bike();
+		EngineLoop.Frame();
+		var writer = new GhostWriter();
+		for (int i = 1; i <= 8; i++)
+		{
+			bike.transform.position = new Vector3(0, i * 0.5f, i * 10.25f);
+			bike.transform.rotation = Quaternion.Euler(i * 10, 0, 0);
+			writer.Put(i * 0.25f, bike);
+		}
+		var reader = GhostReader.Decompress(writer.Compress());
+		var ghost = Bike();
+		Assert.True(reader.Get(1.125f, ghost));
+		Assert.Equal(new Vector3(0, 2.25f, 46.125f), ghost.transform.position);
+		Assert.Equal(45f, ghost.transform.eulerAngles.x, 1);
+		Assert.False(reader.Get(3f, ghost));
+		Assert.Equal(82f, ghost.positionZ);
+	}
+}
