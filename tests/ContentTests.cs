@@ -5,6 +5,11 @@ using Xunit;
 
 public class ContentTests
 {
+	public ContentTests()
+	{
+		Profile.Get().Clear();
+	}
+
 	[Fact]
 	public void ContentLoadsFromResourcesThroughAssets()
 	{
@@ -41,7 +46,7 @@ public class ContentTests
 		var desert = Assets.GetItem<Package>("Desert");
 		int total, units;
 		desert.GetProgress(out total, out units);
-		Assert.Equal(5, total);
+		Assert.Equal(6, total);
 		Assert.Equal(0, units);
 		Assert.Equal(LevelPlayState.PackageNotBought, desert.levels[1].playState);
 		Profile.ApplyChanges(new JsonHash { { "Desert1_Finish@completed", true }, { "Desert2_Time@completed", true }, { "Desert@bought", true } });

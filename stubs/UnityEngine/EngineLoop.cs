@@ -61,9 +61,10 @@ namespace UnityEngine
 			for (float t = 0f; t < seconds; t += deltaTime) Frame(deltaTime);
 		}
 
+		/// Runs frames until done, for at most maxSeconds of real time, so that replies over the network can arrive.
 		public static void RunUntil(Func<bool> done, float maxSeconds = 30f)
 		{
-			for (float t = 0f; t < maxSeconds && !done(); t += defaultDeltaTime) Frame();
+			for (var clock = System.Diagnostics.Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < maxSeconds; System.Threading.Thread.Sleep(1)) Frame();
 		}
 
 		public static void Reset()
