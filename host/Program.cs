@@ -113,7 +113,9 @@ public static class Program
 			{
 				var label = t.GetComponent<UILabel>();
 				if (label != null && !string.IsNullOrEmpty(label.text)) Console.WriteLine("  label  " + PathOf(t) + ": " + label.text);
-				if (Clickable(t)) Console.WriteLine("  button " + PathOf(t));
+				var toggle = t.GetComponent<UIToggle>();
+				if (toggle != null) Console.WriteLine("  toggle " + PathOf(t) + ": " + (toggle.value ? "on" : "off"));
+				else if (Clickable(t)) Console.WriteLine("  button " + PathOf(t));
 			}
 	}
 }

@@ -43,14 +43,15 @@ public class UIToggle : MonoBehaviour
 	public bool startsActive;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
-	bool _value;
+	bool _value, _started;
 
 	public bool value
 	{
-		get { return _value; }
+		get { return _started ? _value : startsActive; }
 		set
 		{
-			if (_value == value) return;
+			if (!_started) startsActive = value;
+			if (!_started || _value == value) return;
 			_value = value;
 			if (eventReceiver && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 		}
@@ -58,7 +59,12 @@ public class UIToggle : MonoBehaviour
 
 	public bool isChecked { get { return value; } set { this.value = value; } }
 
-	void Awake() { _value = startsActive; }
+	void Start()
+	{
+		_started = true;
+		_value = !startsActive;
+		value = startsActive;
+	}
 	void OnClick() { if (enabled) value = !value; }
 }
 

@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+public class HostTests
+{
+	readonly string _data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// Starts the program as a player would, types the commands and returns what it printed.
+	string Run(string server, params string[] commands)
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		var start = new ProcessStartInfo("dotnet")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", _data, "--server", server, "--port", port.ToString() })
+			start.ArgumentList.Add(arg);
+		using (var host = Process.Start(start))
+		{
+			var output = host.StandardOutput.ReadToEndAsync();
+			foreach (var command in commands) host.StandardInput.WriteLine(command);
+			host.StandardInput.WriteLine("quit");
+			Assert.True(host.WaitForExit(120000));
+			return output.Result;
+		}
+	}
+
+	[Fact]
+	public void NewPlayerGetsTheTermsThenTheTutorialAndAVeteranTheDailyBonusAndTheMenu()
+	{
+		var newPlayer = Run("new-player.json", "wait 3", "show", "click Ok", "wait 2", "show");
+		Assert.Contains("Frame: LegalTerms(Clone)", newPlayer);
+		Assert.Contains("Level loaded: Forest1", newPlayer);
+
+		var veteran = Run("veteran.json", "wait 3", "show", "click Continue", "wait 2", "show");
+		Assert.Contains("Frame: DailyReward(Clone)  Coins: 2500", veteran);
+		Assert.Contains("Frame: MainMenu(Clone)  Coins: 2600", veteran);
+		Assert.Contains("button UI/MainMenu(Clone)/Play", veteran);
+	}
+
+	[Fact]
+	public void WithTheServerDownLoginOffersRetryOrOfflineAndGoesOnOffline()
+	{
+		var output = Run("off", "wait 3", "show", "click No", "wait 1", "show");
+		Assert.Contains("Can't connect to the game server.", output);
+		Assert.Contains("label  UI/UnifiedMessage(Clone)/No/Label: Play offline", output);
+		Assert.Contains("You play offline", output);
+	}
+
+	[Fact]
+	public void OptionsAreKeptAcrossANewStart()
+	{
+		var first = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click Options", "show", "click Music", "click Shadows", "show");
+		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: on", first);
+		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: off", first);
+		var second = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click Options", "show");
+		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: off", second);
+		Assert.Contains("toggle UI/Profile(Clone)/Options/Shadows: off", second);
+		Assert.Contains("toggle UI/Profile(Clone)/Options/Buttons: on", second);
+	}
+}
