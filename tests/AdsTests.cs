@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using UnityEngine;
 using Vellatix;
+using Vellatix.Gui;
 using Vellatix.TrialXtreme;
+using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class AdsTests
+public class AdsTests : IDisposable
 {
 	static GameServerStandIn.Server _server;
 	readonly StringWriter _log = new StringWriter();
@@ -21,6 +23,13 @@ public class AdsTests
 		EngineLoop.Reset();
 		GameServer.Logout();
 		AdsController.inited = false;
+		AdsHelper.DisableShowOnPauseTemporarily(0);
+	}
+
+	public void Dispose()
+	{
+		GameServer.Logout();
+		EngineLoop.Reset();
 	}
 
 	static void Online(string data)
@@ -38,14 +47,19 @@ public class AdsTests
 		Vellatix.Social.SocialManager.LoginDefault();
 		bool done = false;
 		GameServer.Login(() => done = true);
-		EngineLoop.RunUntil(() => done);
+		Until(() => done);
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (var clock = System.Diagnostics.Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10; System.Threading.Thread.Sleep(1))
+			EngineLoop.Frame();
 	}
 
 	GameObject Ads()
 	{
 		var ads = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ads/Ads"));
-		EngineLoop.RunUntil(() => AdsController.inited);
-		EngineLoop.Run(0.5f);
+		Until(() => ads.GetComponentInChildren<AbstractAdsProvider>() != null);
 		return ads;
 	}
 
@@ -62,7 +76,6 @@ public class AdsTests
 	{
 		Online("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"country\": \"de\", \"provider\": \"Inneractive\", \"fallback\": [\"Chartboost\"]}]}");
 		var ads = Ads();
-		EngineLoop.RunUntil(() => ads.GetComponentInChildren<InneractiveWrapper>() != null);
 		Assert.NotNull(ads.GetComponentInChildren<InneractiveWrapper>());
 		int calls = 0;
 		Assert.DoesNotContain("interstitial shown", Log(() => AdsController.ShowFullscreen(() => calls++)));
@@ -85,17 +98,17 @@ public class AdsTests
 	{
 		Online("{\"player\": {\"tutorialComplete\": 1, \"coins\": 100}, \"videoAdsPerDay\": 2, \"videoReward\": 50}");
 		Ads();
-		EngineLoop.RunUntil(() => VideoAdsController.IsAvailable);
+		Until(() => VideoAdsController.IsAvailable);
 		int ended = 0;
 		VideoAdsController.videoAdsEnded += () => ended++;
 		VideoAdsController.Show();
-		EngineLoop.RunUntil(() => Config.coins == 150);
+		Until(() => Config.coins == 150);
 		Assert.Equal(150, Config.coins);
 		Assert.Equal(1, ended);
 
-		new GameObject("UIHelper").AddComponent<Vellatix.TrialXtreme.Gui.UIHelper>().RestartCount = 3;
+		new GameObject("UIHelper").AddComponent<UIHelper>().RestartCount = 3;
 		Ride.concreteRide = new DuelRide(null, false);
-		Assert.True(Vellatix.TrialXtreme.Gui.UIHelper.CheckRestartForAds());
+		Assert.True(UIHelper.CheckRestartForAds());
 		Assert.True(Ride.concreteRide.CanRestart(3));
 		bool restarted = false;
 		VideoAdsController.ShowRestartLevelVideo(() => restarted = true, null);
@@ -103,7 +116,77 @@ public class AdsTests
 
 		bool unlocked = false;
 		VideoAdsController.ShowSkipLevelVideo(() => GameServer.GetUnlimitedRewardForVideoAd(done => unlocked = done, "Forest2"), null);
-		EngineLoop.RunUntil(() => unlocked);
+		Until(() => unlocked);
 		Assert.True(Profile.GetBool("Forest2@unlocked"));
+	}
+
+	[Fact]
+	public void BannersShowOnTheirFramesAndGoAfterAPurchase()
+	{
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
+		new GameObject("Billing").AddComponent<Billing>();
+		var info = Resources.Load<UIFrameInfo>("UI/Info");
+		var banners = new GameObject("Banners");
+		var noCache = banners.AddComponent<BannerAdControllerNoCache>();
+		var frames = typeof(BannerAdControllerNoCache).GetField("_bannerFrames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		frames.SetValue(noCache, new System.Collections.Generic.List<UIFrameInfo> { info });
+		Online("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}");
+
+		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
+		Assert.Contains("AdMob: banner hidden", Log(() => UI.instance.Show(Resources.Load<UIFrameInfo>("UI/LegalTerms"))));
+		_log.GetStringBuilder().Clear();
+		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
+
+		var top = banners.AddComponent<BannerAdController>();
+		Assert.NotNull(BannerAdController.bannerView);
+		top.enabled = false;
+		Assert.Null(BannerAdController.bannerView);
+		banners.AddComponent<BannerAdControllerSimple>();
+		Assert.NotNull(BannerAdControllerSimple.bannerView);
+
+		_log.GetStringBuilder().Clear();
+		EngineLoop.Frame();
+		GoogleIAB.testAnswersPaid = true;
+		var log = Log(() =>
+		{
+			UIHelper.Buy(Assets.GetItem<InappItem>("remove_ads"));
+			Until(() => Profile.GetBool(AdsHelper.adsDisableKey));
+		});
+		GoogleIAB.testAnswersPaid = false;
+		Assert.Null(BannerAdControllerSimple.bannerView);
+		Assert.Contains("AdMob: banner removed", log);
+		Assert.False(AdsHelper.adsEnabled);
+	}
+
+	[Fact]
+	public void HouseAdShowsTheServersSplashAndMoreGamesListsTheLinksWithoutAds()
+	{
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
+		var helper = new GameObject("UIHelper").AddComponent<UIHelper>();
+		typeof(UIHelper).GetField("_gmgFrame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(helper, Resources.Load<UIFrameInfo>("Ads/Gmg"));
+		var image = Path.GetTempFileName();
+		File.WriteAllText(image, "house ad");
+		Online("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
+		var ads = Ads();
+		EngineLoop.Run(2);
+		UI.instance.Show(Resources.Load<UIFrameInfo>("UI/Info"));
+
+		helper.HandleGmg();
+		var widgets = ads.transform.Find("DeeAd/Widgets");
+		Assert.True(widgets.gameObject.activeSelf);
+		Assert.Equal("house ad", System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()));
+		Assert.Contains("OpenURL: https://example.com/house", Log(() => widgets.Find("Image").SendMessage("OnClick")));
+		Assert.False(widgets.gameObject.activeSelf);
+
+		Profile.Get().Set(AdsHelper.adsDisableKey, true);
+		helper.HandleGmg();
+		Assert.False(widgets.gameObject.activeSelf);
+		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
+		var gmg = helper.GetComponentInChildren<UIGmg>();
+		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
+		gmg.transform.Find("Back").SendMessage("OnClick");
+		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
 	}
 }
