@@ -173,7 +173,8 @@ public class AdsTests : IDisposable
 		EngineLoop.Run(2);
 		UI.instance.Show(Resources.Load<UIFrameInfo>("UI/Info"));
 
-		helper.HandleGmg();
+		var button = new GameObject("MoreGames").AddComponent<UIGetMoreGames>();
+		button.SendMessage("G_GetMoreGames");
 		var widgets = ads.transform.Find("DeeAd/Widgets");
 		Assert.True(widgets.gameObject.activeSelf);
 		Assert.Equal("house ad", System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()));
@@ -181,12 +182,13 @@ public class AdsTests : IDisposable
 		Assert.False(widgets.gameObject.activeSelf);
 
 		Profile.Get().Set(AdsHelper.adsDisableKey, true);
-		helper.HandleGmg();
+		button.SendMessage("G_GetMoreGames");
 		Assert.False(widgets.gameObject.activeSelf);
 		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
 		var gmg = helper.GetComponentInChildren<UIGmg>();
 		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
 		gmg.transform.Find("Back").SendMessage("OnClick");
 		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
+		File.Delete(image);
 	}
 }
