@@ -193,7 +193,7 @@ namespace GameServerStandIn
 			return new JsonObject
 			{
 				["profileId"] = p.id, ["userName"] = p.profile["userName"]?.DeepClone(), ["country"] = p.profile["country"]?.DeepClone(),
-				["globalSettings"] = _data["globalSettings"]?.DeepClone() ?? new JsonObject(), ["globalStrings"] = _data["globalStrings"]?.DeepClone() ?? new JsonObject()
+				["globalSettings"] = _data["globalSettings"]?.DeepClone() ?? new JsonObject(), ["globalStrings"] = _data["globalStrings"]?.DeepClone() ?? new JsonObject(), ["dailyBonus"] = _data["dailyBonus"]?.DeepClone()
 			};
 		}
 
@@ -309,6 +309,7 @@ namespace GameServerStandIn
 			string country = Str(p.profile["country"]);
 			Func<Player, bool> filter = x => true;
 			if (Str(q["filter"]) == "local") filter = x => Str(x.profile["country"]) == country;
+			else if (Str(q["filter"]) == "friends") filter = x => x == p || Shares(x.ids, q["ids"]);
 			return new JsonObject { ["items"] = Board(filter, "moneyEarned"), ["resetTime"] = (long)(reset - now).TotalMilliseconds };
 		}
 
