@@ -24,6 +24,7 @@ public class AdsTests : IDisposable
 		GameServer.Logout();
 		AdsController.inited = false;
 		AdsHelper.DisableShowOnPauseTemporarily(0);
+		AdsHelper.DisableShowOnPauseByTime();
 	}
 
 	public void Dispose()
@@ -40,14 +41,9 @@ public class AdsTests : IDisposable
 		listener.Stop();
 		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
 		Registry.settings.Set("countryCode", "de");
-		for (var e = CountryDetection.instance.Locate(); e.MoveNext();) { }
 		_server?.Stop();
 		_server = new GameServerStandIn.Server(data);
 		_server.Start(port);
-		Vellatix.Social.SocialManager.LoginDefault();
-		bool done = false;
-		GameServer.Login(() => done = true);
-		Until(() => done);
 	}
 
 	static void Until(Func<bool> done)
@@ -56,11 +52,13 @@ public class AdsTests : IDisposable
 			EngineLoop.Frame();
 	}
 
-	GameObject Ads()
+	static GameObject Boot(string data)
 	{
-		var ads = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ads/Ads"));
-		Until(() => ads.GetComponentInChildren<AbstractAdsProvider>() != null);
-		return ads;
+		Online(data);
+		var scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		var login = Resources.Load<UIFrameInfo>("UI/Login");
+		Until(() => scene.GetComponentInChildren<AbstractAdsProvider>() != null && UI.instance.currentFrame && UI.instance.currentFrameInfo != login);
+		return scene;
 	}
 
 	string Log(Action action)
@@ -74,30 +72,34 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void InterstitialComesFromTheServersProviderFallsBackAndStopsWithAdsDisabled()
 	{
-		Online("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"country\": \"de\", \"provider\": \"Inneractive\", \"fallback\": [\"Chartboost\"]}]}");
-		var ads = Ads();
-		Assert.NotNull(ads.GetComponentInChildren<InneractiveWrapper>());
+		GameObject scene = null;
+		Log(() => scene = Boot("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"country\": \"de\", \"provider\": \"Inneractive\", \"fallback\": [\"Chartboost\"]}, {\"country\": \"fr\", \"provider\": \"AdMob\"}]}"));
+		Assert.NotNull(scene.GetComponentInChildren<InneractiveWrapper>());
 		int calls = 0;
-		Assert.DoesNotContain("interstitial shown", Log(() => AdsController.ShowFullscreen(() => calls++)));
-		EngineLoop.Frame();
-		Assert.Null(ads.GetComponentInChildren<InneractiveWrapper>());
-		Assert.Contains("Chartboost: interstitial shown", Log(() => AdsController.ShowFullscreen(() => calls++)));
+		var log = Log(() =>
+		{
+			AdsController.ShowFullscreen(() => calls++);
+			EngineLoop.Frame();
+			AdsController.ShowFullscreen(() => calls++);
+		});
 		Assert.Equal(2, calls);
+		Assert.Null(scene.GetComponentInChildren<InneractiveWrapper>());
+		Assert.Contains("AD::InitProvider::Chartboost", log);
+		Assert.Contains("Chartboost: interstitial shown", log);
 
 		_log.GetStringBuilder().Clear();
-		EngineLoop.Run(120);
-		Assert.Contains("interstitial shown", Log(() => ads.SendMessage("OnApplicationPause", false)));
+		EngineLoop.Run(61);
+		Assert.Contains("interstitial shown", Log(() => scene.SendMessage("OnApplicationPause", false)));
 		Profile.Get().Set(AdsHelper.adsDisableKey, true);
 		EngineLoop.Run(61);
 		_log.GetStringBuilder().Clear();
-		Assert.DoesNotContain("interstitial shown", Log(() => ads.SendMessage("OnApplicationPause", false)));
+		Assert.DoesNotContain("interstitial shown", Log(() => scene.SendMessage("OnApplicationPause", false)));
 	}
 
 	[Fact]
 	public void RewardedVideoPaysCoinsAndBuysARestartOrASkip()
 	{
-		Online("{\"player\": {\"tutorialComplete\": 1, \"coins\": 100}, \"videoAdsPerDay\": 2, \"videoReward\": 50}");
-		Ads();
+		Boot("{\"player\": {\"tutorialComplete\": 1, \"coins\": 100}, \"videoAdsPerDay\": 2, \"videoReward\": 50}");
 		Until(() => VideoAdsController.IsAvailable);
 		int ended = 0;
 		VideoAdsController.videoAdsEnded += () => ended++;
@@ -106,7 +108,7 @@ public class AdsTests : IDisposable
 		Assert.Equal(150, Config.coins);
 		Assert.Equal(1, ended);
 
-		new GameObject("UIHelper").AddComponent<UIHelper>().RestartCount = 3;
+		UIHelper.instance.RestartCount = 3;
 		Ride.concreteRide = new DuelRide(null, false);
 		Assert.True(UIHelper.CheckRestartForAds());
 		Assert.True(Ride.concreteRide.CanRestart(3));
@@ -123,15 +125,12 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void BannersShowOnTheirFramesAndGoAfterAPurchase()
 	{
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		new GameObject("Billing").AddComponent<Billing>();
 		var info = Resources.Load<UIFrameInfo>("UI/Info");
 		var banners = new GameObject("Banners");
 		var noCache = banners.AddComponent<BannerAdControllerNoCache>();
 		var frames = typeof(BannerAdControllerNoCache).GetField("_bannerFrames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		frames.SetValue(noCache, new System.Collections.Generic.List<UIFrameInfo> { info });
-		Online("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}");
+		Boot("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}");
 
 		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
 		Assert.Contains("AdMob: banner hidden", Log(() => UI.instance.Show(Resources.Load<UIFrameInfo>("UI/LegalTerms"))));
@@ -146,7 +145,6 @@ public class AdsTests : IDisposable
 		Assert.NotNull(BannerAdControllerSimple.bannerView);
 
 		_log.GetStringBuilder().Clear();
-		EngineLoop.Frame();
 		GoogleIAB.testAnswersPaid = true;
 		var log = Log(() =>
 		{
@@ -162,16 +160,10 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void HouseAdShowsTheServersSplashAndMoreGamesListsTheLinksWithoutAds()
 	{
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		var helper = new GameObject("UIHelper").AddComponent<UIHelper>();
-		typeof(UIHelper).GetField("_gmgFrame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(helper, Resources.Load<UIFrameInfo>("Ads/Gmg"));
 		var image = Path.GetTempFileName();
 		File.WriteAllText(image, "house ad");
-		Online("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
-		var ads = Ads();
+		var ads = Boot("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
 		EngineLoop.Run(2);
-		UI.instance.Show(Resources.Load<UIFrameInfo>("UI/Info"));
 
 		var button = new GameObject("MoreGames").AddComponent<UIGetMoreGames>();
 		button.SendMessage("G_GetMoreGames");
@@ -185,7 +177,7 @@ public class AdsTests : IDisposable
 		button.SendMessage("G_GetMoreGames");
 		Assert.False(widgets.gameObject.activeSelf);
 		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
-		var gmg = helper.GetComponentInChildren<UIGmg>();
+		var gmg = UIHelper.instance.GetComponentInChildren<UIGmg>();
 		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
 		gmg.transform.Find("Back").SendMessage("OnClick");
 		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
