@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using GooglePlayGames;
+using UnityEngine;
+using Vellatix;
+using Vellatix.Gui;
+using Vellatix.Json;
+using Vellatix.Social;
+using Vellatix.TrialXtreme;
+using Vellatix.TrialXtreme.Analytics;
+using Vellatix.TrialXtreme.Gui;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class SocialTests
+{
+	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
+		""globalSettings"": {""facebookLogin"": 100},
+		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
+	static GameServerStandIn.Server _server;
+
+	public SocialTests()
+	{
+		var dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "Resources/UI")))
+			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+		Resources.root = Path.Combine(dir, "Resources");
+		EngineLoop.Reset();
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Analytics/Analytics@prefab"));
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
+		_server?.Stop();
+		_server = new GameServerStandIn.Server(Data);
+		_server.Start(port);
+		SocialManager.LoginDefault();
+		Login();
+	}
+
+	static void Login()
+	{
+		bool done = false;
+		GameServer.Login(() => done = true);
+		Until(() => done);
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(1))
+		{
+			EngineLoop.Frame();
+		}
+	}
+
+	static void Click(string path)
+	{
+		UI.instance.currentFrame.transform.Find(path).SendMessage("OnClick");
+	}
+
+	static string[] Column(string label)
+	{
+		return UI.instance.currentFrame.GetComponentsInChildren<UIListItem>().Select(row => row.transform.Find(label).GetComponent<UILabel>().text).ToArray();
+	}
+
+	[Fact]
+	public void FacebookLoginLinksTheProfileForFriendsInvitesSharesAndShowcase()
+	{
+		Prime31.Facebook.friendIds.Clear();
+		Prime31.Facebook.friendIds.Add("1001");
+		bool loggedIn = false;
+		SocialManager.FacebookLogin(() => loggedIn = true, null);
+		Until(() => loggedIn);
+		Assert.Contains(FacebookSocial.PureIdToWrapped(Environment.UserName), SocialManager.instance.ids);
+		Login();
+		Assert.Equal(1, Profile.GetInt("facebookLogin"));
+		Assert.Equal(1100, Profile.GetInt("coins"));
+
+		string[] friends = null;
+		SocialManager.GetFriends(f => friends = f);
+		Until(() => friends != null);
+		Assert.Equal(new[] { "fb:1001" }, friends);
+
+		var invite = new GameObject("Invite").AddComponent<UIInviteButton>();
+		invite.SendMessage("OnClick");
+		Until(() => Profile.GetInt("facebookInvite") > 0);
+		Assert.Equal(1, Profile.GetInt("facebookInvite"));
+
+		string post = null;
+		Action<string> posted = id => post = id;
+		Prime31.FacebookManager.shareDialogSucceededEvent += posted;
+		var share = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/SocialShareStats"));
+		share.GetComponent<UISocialShare>().Init((UIFrameInfo)null);
+		share.transform.Find("Share").SendMessage("OnClick");
+		share.transform.Find("Buttons/Facebook").SendMessage("OnClick");
+		Prime31.FacebookManager.shareDialogSucceededEvent -= posted;
+		Assert.NotNull(post);
+
+		string screenshot = Path.Combine(Application.persistentDataPath, "Screenshot.png");
+		File.WriteAllBytes(screenshot, new byte[] { 137, 80, 78, 71 });
+		Resources.Load<UIFrameInfo>("UI/ShareScreenshot").Show(screenshot);
+		Click("Facebook");
+		Until(() => !UI.instance.currentFrame.transform.Find("Facebook").gameObject.activeSelf);
+		Assert.Equal("SharePhotoToSuccess", UI.instance.GetComponentInChildren<UIContextUnifiedMessage>().transform.Find("Text").GetComponent<UILabel>().text);
+
+		UIPlayerAvatar.ShowShowcase(GameServer.profileId);
+		Until(() => UI.instance.currentFrameInfo == UI.instance.showcase);
+		var player = UI.instance.currentFrame.transform.Find("Player");
+		Assert.Equal(GameServer.userName, player.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal(Environment.UserName, player.Find("Avatar").GetComponent<UITexture>().mainTexture.name);
+	}
+
+	[Fact]
+	public void LeaderboardTabsListTheRankedPlayers()
+	{
+		Registry.settings.Set("tutorial_Leaderboard", true);
+		Resources.Load<UIFrameInfo>("UI/Leaderboard").Show(null);
+		Until(() => Column("Position").Length > 0);
+		Assert.Equal(new[] { "1", "2" }, Column("Position"));
+		Assert.Equal(new[] { "Boris", GameServer.userName }, Column("Name"));
+		Click("Tabs/Global");
+		Until(() => Column("Position").Length == 3);
+		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Name"));
+
+		Registry.settings.Set("tutorial_LeaderboardKnockoutsLocal", true);
+		UIKnockoutsLeaderboard.OpenLeaderboard(Resources.Load<UIFrameInfo>("UI/KnockoutsLeaderboard"));
+		Until(() => UI.instance.currentFrame.name.StartsWith("KnockoutsLeaderboard") && Column("Widgets/Position").Length == 3);
+		Assert.Equal(new[] { "1", "2", "3" }, Column("Widgets/Position"));
+		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Widgets/Player/Name"));
+	}
+
+	[Fact]
+	public void AchievementsRiseOnWinsPurchasesStarsAndLaunches()
+	{
+		Application.LoadLevel("Forest1");
+		EngineLoop.Frame();
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		new GameObject("Achievements").AddComponent<AchievementsController>();
+		PlayGamesPlatform.Instance.Authenticate(ok => { });
+		EngineLoop.Frame();
+
+		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
+		Score2 rival = null;
+		GameServer.RideStart("Forest1", null, s => rival = s);
+		Until(() => rival != null);
+		Ride.concreteRide = new DuelRide(rival, false);
+		var start = new GameObject("Start").AddComponent<RideStartPoint>();
+		start.respawn = start.transform;
+		var finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
+		var ride = new GameObject("Ride").AddComponent<Ride>();
+		EngineLoop.Frame();
+		start.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
+		EngineLoop.Run(2);
+		finish.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
+		Until(() => Profile.GetInt("WinRaces@progress") == 1 && Profile.GetInt("GetStars@progress") == 1);
+		Assert.Equal(Ride.State.Victory, ride.state);
+		Assert.Equal(1, PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps);
+		Assert.Equal(1, PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars").CurrentSteps);
+
+		bool bought = false;
+		GameServer.AssetsBuy(new Asset[] { Assets.GetItem<Asset>("Rider1_Helmet2"), Assets.GetItem<Asset>("Rider1_Suit2") }, ok => bought = ok);
+		Until(() => bought && PlayGamesPlatform.Instance.GetAchievement("achievement_buy_items") != null);
+		Assert.Equal(1, Profile.GetInt("BuyItems@progress"));
+
+		var storage = new JsonHash();
+		storage.Set("sessionsCount", 3);
+		Registry.settings.Set("analyticsStorageDataV3", storage);
+		new GameObject("Storage").AddComponent<AnalyticsDataStorage>();
+		Login();
+		Until(() => PlayGamesPlatform.Instance.GetAchievement("achievement_launch_game") != null);
+		Assert.Equal(1, Profile.GetInt("LaunchGame@progress"));
+	}
+}
