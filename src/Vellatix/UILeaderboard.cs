@@ -8,7 +8,6 @@ namespace Vellatix
     {
         namespace Gui
         {
-            using Gui = Vellatix.Gui;
             /// <summary>
             /// Leaderboard screen with filter tabs, a reset countdown and a Facebook prompt for an
             /// empty friends list.
