@@ -7,6 +7,8 @@ using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Ghost;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class RideTests
 {
 	public RideTests()
@@ -210,6 +212,57 @@ public class RideTests
 		Wait(() => result != null);
 		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
 		Assert.Equal(ride.level.starsAndStyle.Sum(task => task.prize), result.coinsForTasks);
+	}
+
+	static GameObject Place(string view, Vector3 at)
+	{
+		var track = (GameObject)Object.Instantiate(Resources.Load("Track/" + view), at, Quaternion.identity);
+		EngineLoop.Frame();
+		return track;
+	}
+
+	[Theory]
+	[InlineData("Mine", "Frame")]
+	[InlineData("Water", "Rider")]
+	[InlineData("Killer", "RearWheel")]
+	public void HazardEndsTheRideInACrash(string hazard, string part)
+	{
+		EngineLoop.Reset();
+		Online();
+		var ride = Level(new SingleRide());
+		Enter(_start);
+		bool failed = false;
+		System.Action<Ride> onFail = r => failed = true;
+		Ride.rideFailed += onFail;
+		var moto = ride.moto;
+		Place(hazard, Vector3.forward * 50).SendMessage("OnTriggerEnter", moto.transform.Find(part).GetComponent<Collider>());
+		EngineLoop.Frame();
+		Ride.rideFailed -= onFail;
+		Assert.True(failed);
+		Assert.True(moto.isDead);
+		Assert.Null(ride.moto);
+		Assert.NotNull(Object.FindObjectOfType<CharacterRagdoll>());
+		Assert.Null(Object.FindObjectOfType<Character>());
+	}
+
+	[Fact]
+	public void CheckpointRestoresTheRiderAfterAFallWithTwoSecondsMore()
+	{
+		EngineLoop.Reset();
+		Online();
+		var single = new SingleRide();
+		var ride = Level(single);
+		Enter(_start);
+		EngineLoop.Run(1);
+		Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
+		float time = ride.distanceTime;
+		ride.KillRider();
+		EngineLoop.Frame();
+		ride.PreparePenalty();
+		ride = Level(single);
+		Assert.Equal(Vector3.forward * 40, ride.moto.transform.position);
+		Assert.Equal(1, ride.failsCount);
+		Assert.InRange(ride.distanceTime, time + 2, time + 2.1f);
 	}
 
 	static Moto Bike()
