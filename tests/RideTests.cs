@@ -7,9 +7,7 @@ using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Ghost;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class RideTests
+public class RideTests : System.IDisposable
 {
 	public RideTests()
 	{
@@ -20,6 +18,12 @@ public class RideTests
 	}
 
 	static GameServerStandIn.Server _server;
+
+	public void Dispose()
+	{
+		GameServer.Logout();
+		EngineLoop.Reset();
+	}
 	RideStartPoint _start;
 	RideFinishPoint _finish;
 
@@ -73,7 +77,7 @@ public class RideTests
 	}
 
 	[Fact]
-	public void TrainingRideReportsItsTimeAndTasks()
+	public void CleanTrainingRideReportsItsTimeAndStars()
 	{
 		EngineLoop.Reset();
 		Online();
@@ -192,7 +196,7 @@ public class RideTests
 	}
 
 	[Fact]
-	public void CleanRideOnTheBackWheelGivesCleanAndOneWheelStars()
+	public void FiveMetresOnTheBackWheelGiveTheOneWheelStar()
 	{
 		EngineLoop.Reset();
 		Online();
