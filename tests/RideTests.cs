@@ -56,12 +56,15 @@ public class RideTests : System.IDisposable
 
 	Ride Level(Ride.IRide kind, string level = "Forest1")
 	{
-		Application.LoadLevel(level);
-		var camera = new GameObject("Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		Ride.concreteRide = kind;
-		Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
+		if (kind == null)
+			Wait(() => Application.loadedLevelName == level && !Application.isLoadingLevel);
+		else
+		{
+			Application.LoadLevel(level);
+			new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+			Ride.concreteRide = kind;
+			Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
+		}
 		_start = new GameObject("Start").AddComponent<RideStartPoint>();
 		_start.respawn = _start.transform;
 		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
@@ -71,28 +74,88 @@ public class RideTests : System.IDisposable
 		return ride;
 	}
 
+	static void Boot()
+	{
+		int today = (int)(System.DateTime.UtcNow - System.DateTime.UnixEpoch).TotalDays;
+		Online("{\"player\": {\"tutorialComplete\": 1, \"coins\": 1000, \"lastLoginDay\": " + today + "}}");
+		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		Wait(() => Frame() == "MainMenu");
+	}
+
+	static string Frame()
+	{
+		var info = Vellatix.Gui.UI.instance ? Vellatix.Gui.UI.instance.currentFrameInfo : null;
+		return info ? info.name : null;
+	}
+
+	static void Click(string button)
+	{
+		Vellatix.Gui.UI.instance.currentFrame.transform.Find(button).SendMessage("OnClick");
+		EngineLoop.Frame();
+	}
+
+	[Fact]
+	public void TrainingRidePausesFailsContinuesRestartsAndExits()
+	{
+		EngineLoop.Reset();
+		Boot();
+		Vellatix.TrialXtreme.Gui.UIHelper.instance.PlaySingle("Forest1");
+		var ride = Level(null);
+		Assert.Equal("Ride", Frame());
+		Enter(_start);
+		EngineLoop.Run(1);
+		Click("Pause");
+		Assert.Equal("RidePause", Frame());
+		Assert.Equal(0, Time.timeScale);
+		float time = ride.distanceTime;
+		EngineLoop.Run(1);
+		Assert.Equal(time, ride.distanceTime);
+		Click("Continue");
+		Assert.Equal("Ride", Frame());
+		Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
+		time = ride.distanceTime;
+		Click("Pause");
+		Click("Crash");
+		Wait(() => Frame() == "RideFail");
+		Assert.True(Vellatix.Gui.UI.instance.currentFrame.transform.Find("Continue").gameObject.activeSelf);
+		Click("Continue");
+		ride = Level(null);
+		Assert.Equal(Vector3.forward * 40, ride.moto.transform.position);
+		Assert.InRange(ride.distanceTime, time + 2, time + 2.1f);
+		Click("Pause");
+		Click("Restart");
+		ride = Level(null);
+		Assert.Equal(0, ride.failsCount);
+		Assert.Equal(_start.transform.position, ride.moto.transform.position);
+		Click("Pause");
+		Click("Exit");
+		Wait(() => Application.loadedLevelName == "_Main" && !Application.isLoadingLevel);
+	}
+
 	static void Enter(Component point, string part = "Frame")
 	{
 		point.SendMessage("OnTriggerEnter", Ride.instance.moto.transform.Find(part).GetComponent<Collider>());
 	}
 
 	[Fact]
-	public void CleanTrainingRideReportsItsTimeAndStars()
+	public void CleanTrainingRideReportsItsTimeAndShowsItsStarsOnTheFinishFrame()
 	{
 		EngineLoop.Reset();
-		Online();
-		var single = new SingleRide();
-		var ride = Level(single);
+		Boot();
+		Vellatix.TrialXtreme.Gui.UIHelper.instance.PlaySingle("Forest1");
+		var ride = Level(null);
 		Enter(_start);
 		EngineLoop.Run(2);
 		Enter(_finish);
 		RideResult result = null;
-		single.SubscribeResult(r => result = r);
-		Wait(() => result != null);
+		((SingleRide)Ride.concreteRide).SubscribeResult(r => result = r);
+		Wait(() => Frame() == "RideFinish");
 		Assert.Equal(Ride.State.Single, ride.state);
 		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
-		Assert.All(ride.level.stars, task => Assert.True(task.isCompleted));
+		var stars = Vellatix.Gui.UI.instance.currentFrame.GetComponentsInChildren<Vellatix.TrialXtreme.Gui.UITask>();
+		Assert.Equal(3, stars.Length);
+		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
 	}
 
 	static byte[] Record(float seconds)

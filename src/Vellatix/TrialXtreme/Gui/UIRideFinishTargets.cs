@@ -13,6 +13,7 @@ namespace Vellatix.TrialXtreme.Gui
       _uiList.transform.DestroyChildren(true);
 
       var ride = Ride.instance;
+      _uiList.UpdateList(ride.level.starsAndStyle);
     }
   }
 }
