@@ -138,7 +138,7 @@ public class RideTests : System.IDisposable
 	}
 
 	[Fact]
-	public void CleanTrainingRideReportsItsTimeAndShowsItsStarsOnTheFinishFrame()
+	public void TrainingRideReportsItsTimeAndShowsItsStarsOnTheFinishFrame()
 	{
 		EngineLoop.Reset();
 		Boot();
@@ -154,7 +154,7 @@ public class RideTests : System.IDisposable
 		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
 		var stars = Vellatix.Gui.UI.instance.currentFrame.GetComponentsInChildren<Vellatix.TrialXtreme.Gui.UITask>();
-		Assert.Equal(3, stars.Length);
+		Assert.Equal(2, stars.Length);
 		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
 	}
 
@@ -259,7 +259,7 @@ public class RideTests : System.IDisposable
 	}
 
 	[Fact]
-	public void FiveMetresOnTheBackWheelGiveTheOneWheelStar()
+	public void CleanRideWithFiveMetresOnTheBackWheelGivesCleanAndOneWheelStars()
 	{
 		EngineLoop.Reset();
 		Online();
