@@ -148,10 +148,13 @@ public class BillingTests : IDisposable
 	public void RestoreAndInventoryReportWhatTheStoreHolds()
 	{
 		Shop("remove_ads");
+		var offer = UI.instance.currentFrame.transform.Find("RemoveAds").gameObject;
+		Assert.True(offer.activeSelf);
 		GoogleIAB.testAnswersPaid = true;
-		UIHelper.Buy(Assets.GetItem<InappItem>("remove_ads"));
+		Click("RemoveAds");
 		EngineLoop.RunUntil(() => Profile.GetBool(AdsHelper.adsDisableKey));
 		Message();
+		Assert.False(offer.activeSelf);
 		UIHelper.BuySubscription(Assets.GetItem<InappItem>("trial_club_subs"));
 		EngineLoop.RunUntil(() => Subscription.isActive);
 		Message();
