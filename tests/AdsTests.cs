@@ -7,7 +7,6 @@ using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class AdsTests : IDisposable
 {
@@ -16,6 +15,7 @@ public class AdsTests : IDisposable
 
 	public AdsTests()
 	{
+		TestSetup.NewGame();
 		var dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "Resources/Ads")))
 			dir = Path.GetDirectoryName(dir.TrimEnd('/'));

@@ -17,6 +17,7 @@ public class BillingTests : IDisposable
 
 	public BillingTests()
 	{
+		TestSetup.NewGame();
 		var dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "host")))
 			dir = Path.GetDirectoryName(dir.TrimEnd('/'));

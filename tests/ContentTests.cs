@@ -7,6 +7,7 @@ public class ContentTests
 {
 	public ContentTests()
 	{
+		TestSetup.NewGame();
 		Profile.Get().Clear();
 	}
 

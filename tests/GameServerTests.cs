@@ -16,6 +16,7 @@ public class GameServerTests : IDisposable
 
 	public GameServerTests()
 	{
+		TestSetup.NewGame();
 		var socket = new TcpListener(IPAddress.Loopback, 0);
 		socket.Start();
 		int port = ((IPEndPoint)socket.LocalEndpoint).Port;

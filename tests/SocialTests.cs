@@ -11,7 +11,6 @@ using Vellatix.TrialXtreme.Analytics;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class SocialTests
 {
@@ -22,6 +21,7 @@ public class SocialTests
 
 	public SocialTests()
 	{
+		TestSetup.NewGame();
 		var dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "Resources/UI")))
 			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
@@ -143,6 +143,8 @@ public class SocialTests
 		PlayGamesPlatform.Instance.Authenticate(ok => { });
 		EngineLoop.Frame();
 
+		int wins = PlayGamesPlatform.Instance.GetAchievement("achievement_win_races")?.CurrentSteps ?? 0;
+		int stars = PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars")?.CurrentSteps ?? 0;
 		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
 		Score2 rival = null;
 		GameServer.RideStart("Forest1", null, s => rival = s);
@@ -158,8 +160,8 @@ public class SocialTests
 		finish.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
 		Until(() => Profile.GetInt("WinRaces@progress") == 1 && Profile.GetInt("GetStars@progress") == 1);
 		Assert.Equal(Ride.State.Victory, ride.state);
-		Assert.Equal(1, PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps);
-		Assert.Equal(1, PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars").CurrentSteps);
+		Assert.Equal(wins + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps);
+		Assert.Equal(stars + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars").CurrentSteps);
 
 		bool bought = false;
 		GameServer.AssetsBuy(new Asset[] { Assets.GetItem<Asset>("Rider1_Helmet2"), Assets.GetItem<Asset>("Rider1_Suit2") }, ok => bought = ok);

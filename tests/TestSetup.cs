@@ -1,12 +1,32 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using UnityEngine;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// Each test starts as the program would on a new device: no objects, no session, an empty settings store, a store that answers unpaid.
 static class TestSetup
 {
 	[ModuleInitializer]
 	internal static void FreshDevice()
 	{
-		var dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
-		UnityEngine.Application.persistentDataPath = dir;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
+	/// A new start in the same process: the objects, the session and the static event listeners of the last one are dropped.
+	public static void NewGame()
+	{
+		EngineLoop.Reset();
+		foreach (var type in typeof(Vellatix.Asset).Assembly.GetTypes())
+			foreach (var e in type.GetEvents(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+				type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+		Vellatix.TrialXtreme.GameServer.Logout();
+		FreshDevice();
+		typeof(Vellatix.Registry).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Vellatix.Subscription).GetField("_isActive", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(Vellatix.CountryDetection).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GoogleIAB.testAnswersPaid = false;
 	}
 }

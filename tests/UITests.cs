@@ -7,6 +7,11 @@ using Object = UnityEngine.Object;
 
 public class UITests
 {
+	public UITests()
+	{
+		TestSetup.NewGame();
+	}
+
 	static UI StartUI()
 	{
 		EngineLoop.Reset();
