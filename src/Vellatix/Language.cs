@@ -23,8 +23,7 @@ namespace Vellatix
 
 		public static void Reset()
 		{
-			// Throws if the table was never loaded; the next GetLocales reloads it.
-			locales.Clear();
+			// The next GetLocales reloads the table.
 			locales = null;
 			if(languageChanged != null)
 			{

@@ -21,16 +21,15 @@ namespace Vellatix
         }
 
         /// <summary>
-        /// Always hides the record button, whatever the enable, disable or pause state; no path
-        /// here shows it.
+        /// Shows the record button only where Everyplay can record.
         /// </summary>
         void UpdateButton ()
         {
-            _recordButton.gameObject.SetActive(false);
+            _recordButton.gameObject.SetActive(Everyplay.IsRecordingSupported());
         }
         void G_RecordVideo ()
         {
-            Vellatix.TrialXtreme.Gui.EveryplayController.Start();
+            EveryplayController.Start();
         }
     }   
 }

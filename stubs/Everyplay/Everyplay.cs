@@ -7,6 +7,11 @@ public static class Everyplay
 
 	public static event Action WasClosed;
 
+	public static bool IsRecordingSupported()
+	{
+		return true;
+	}
+
 	public static bool IsRecording()
 	{
 		return _recording;

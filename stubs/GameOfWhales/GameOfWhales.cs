@@ -1,5 +1,6 @@
-// Stand-in for the Game of Whales SDK: calls are accepted and nothing is sent.
+// Stand-in for the Game of Whales SDK: the start and the push token go to the log, nothing is sent.
 using System.Collections.Generic;
+using UnityEngine;
 
 public class GameOfWhales
 {
@@ -7,10 +8,12 @@ public class GameOfWhales
 
 	public static void Init(string store)
 	{
+		Debug.Log("GameOfWhales started: " + store);
 	}
 
 	public void UpdateToken(string token, string provider)
 	{
+		Debug.Log("GameOfWhales token " + provider + ": " + token);
 	}
 
 	public void Profile(IDictionary<string, object> changes)

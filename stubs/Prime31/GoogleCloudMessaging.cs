@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Google Cloud Messaging plugin: no push service, so registration never answers and no notification arrives.
+// Stand-in for Prime31's Google Cloud Messaging plugin: no push service; a registration is answered with a token made on this machine, and no notification arrives.
 using System;
 
 namespace Prime31
@@ -11,11 +11,17 @@ namespace Prime31
 
 		public static void register(string gcmSenderId)
 		{
+			GoogleCloudMessagingManager.registrationSucceeded("local-" + Guid.NewGuid().ToString("N"));
 		}
 	}
 
 	public static class GoogleCloudMessagingManager
 	{
 		public static event Action<string> registrationSucceededEvent;
+
+		internal static void registrationSucceeded(string registrationId)
+		{
+			registrationSucceededEvent?.Invoke(registrationId);
+		}
 	}
 }
