@@ -7,8 +7,6 @@ using Vellatix.TrialXtreme;
 using Vellatix.TrialXtreme.Ghost;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class RideTests
 {
 	public RideTests()

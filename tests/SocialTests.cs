@@ -11,13 +11,11 @@ using Vellatix.TrialXtreme.Analytics;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class SocialTests
+public class SocialTests : IDisposable
 {
 	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
 		""globalSettings"": {""facebookLogin"": 100},
-		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
+		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
 	static GameServerStandIn.Server _server;
 
 	public SocialTests()
@@ -38,8 +36,17 @@ public class SocialTests
 		_server?.Stop();
 		_server = new GameServerStandIn.Server(Data);
 		_server.Start(port);
+		GameServer.Logout();
+		Registry.settings.Set("countryCode", "it");
+		CountryDetection.instance.Locate().MoveNext();
 		SocialManager.LoginDefault();
 		Login();
+	}
+
+	public void Dispose()
+	{
+		GameServer.Logout();
+		AdsHelper.DisableShowOnPauseTemporarily(0);
 	}
 
 	static void Login()
