@@ -53,11 +53,10 @@ public class BillingTests : IDisposable
 		_server = GameServerStandIn.Server.FromFile(_hostData);
 		_server.Start(port);
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
-		EngineLoop.RunUntil(() => Frame() == "MainMenu");
+		EngineLoop.RunUntil(() => Frame() == "MainMenu" || Frame() == "DailyReward");
 		EngineLoop.Run(1f);
 		if (Frame() == "DailyReward")
 		{
-			Click("Take");
 			Click("Continue");
 			EngineLoop.RunUntil(() => Frame() == "MainMenu");
 		}
