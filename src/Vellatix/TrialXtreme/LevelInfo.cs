@@ -192,7 +192,7 @@ namespace Vellatix.TrialXtreme
         /// </summary>
         public bool needCompleteTraining => !unlockTask.isCompleted && !isCompleted && !unlocked;
 
-        public bool unlocked => true;
+        public bool unlocked => Profile.ProfileGetBool(this, "unlocked");
 
         public bool gotCup => Profile.ProfileGetBool(this, "cup");
 

@@ -4,8 +4,9 @@ using Vellatix.Gui;
 namespace Vellatix.TrialXtreme
 {
 	/// <summary>
-	/// A pack of levels: the LevelInfo assets naming it, in their order. The first openLevelsCount
-	/// levels can be played before the pack is bought.
+	/// A pack of levels: the LevelInfo assets naming it, in their order. A free pack is unlocked: past
+	/// its first openLevelsCount levels each level needs the one before won, or an unlock. A locked
+	/// pack must be bought for more than its open levels.
 	/// </summary>
 	public class Package : ShopAsset
 	{
@@ -25,7 +26,9 @@ namespace Vellatix.TrialXtreme
 			}
 		}
 
-		public bool isUnlocked { get { return isBought; } }
+		public new bool isBought { get { return this.ProfileGetBool("bought"); } }
+
+		public bool isUnlocked { get { return priceCoins <= 0 || isBought; } }
 
 		public int levelCups { get { return levels.Where(level => level.gotCup).Count(); } }
 
@@ -69,11 +72,7 @@ namespace Vellatix.TrialXtreme
 			{
 				return LevelPlayState.PackageNotBought;
 			}
-			if (level.NeedComplelePrevious())
-			{
-				return LevelPlayState.PrevNotBeaten;
-			}
-			return level.unlockTask && level.needCompleteTraining ? LevelPlayState.ConditionNotAchieved : LevelPlayState.CanPlay;
+			return level.NeedComplelePrevious() ? LevelPlayState.PrevNotBeaten : LevelPlayState.CanPlay;
 		}
 
 		public string GetLevelTitle(LevelInfo level)

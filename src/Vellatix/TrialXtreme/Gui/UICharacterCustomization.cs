@@ -6,6 +6,9 @@ namespace Vellatix.TrialXtreme.Gui
 	public class UICharacterCustomization : MonoBehaviour
 	{
 		[SerializeField]
+		private UIList _riders;
+
+		[SerializeField]
 		private UIList _categories;
 
 		[SerializeField]
@@ -16,6 +19,8 @@ namespace Vellatix.TrialXtreme.Gui
 		void OnShow()
 		{
 			_descriptor = Config.currentCharacterDescriptor;
+			_riders.UpdateList(Assets.GetItems<CharacterInfo>());
+			_riders.selectedItem = _descriptor.info;
 			_categories.UpdateList(Assets.GetItems<CharacterShopCategory>());
 		}
 

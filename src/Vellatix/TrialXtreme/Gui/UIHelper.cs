@@ -1569,8 +1569,8 @@ namespace Vellatix.TrialXtreme.Gui
         public static bool needSuggestUnlock { get; set; }
 
         /// <summary>
-        /// Offers to unlock the next level, free or for twice the level bet. For example, a 50-coin
-        /// bet costs 100. onUnlocked(true) fires only after the server unlocks. Going to the shop
+        /// Offers to unlock the next level, free or for its unlock price, the price LevelUnlock
+        /// charges. onUnlocked(true) fires only after the server unlocks. Going to the shop
         /// sets needSuggestUnlock without calling onUnlocked, and declining calls
         /// onUnlocked(false).
         /// </summary>
@@ -1585,7 +1585,7 @@ namespace Vellatix.TrialXtreme.Gui
             }
             else if (Ride.selectedLevel.NeedPaidHelp())
             {
-                var cost = Ride.selectedLevel.bet * 2;
+                var cost = Ride.selectedLevel.nextLevel.unlockPrice;
                 UI.instance.AskUnifiedQuestion(LanguageUtils.Localize("UnlockLevels_forPrice", cost), wantUnlock => 
                 {
                     if (wantUnlock)

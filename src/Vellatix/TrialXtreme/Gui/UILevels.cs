@@ -281,8 +281,8 @@ namespace Vellatix.TrialXtreme.Gui
 			{
 				level.UpdateItem(level.index,this);
 			}
-			// Resends the last friend scores; this is null until the friends request has returned.
-			BroadcastMessage("UpdateLevelFriends", scores, SendMessageOptions.DontRequireReceiver);			
+			// Resends the last friend scores once the friends request has returned.
+			if (scores != null) BroadcastMessage("UpdateLevelFriends", scores, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -76,9 +76,9 @@ namespace Vellatix.TrialXtreme.Gui
         [SerializeField]
         private Asset _contextNotificationChristmas;
 
-        public Color backgroundNormal = new Color(111f, 111f, 111f);
+        public Color backgroundNormal = new Color(111f / 255f, 111f / 255f, 111f / 255f);
 
-        public Color backgroundSelected = new Color(100f, 205f, 255f);
+        public Color backgroundSelected = new Color(100f / 255f, 205f / 255f, 255f / 255f);
 
         public Color backgroundBought = new Color(0f, 0f, 0f);
 

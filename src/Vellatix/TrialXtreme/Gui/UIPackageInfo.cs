@@ -38,8 +38,6 @@ namespace Vellatix.TrialXtreme.Gui
 			_title.text = pack.GetString("title");
 			_icon.mainTexture = AssetUtils.GetIcon(pack);
 			int units, total;
-			// The out arguments are in the reverse order from UILevels, so the label shows the
-			// second output first.
 			pack.GetProgress(out total, out units);
 			_progress.text = StringUtils.Fmt("{0}/{1}", units, total);
 			SpecialOffer specialOffer = Shop.GetSpecialOffer(pack);

@@ -322,8 +322,7 @@ namespace Vellatix.TrialXtreme.Gui
                         return;
                     }
 
-                    // The offer is marked bought even when the purchase did not complete.
-                    if(_specialOffer != null && useSo)
+                    if(_specialOffer != null && useSo && isCompleted)
                     {
                         _specialOffer.isBought = true;
                     }
