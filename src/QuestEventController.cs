@@ -40,6 +40,10 @@ public class QuestEventController : MonoBehaviour
     {
         try
         {
+            if (PlayGamesPlatform.Instance.IsAuthenticated())
+            {
+                PlayGamesPlatform.Instance.Events.IncrementEvent(eventInfo.questId, (uint)incrementValue);
+            }
         }
         catch (AndroidJavaException)
         {

@@ -188,6 +188,7 @@ namespace GameServerStandIn
 				p.videoAds = 0;
 			}
 			_asking = p;
+			League(p, 0);
 			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
@@ -199,7 +200,7 @@ namespace GameServerStandIn
 
 		Player Join(string device, string name, string country)
 		{
-			var p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject() };
+			var p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject(), events = _data["events"]?.DeepClone() as JsonArray ?? new JsonArray() };
 			p.ids.Add(device);
 			p.profile["userName"] = name ?? "Rider" + _lastId;
 			p.profile["country"] = country ?? "xx";
@@ -215,6 +216,16 @@ namespace GameServerStandIn
 			Add(p, "coins", table.Count == 0 ? 0 : Num(table[Math.Min(day, table.Count) - 1]));
 			Set(p, "loginBonus", 0);
 			return new JsonObject { ["day"] = day };
+		}
+
+		void League(Player p, double change)
+		{
+			Add(p, "rating", change);
+			var lines = (_data["leagues"] as JsonArray ?? new JsonArray()).Select(Num).ToList();
+			if (p == null || lines.Count == 0) return;
+			int league = Math.Max(0, lines.Count(line => Num(p.profile["rating"]) >= line) - 1);
+			if (league < Num(p.profile["league"])) Set(p, "relegation", true);
+			if (league != Num(p.profile["league"])) Set(p, "league", league);
 		}
 
 		JsonObject Once(Player p, string key, double coins)
@@ -547,8 +558,8 @@ namespace GameServerStandIn
 			var loser = _players.FirstOrDefault(x => x.id != winnerId && (x.id == Str(k["player"]) || x.id == Str(k["opponent"])));
 			double reward = Num(k["bet"]) * 2;
 			Add(winner, "moneyEarned", Num(k["bet"]));
-			Add(winner, "rating", 10);
-			Add(loser, "rating", -10);
+			League(winner, 10);
+			League(loser, -10);
 			Event(winner, EventType.KnockoutReward, reward, loser, Str(k["level"]), Reply(k, winner, false));
 			Event(loser, EventType.KnockoutLose, 0, winner, Str(k["level"]), Reply(k, loser, false));
 		}

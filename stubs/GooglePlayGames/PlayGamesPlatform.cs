@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin: sign-in succeeds as the local user, achievements are kept in memory, with no network.
+// Stand-in for the Google Play Games plugin: sign-in succeeds as the local user, achievements are kept in memory, quest events are written to the log, with no network.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,14 @@ namespace GooglePlayGames.BasicApi
 	{
 		public string id { get; set; }
 		public int CurrentSteps { get; set; }
+	}
+
+	public class EventsClient
+	{
+		public void IncrementEvent(string eventId, uint stepsToIncrement)
+		{
+			UnityEngine.Debug.Log("Play Games event " + eventId + " +" + stepsToIncrement);
+		}
 	}
 }
 
@@ -39,6 +47,8 @@ namespace GooglePlayGames
 		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
 		public ILocalUser localUser { get; } = new PlayGamesLocalUser();
+
+		public EventsClient Events { get; } = new EventsClient();
 
 		public void Authenticate(Action<bool> callback)
 		{
