@@ -192,6 +192,7 @@ namespace UnityEngine
 				if (copy.activeInHierarchy) copy.Activated();
 				return copy;
 			}
+			if (original is Material material) return new Material(material) { name = material.name + "(Clone)" };
 			var clone = (Object)Activator.CreateInstance(original.GetType(), true);
 			map[original] = clone;
 			CopyFields(original, clone, map);

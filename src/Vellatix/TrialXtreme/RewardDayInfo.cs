@@ -93,11 +93,7 @@ namespace Vellatix.TrialXtreme
         {
             get
             {
-                // Read from Profile once, then served from the cache.
-                if(_loginBonus == -1)
-                {
-                    _loginBonus = Profile.GetInt("loginBonus");
-                }
+                _loginBonus = Profile.GetInt("loginBonus");
                 return _loginBonus > 0;
             }
             set

@@ -42,6 +42,12 @@ namespace Vellatix.TrialXtreme.Gui
 			}
 		}
 
+		void SelectLeagueFilter(UILeagueFilterButton button)
+		{
+			GetComponentsInChildren<UILeagueFilterButton>().ForEach(filter => filter.Select(filter == button));
+			_parts.UpdateList(Assets.GetItems<CharacterPartInfo>().Where(part => part.character == _descriptor.info && Mathf.Max(0, Assets.GetSingleton<Leagues>().all.IndexOf(part.league)) == button.index));
+		}
+
 		void G_Apply()
 		{
 			var parts = _descriptor.activeParts.Where(part => !part.isBought).ToArray();
