@@ -95,7 +95,12 @@ public static class Program
 	static bool Clickable(Transform t)
 	{
 		var collider = t.GetComponent<Collider>();
-		return (collider == null || collider.enabled) && t.GetComponents<MonoBehaviour>().Any(c => c.enabled && c.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+		return (collider == null || collider.enabled) && t.GetComponents<MonoBehaviour>().Any(c => c.enabled && HasOnClick(c.GetType()));
+	}
+
+	static bool HasOnClick(Type type)
+	{
+		return type != null && (type.GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly) != null || HasOnClick(type.BaseType));
 	}
 
 	public static GameObject Find(string path)

@@ -11,8 +11,6 @@ using Vellatix.TrialXtreme.Analytics;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class SocialTests
 {
 	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},

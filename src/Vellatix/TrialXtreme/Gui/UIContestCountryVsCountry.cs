@@ -63,8 +63,9 @@ namespace Vellatix.TrialXtreme.Gui
         /// <summary>
         /// Both server calls run inside one fade, and the fade ends only when both have returned.
         /// </summary>
-        private void OnShowArgs(Contest contest)
+        private void OnShowArgs(Dictionary<string, object> args)
         {
+            var contest = (Contest)args["contest"];
             _priceWidget.SetActive(false);
             _worldCupButton.SetActive(false);
             _contest = contest;

@@ -68,7 +68,7 @@ namespace Vellatix.TrialXtreme.Gui
 
         private void UpdateList(IEnumerable<LeaderboardItem> friends)
         {
-            foreach (var item in _grid.GetComponentsInChildren<UIScoreInfo>())
+            foreach (var item in _grid.GetComponentsInChildren<UIKnockoutOpponentInfo>())
             {
                 DestroyImmediate(item.gameObject);
             }

@@ -43,9 +43,7 @@ namespace Vellatix.TrialXtreme.Gui
 
         private void FillGrid(IEnumerable<Knockout> knockouts)
         {
-            // Cleanup searches for UIKnockoutItem components, while the clones are
-            // UIKnockoutArchiveItem; only children of that type are removed.
-            foreach (var item in _knockoutGrid.GetComponentsInChildren<UIKnockoutItem>())
+            foreach (var item in _knockoutGrid.GetComponentsInChildren<UIKnockoutArchiveItem>())
             {
                 DestroyImmediate(item.gameObject);
             }
