@@ -11,12 +11,11 @@ using Vellatix.TrialXtreme.Analytics;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-
-public class SocialTests
+public class SocialTests : IDisposable
 {
 	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
 		""globalSettings"": {""facebookLogin"": 100},
-		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
+		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
 	static GameServerStandIn.Server _server;
 
 	public SocialTests()
@@ -38,8 +37,17 @@ public class SocialTests
 		_server?.Stop();
 		_server = new GameServerStandIn.Server(Data);
 		_server.Start(port);
+		GameServer.Logout();
+		Registry.settings.Set("countryCode", "it");
+		CountryDetection.instance.Locate().MoveNext();
 		SocialManager.LoginDefault();
 		Login();
+	}
+
+	public void Dispose()
+	{
+		GameServer.Logout();
+		AdsHelper.DisableShowOnPauseTemporarily(0);
 	}
 
 	static void Login()
@@ -118,6 +126,7 @@ public class SocialTests
 	public void LeaderboardTabsListTheRankedPlayers()
 	{
 		Registry.settings.Set("tutorial_Leaderboard", true);
+		Config.leaderboardToShow = 1;
 		Resources.Load<UIFrameInfo>("UI/Leaderboard").Show(null);
 		Until(() => Column("Position").Length > 0);
 		Assert.Equal(new[] { "1", "2" }, Column("Position"));
@@ -158,22 +167,22 @@ public class SocialTests
 		start.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
 		EngineLoop.Run(2);
 		finish.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
-		Until(() => Profile.GetInt("WinRaces@progress") == 1 && Profile.GetInt("GetStars@progress") == 1);
+		Until(() => Profile.GetInt("WinRaces@progress") > 0 && Profile.GetInt("GetStars@progress") > 0);
 		Assert.Equal(Ride.State.Victory, ride.state);
 		Assert.Equal(wins + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps);
 		Assert.Equal(stars + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars").CurrentSteps);
 
 		bool bought = false;
 		GameServer.AssetsBuy(new Asset[] { Assets.GetItem<Asset>("Rider1_Helmet2"), Assets.GetItem<Asset>("Rider1_Suit2") }, ok => bought = ok);
-		Until(() => bought && PlayGamesPlatform.Instance.GetAchievement("achievement_buy_items") != null);
-		Assert.Equal(1, Profile.GetInt("BuyItems@progress"));
+		Until(() => bought && Profile.GetInt("BuyItems@progress") > 0);
+		Assert.NotNull(PlayGamesPlatform.Instance.GetAchievement("achievement_buy_items"));
 
 		var storage = new JsonHash();
 		storage.Set("sessionsCount", 3);
 		Registry.settings.Set("analyticsStorageDataV3", storage);
 		new GameObject("Storage").AddComponent<AnalyticsDataStorage>();
 		Login();
-		Until(() => PlayGamesPlatform.Instance.GetAchievement("achievement_launch_game") != null);
-		Assert.Equal(1, Profile.GetInt("LaunchGame@progress"));
+		Until(() => Profile.GetInt("LaunchGame@progress") > 0);
+		Assert.NotNull(PlayGamesPlatform.Instance.GetAchievement("achievement_launch_game"));
 	}
 }

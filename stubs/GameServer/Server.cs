@@ -57,10 +57,13 @@ namespace GameServerStandIn
 				c["scores"] = new JsonArray();
 			}
 			foreach (JsonObject so in _offers) so["end"] = Now + Num(so["remain"]) * 1000;
+			if (_data["worldCup"] is JsonObject cup) cup["end"] = Now + Num(cup["remainMsec"]);
 			foreach (JsonObject r in _data["riders"] as JsonArray ?? new JsonArray())
 			{
 				var p = Join(Str(r["deviceId"]), Str(r["userName"]), Str(r["country"]));
-				foreach (JsonObject s in r["scores"] as JsonArray ?? new JsonArray()) _scores.Add(Score(p, s));
+				foreach (JsonObject s in r["scores"] as JsonArray ?? new JsonArray())
+					if (s["contest"] == null) _scores.Add(Score(p, s));
+					else _contests.OfType<JsonObject>().First(c => Str(c["_id"]) == Str(s["contest"]))["scores"].AsArray().Add(Score(p, s));
 			}
 		}
 
@@ -145,7 +148,7 @@ namespace GameServerStandIn
 				case "GetContestScores": case "GetContestCourtriesScores": return ContestScores(p, q);
 				case "GetContestScore": return new JsonObject { ["score"] = ContestScoresOf(Contest(q)).FirstOrDefault(s => Str(s["_id"]) == Str(q["id"]))?.DeepClone() };
 				case "GetRandomContestScore": return new JsonObject { ["score"] = Pick(ContestScoresOf(Contest(q)).Where(s => Str(s["profileId"]) != p.id))?.DeepClone() };
-				case "GetWorldCup": return new JsonObject { ["cup"] = _data["worldCup"]?.DeepClone() };
+				case "GetWorldCup": return WorldCup();
 				case "GetEvents": return new JsonObject { ["events"] = p.events.DeepClone() };
 				case "ProcessEvents": return ProcessEvents(p, q);
 				case "LoginGetBonus": return LoginGetBonus(p);
@@ -188,6 +191,7 @@ namespace GameServerStandIn
 				p.videoAds = 0;
 			}
 			_asking = p;
+			League(p, 0);
 			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
@@ -199,7 +203,7 @@ namespace GameServerStandIn
 
 		Player Join(string device, string name, string country)
 		{
-			var p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject() };
+			var p = new Player { id = "p" + ++_lastId, device = device, profile = (_data["player"]?.DeepClone() as JsonObject) ?? new JsonObject(), events = _data["events"]?.DeepClone() as JsonArray ?? new JsonArray() };
 			p.ids.Add(device);
 			p.profile["userName"] = name ?? "Rider" + _lastId;
 			p.profile["country"] = country ?? "xx";
@@ -215,6 +219,16 @@ namespace GameServerStandIn
 			Add(p, "coins", table.Count == 0 ? 0 : Num(table[Math.Min(day, table.Count) - 1]));
 			Set(p, "loginBonus", 0);
 			return new JsonObject { ["day"] = day };
+		}
+
+		void League(Player p, double change)
+		{
+			Add(p, "rating", change);
+			var lines = (_data["leagues"] as JsonArray ?? new JsonArray()).Select(Num).ToList();
+			if (p == null || lines.Count == 0) return;
+			int league = Math.Max(0, lines.Count(line => Num(p.profile["rating"]) >= line) - 1);
+			if (league < Num(p.profile["league"])) Set(p, "relegation", true);
+			if (league != Num(p.profile["league"])) Set(p, "league", league);
 		}
 
 		JsonObject Once(Player p, string key, double coins)
@@ -545,10 +559,10 @@ namespace GameServerStandIn
 			k["winner"] = winnerId;
 			var winner = _players.FirstOrDefault(x => x.id == winnerId);
 			var loser = _players.FirstOrDefault(x => x.id != winnerId && (x.id == Str(k["player"]) || x.id == Str(k["opponent"])));
-			double reward = Num(k["bet"]) * 2;
+			double reward = Num(k["fund"]);
 			Add(winner, "moneyEarned", Num(k["bet"]));
-			Add(winner, "rating", 10);
-			Add(loser, "rating", -10);
+			League(winner, 10);
+			League(loser, -10);
 			Event(winner, EventType.KnockoutReward, reward, loser, Str(k["level"]), Reply(k, winner, false));
 			Event(loser, EventType.KnockoutLose, 0, winner, Str(k["level"]), Reply(k, loser, false));
 		}
@@ -667,6 +681,13 @@ namespace GameServerStandIn
 				["position"] = position, ["prize"] = Prize(c, "prizes", position), ["prizeFame"] = Prize(c, "prizesFame", position),
 				["bestTime"] = ContestScoresOf(c)[position]["time"]?.DeepClone()
 			};
+		}
+
+		JsonObject WorldCup()
+		{
+			var cup = _data["worldCup"]?.DeepClone() as JsonObject;
+			if (cup != null) cup["remainMsec"] = Num(cup["end"]) - Now;
+			return new JsonObject { ["cup"] = cup };
 		}
 
 		JsonObject ContestScores(Player p, JsonObject q)
