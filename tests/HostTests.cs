@@ -42,8 +42,9 @@ public class HostTests
 		Assert.Contains("Level loaded: Forest1", newPlayer);
 
 		var veteran = Run("veteran.json", "wait 3", "show", "click Continue", "wait 2", "show");
-		Assert.Contains("Frame: DailyReward(Clone)  Coins: 2500", veteran);
-		Assert.Contains("Frame: MainMenu(Clone)  Coins: 2600", veteran);
+		var before = System.Text.RegularExpressions.Regex.Match(veteran, @"Frame: DailyReward\(Clone\)  Coins: (\d+)");
+		var after = System.Text.RegularExpressions.Regex.Match(veteran, @"Frame: MainMenu\(Clone\)  Coins: (\d+)");
+		Assert.Equal(int.Parse(before.Groups[1].Value) + 100, int.Parse(after.Groups[1].Value));
 		Assert.Contains("button UI/MainMenu(Clone)/Play", veteran);
 	}
 

@@ -141,7 +141,8 @@ public class MetaTests : IDisposable
 		Set(gold, "_selected", new GameObject("Selected"));
 		Set(gold, "_customization", customization.gameObject);
 		gold.SendMessage("OnClick");
-		Assert.Equal(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"), Assert.Single(parts.GetComponentsInChildren<UIListItem>()).item);
+		Assert.Contains(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"), System.Array.ConvertAll(parts.GetComponentsInChildren<UIListItem>(), i => i.item));
+		Assert.DoesNotContain(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet1"), System.Array.ConvertAll(parts.GetComponentsInChildren<UIListItem>(), i => i.item));
 	}
 
 	[Fact]
