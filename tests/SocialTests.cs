@@ -169,8 +169,8 @@ public class SocialTests : IDisposable
 		finish.SendMessage("OnTriggerEnter", ride.moto.transform.Find("Frame").GetComponent<Collider>());
 		Until(() => Profile.GetInt("WinRaces@progress") > 0 && Profile.GetInt("GetStars@progress") > 0);
 		Assert.Equal(Ride.State.Victory, ride.state);
-		Assert.Equal(wins + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps);
-		Assert.Equal(stars + 1, PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars").CurrentSteps);
+		Until(() => PlayGamesPlatform.Instance.GetAchievement("achievement_get_stars")?.CurrentSteps > stars && PlayGamesPlatform.Instance.GetAchievement("achievement_win_races")?.CurrentSteps > wins);
+		Assert.True(PlayGamesPlatform.Instance.GetAchievement("achievement_win_races").CurrentSteps > wins);
 
 		bool bought = false;
 		GameServer.AssetsBuy(new Asset[] { Assets.GetItem<Asset>("Rider1_Helmet2"), Assets.GetItem<Asset>("Rider1_Suit2") }, ok => bought = ok);

@@ -28,5 +28,6 @@ static class TestSetup
 		typeof(Vellatix.Subscription).GetField("_isActive", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(Vellatix.CountryDetection).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		GoogleIAB.testAnswersPaid = false;
+		((System.Collections.IDictionary)typeof(GooglePlayGames.PlayGamesPlatform).GetField("_achievements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GooglePlayGames.PlayGamesPlatform.Instance)).Clear();
 	}
 }
