@@ -6,6 +6,9 @@ namespace Vellatix.TrialXtreme.Gui
 	public class UICharacterCustomization : MonoBehaviour
 	{
 		[SerializeField]
+		private UIList _riders;
+
+		[SerializeField]
 		private UIList _categories;
 
 		[SerializeField]
@@ -16,6 +19,8 @@ namespace Vellatix.TrialXtreme.Gui
 		void OnShow()
 		{
 			_descriptor = Config.currentCharacterDescriptor;
+			_riders.UpdateList(Assets.GetItems<CharacterInfo>());
+			_riders.selectedItem = _descriptor.info;
 			_categories.UpdateList(Assets.GetItems<CharacterShopCategory>());
 		}
 
@@ -40,6 +45,12 @@ namespace Vellatix.TrialXtreme.Gui
 			{
 				MotoCustomizer.instance.AddPart((MotoPartInfo)item);
 			}
+		}
+
+		void SelectLeagueFilter(UILeagueFilterButton button)
+		{
+			GetComponentsInChildren<UILeagueFilterButton>().ForEach(filter => filter.Select(filter == button));
+			_parts.UpdateList(Assets.GetItems<CharacterPartInfo>().Where(part => part.character == _descriptor.info && Mathf.Max(0, Assets.GetSingleton<Leagues>().all.IndexOf(part.league)) == button.index));
 		}
 
 		void G_Apply()
