@@ -14,6 +14,7 @@ public static class Program
 	{
 		var options = new Dictionary<string, string>();
 		for (int i = 0; i + 1 < args.Length; i += 2) options[args[i].TrimStart('-')] = args[i + 1];
+		if (options.TryGetValue("friends", out var friends)) Prime31.Facebook.friendIds.AddRange(friends.Split(','));
 		GameServerStandIn.Server server = Boot(
 			options.TryGetValue("data", out var data) ? data : Path.Combine(Directory.GetCurrentDirectory(), "host-data"),
 			options.TryGetValue("server", out var serverData) ? serverData : Path.Combine(AppContext.BaseDirectory, "veteran.json"),
