@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using UnityEngine;
 using Vellatix;
+using Vellatix.Gui;
 using Vellatix.TrialXtreme;
+using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class AdsTests
+public class AdsTests : IDisposable
 {
 	static GameServerStandIn.Server _server;
 	readonly StringWriter _log = new StringWriter();
@@ -21,6 +23,14 @@ public class AdsTests
 		EngineLoop.Reset();
 		GameServer.Logout();
 		AdsController.inited = false;
+		AdsHelper.DisableShowOnPauseTemporarily(0);
+		AdsHelper.DisableShowOnPauseByTime();
+	}
+
+	public void Dispose()
+	{
+		GameServer.Logout();
+		EngineLoop.Reset();
 	}
 
 	static void Online(string data)
@@ -31,22 +41,24 @@ public class AdsTests
 		listener.Stop();
 		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
 		Registry.settings.Set("countryCode", "de");
-		for (var e = CountryDetection.instance.Locate(); e.MoveNext();) { }
 		_server?.Stop();
 		_server = new GameServerStandIn.Server(data);
 		_server.Start(port);
-		Vellatix.Social.SocialManager.LoginDefault();
-		bool done = false;
-		GameServer.Login(() => done = true);
-		EngineLoop.RunUntil(() => done);
 	}
 
-	GameObject Ads()
+	static void Until(Func<bool> done)
 	{
-		var ads = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ads/Ads"));
-		EngineLoop.RunUntil(() => AdsController.inited);
-		EngineLoop.Run(0.5f);
-		return ads;
+		for (var clock = System.Diagnostics.Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10; System.Threading.Thread.Sleep(1))
+			EngineLoop.Frame();
+	}
+
+	static GameObject Boot(string data)
+	{
+		Online(data);
+		var scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		var login = Resources.Load<UIFrameInfo>("UI/Login");
+		Until(() => scene.GetComponentInChildren<AbstractAdsProvider>() != null && UI.instance.currentFrame && UI.instance.currentFrameInfo != login);
+		return scene;
 	}
 
 	string Log(Action action)
@@ -60,42 +72,45 @@ public class AdsTests
 	[Fact]
 	public void InterstitialComesFromTheServersProviderFallsBackAndStopsWithAdsDisabled()
 	{
-		Online("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"country\": \"de\", \"provider\": \"Inneractive\", \"fallback\": [\"Chartboost\"]}]}");
-		var ads = Ads();
-		EngineLoop.RunUntil(() => ads.GetComponentInChildren<InneractiveWrapper>() != null);
-		Assert.NotNull(ads.GetComponentInChildren<InneractiveWrapper>());
+		GameObject scene = null;
+		Log(() => scene = Boot("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"country\": \"de\", \"provider\": \"Inneractive\", \"fallback\": [\"Chartboost\"]}, {\"country\": \"fr\", \"provider\": \"AdMob\"}]}"));
+		Assert.NotNull(scene.GetComponentInChildren<InneractiveWrapper>());
 		int calls = 0;
-		Assert.DoesNotContain("interstitial shown", Log(() => AdsController.ShowFullscreen(() => calls++)));
-		EngineLoop.Frame();
-		Assert.Null(ads.GetComponentInChildren<InneractiveWrapper>());
-		Assert.Contains("Chartboost: interstitial shown", Log(() => AdsController.ShowFullscreen(() => calls++)));
+		var log = Log(() =>
+		{
+			AdsController.ShowFullscreen(() => calls++);
+			EngineLoop.Frame();
+			AdsController.ShowFullscreen(() => calls++);
+		});
 		Assert.Equal(2, calls);
+		Assert.Null(scene.GetComponentInChildren<InneractiveWrapper>());
+		Assert.Contains("AD::InitProvider::Chartboost", log);
+		Assert.Contains("Chartboost: interstitial shown", log);
 
 		_log.GetStringBuilder().Clear();
-		EngineLoop.Run(120);
-		Assert.Contains("interstitial shown", Log(() => ads.SendMessage("OnApplicationPause", false)));
+		EngineLoop.Run(61);
+		Assert.Contains("interstitial shown", Log(() => scene.SendMessage("OnApplicationPause", false)));
 		Profile.Get().Set(AdsHelper.adsDisableKey, true);
 		EngineLoop.Run(61);
 		_log.GetStringBuilder().Clear();
-		Assert.DoesNotContain("interstitial shown", Log(() => ads.SendMessage("OnApplicationPause", false)));
+		Assert.DoesNotContain("interstitial shown", Log(() => scene.SendMessage("OnApplicationPause", false)));
 	}
 
 	[Fact]
 	public void RewardedVideoPaysCoinsAndBuysARestartOrASkip()
 	{
-		Online("{\"player\": {\"tutorialComplete\": 1, \"coins\": 100}, \"videoAdsPerDay\": 2, \"videoReward\": 50}");
-		Ads();
-		EngineLoop.RunUntil(() => VideoAdsController.IsAvailable);
+		Boot("{\"player\": {\"tutorialComplete\": 1, \"coins\": 100}, \"videoAdsPerDay\": 2, \"videoReward\": 50}");
+		Until(() => VideoAdsController.IsAvailable);
 		int ended = 0;
 		VideoAdsController.videoAdsEnded += () => ended++;
 		VideoAdsController.Show();
-		EngineLoop.RunUntil(() => Config.coins == 150);
+		Until(() => Config.coins == 150);
 		Assert.Equal(150, Config.coins);
 		Assert.Equal(1, ended);
 
-		new GameObject("UIHelper").AddComponent<Vellatix.TrialXtreme.Gui.UIHelper>().RestartCount = 3;
+		UIHelper.instance.RestartCount = 3;
 		Ride.concreteRide = new DuelRide(null, false);
-		Assert.True(Vellatix.TrialXtreme.Gui.UIHelper.CheckRestartForAds());
+		Assert.True(UIHelper.CheckRestartForAds());
 		Assert.True(Ride.concreteRide.CanRestart(3));
 		bool restarted = false;
 		VideoAdsController.ShowRestartLevelVideo(() => restarted = true, null);
@@ -103,7 +118,69 @@ public class AdsTests
 
 		bool unlocked = false;
 		VideoAdsController.ShowSkipLevelVideo(() => GameServer.GetUnlimitedRewardForVideoAd(done => unlocked = done, "Forest2"), null);
-		EngineLoop.RunUntil(() => unlocked);
+		Until(() => unlocked);
 		Assert.True(Profile.GetBool("Forest2@unlocked"));
+	}
+
+	[Fact]
+	public void BannersShowOnTheirFramesAndGoAfterAPurchase()
+	{
+		var info = Resources.Load<UIFrameInfo>("UI/Info");
+		var banners = new GameObject("Banners");
+		var noCache = banners.AddComponent<BannerAdControllerNoCache>();
+		var frames = typeof(BannerAdControllerNoCache).GetField("_bannerFrames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		frames.SetValue(noCache, new System.Collections.Generic.List<UIFrameInfo> { info });
+		Boot("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}");
+
+		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
+		Assert.Contains("AdMob: banner hidden", Log(() => UI.instance.Show(Resources.Load<UIFrameInfo>("UI/LegalTerms"))));
+		_log.GetStringBuilder().Clear();
+		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
+
+		var top = banners.AddComponent<BannerAdController>();
+		Assert.NotNull(BannerAdController.bannerView);
+		top.enabled = false;
+		Assert.Null(BannerAdController.bannerView);
+		banners.AddComponent<BannerAdControllerSimple>();
+		Assert.NotNull(BannerAdControllerSimple.bannerView);
+
+		_log.GetStringBuilder().Clear();
+		GoogleIAB.testAnswersPaid = true;
+		var log = Log(() =>
+		{
+			UIHelper.Buy(Assets.GetItem<InappItem>("remove_ads"));
+			Until(() => Profile.GetBool(AdsHelper.adsDisableKey));
+		});
+		GoogleIAB.testAnswersPaid = false;
+		Assert.Null(BannerAdControllerSimple.bannerView);
+		Assert.Contains("AdMob: banner removed", log);
+		Assert.False(AdsHelper.adsEnabled);
+	}
+
+	[Fact]
+	public void HouseAdShowsTheServersSplashAndMoreGamesListsTheLinksWithoutAds()
+	{
+		var image = Path.GetTempFileName();
+		File.WriteAllText(image, "house ad");
+		var ads = Boot("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
+		EngineLoop.Run(2);
+
+		var button = new GameObject("MoreGames").AddComponent<UIGetMoreGames>();
+		button.SendMessage("G_GetMoreGames");
+		var widgets = ads.transform.Find("DeeAd/Widgets");
+		Assert.True(widgets.gameObject.activeSelf);
+		Assert.Equal("house ad", System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()));
+		Assert.Contains("OpenURL: https://example.com/house", Log(() => widgets.Find("Image").SendMessage("OnClick")));
+		Assert.False(widgets.gameObject.activeSelf);
+
+		Profile.Get().Set(AdsHelper.adsDisableKey, true);
+		button.SendMessage("G_GetMoreGames");
+		Assert.False(widgets.gameObject.activeSelf);
+		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
+		var gmg = UIHelper.instance.GetComponentInChildren<UIGmg>();
+		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
+		gmg.transform.Find("Back").SendMessage("OnClick");
+		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
+		File.Delete(image);
 	}
 }
