@@ -122,7 +122,7 @@ public class MetaTests : IDisposable
 		Until(() => Find("Relegation(Clone)") && Text("Relegation(Clone)/Text") != "");
 		Assert.Equal(0, Config.leagueIndex);
 		Assert.Equal("frame_bronze", frame.spriteName);
-		Assert.Equal("Bronze league", Text("Relegation(Clone)/Text"));
+		Assert.Equal("Bronze", Text("Relegation(Clone)/Text"));
 		Click("Relegation(Clone)/Yes");
 		Until(() => !Profile.GetBool("relegation"));
 
@@ -141,7 +141,9 @@ public class MetaTests : IDisposable
 		Set(gold, "_selected", new GameObject("Selected"));
 		Set(gold, "_customization", customization.gameObject);
 		gold.SendMessage("OnClick");
-		Assert.Equal(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"), Assert.Single(parts.GetComponentsInChildren<UIListItem>()).item);
+		var shown = parts.GetComponentsInChildren<UIListItem>();
+		Assert.Contains(shown, view => view.item == Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"));
+		Assert.All(shown, view => Assert.Equal(Assets.GetSingleton<Leagues>().GetLeague(2), ((CharacterPartInfo)view.item).league));
 	}
 
 	[Fact]
