@@ -193,6 +193,17 @@ public class MetaTests : IDisposable
 		Assert.Equal("Take revenge on Bob?", Text("UnifiedMessage(Clone)/Text"));
 		Click("UnifiedMessage(Clone)/Yes");
 		Until(() => Config.coins == 1000 && Application.loadedLevelName == "Forest1");
+
+		Knockout revenge = null;
+		GameServer.FetchKnockouts(list => revenge = list.FirstOrDefault(k => k.knockoutType == KnockoutType.Revenge));
+		Until(() => revenge != null);
+		var asBob = new JsonHash { { "profileId", revenge.opponentId }, { "knockoutId", revenge.knockoutId } }.ToString();
+		new System.Net.Http.HttpClient().PostAsync(Registry.settings.GetString("serverUrl") + "DeclineRevenge", new System.Net.Http.StringContent(asBob)).Wait();
+		Click("Profile(Clone)/MessagesTab");
+		Until(() => Find("Profile(Clone)/Messages/List/Item000/Initial/RewardMessage").activeSelf);
+		Assert.Equal("Bob declined your revenge.", Text("Profile(Clone)/Messages/List/Item000/Initial/RewardMessage"));
+		Click("Profile(Clone)/Messages/List/Item000");
+		Until(() => Config.coins == 1200);
 	}
 
 	[Fact]
