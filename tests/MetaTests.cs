@@ -122,7 +122,7 @@ public class MetaTests : IDisposable
 		Until(() => Find("Relegation(Clone)") && Text("Relegation(Clone)/Text") != "");
 		Assert.Equal(0, Config.leagueIndex);
 		Assert.Equal("frame_bronze", frame.spriteName);
-		Assert.Equal("Bronze league", Text("Relegation(Clone)/Text"));
+		Assert.Equal("Bronze", Text("Relegation(Clone)/Text"));
 		Click("Relegation(Clone)/Yes");
 		Until(() => !Profile.GetBool("relegation"));
 
@@ -141,8 +141,9 @@ public class MetaTests : IDisposable
 		Set(gold, "_selected", new GameObject("Selected"));
 		Set(gold, "_customization", customization.gameObject);
 		gold.SendMessage("OnClick");
-		Assert.Contains(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"), System.Array.ConvertAll(parts.GetComponentsInChildren<UIListItem>(), i => i.item));
-		Assert.DoesNotContain(Assets.GetItem<CharacterPartInfo>("Rider1_Helmet1"), System.Array.ConvertAll(parts.GetComponentsInChildren<UIListItem>(), i => i.item));
+		var shown = parts.GetComponentsInChildren<UIListItem>();
+		Assert.Contains(shown, view => view.item == Assets.GetItem<CharacterPartInfo>("Rider1_Helmet3"));
+		Assert.All(shown, view => Assert.Equal(Assets.GetSingleton<Leagues>().GetLeague(2), ((CharacterPartInfo)view.item).league));
 	}
 
 	[Fact]
@@ -192,6 +193,17 @@ public class MetaTests : IDisposable
 		Assert.Equal("Take revenge on Bob?", Text("UnifiedMessage(Clone)/Text"));
 		Click("UnifiedMessage(Clone)/Yes");
 		Until(() => Config.coins == 1000 && Application.loadedLevelName == "Forest1");
+
+		Knockout revenge = null;
+		GameServer.FetchKnockouts(list => revenge = list.FirstOrDefault(k => k.knockoutType == KnockoutType.Revenge));
+		Until(() => revenge != null);
+		var asBob = new JsonHash { { "profileId", revenge.opponentId }, { "knockoutId", revenge.knockoutId } }.ToString();
+		new System.Net.Http.HttpClient().PostAsync(Registry.settings.GetString("serverUrl") + "DeclineRevenge", new System.Net.Http.StringContent(asBob)).Wait();
+		Click("Profile(Clone)/MessagesTab");
+		Until(() => Find("Profile(Clone)/Messages/List/Item000/Initial/RewardMessage").activeSelf);
+		Assert.Equal("Bob declined your revenge.", Text("Profile(Clone)/Messages/List/Item000/Initial/RewardMessage"));
+		Click("Profile(Clone)/Messages/List/Item000");
+		Until(() => Config.coins == 1200);
 	}
 
 	[Fact]
