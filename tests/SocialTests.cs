@@ -11,7 +11,6 @@ using Vellatix.TrialXtreme.Analytics;
 using Vellatix.TrialXtreme.Gui;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class SocialTests
 {

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Vellatix;
+using Vellatix.Gui;
+using Vellatix.TrialXtreme;
+using Xunit;
+
+public class LevelsTests : IDisposable
+{
+	GameServerStandIn.Server _server;
+
+	void Boot(string player = "")
+	{
+		var dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "Resources/Bikes")))
+			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+		Resources.root = Path.Combine(dir, "Resources");
+		EngineLoop.Reset();
+		GameServer.Logout();
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		var data = Path.GetTempFileName();
+		int today = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
+		File.WriteAllText(data, "{\"player\": {\"tutorialComplete\": 1, \"coins\": 3000, \"league\": 1, \"lastLoginDay\": " + today + player + "}}");
+		_server = Program.Boot(Path.Combine(Path.GetTempPath(), "levels-" + Guid.NewGuid().ToString("N")), data, port);
+		EngineLoop.RunUntil(() => Frame == "MainMenu");
+	}
+
+	public void Dispose()
+	{
+		_server.Stop();
+		GameServer.Logout();
+		EngineLoop.Reset();
+	}
+
+	static string Frame { get { return UI.instance && UI.instance.currentFrameInfo ? UI.instance.currentFrameInfo.name : null; } }
+
+	static string Label(string path)
+	{
+		var label = UI.instance.transform.Find(path);
+		return label && label.gameObject.activeInHierarchy ? label.GetComponent<UILabel>().text : null;
+	}
+
+	static void Click(params string[] buttons)
+	{
+		foreach (var button in buttons)
+		{
+			Assert.NotNull(Program.Find(button));
+			Program.Command("click " + button);
+		}
+	}
+
+	static void Coins(int coins)
+	{
+		EngineLoop.RunUntil(() => Config.coins == coins, 5f);
+		Assert.Equal(coins, Config.coins);
+	}
+
+	[Fact]
+	public void PackagesShowProgressLevelsShowStarsAPrizeIsClaimedAndALockedLevelIsUnlockedForCoinsThenPlayed()
+	{
+		Boot(", \"Forest1_Finish@completed\": true, \"Forest1_Time@completed\": true, \"Forest2_Finish@completed\": true");
+		Click("Play");
+		Assert.Equal("3/5", Label("Packages(Clone)/Grid/Page000/Pack000/Progress"));
+		Click("Pack000");
+		Assert.Equal("*", Label("Levels(Clone)/Grid/Page000/Level000/Star2"));
+		Click("Prize/Claim");
+		Coins(3500);
+		Assert.Equal("Sponsor gives you its prize!", Label("UnifiedMessage(Clone)/Text"));
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("UnifiedMessage(Clone)"));
+		Click("Back", "Extra", "Pack000");
+		Assert.Equal(LevelPlayState.PrevNotBeaten, Assets.GetItem<LevelInfo>("Canyon2").playState);
+		Click("Level001/Locked/SkipForCoins", "UnifiedMessage(Clone)/Yes");
+		Coins(2600);
+		Assert.True(Assets.GetItem<LevelInfo>("Canyon2").unlocked);
+		Click("Level001");
+		Assert.Equal("PlayOptions", Frame);
+		Assert.Equal("Canyon2", Ride.selectedLevel.name);
+	}
+
+	[Fact]
+	public void GarageBuysAPartThenABikeAndTestDrivesIt()
+	{
+		Boot();
+		Click("BikeShop", "Upgrade", "Page002", "Apply");
+		Coins(2500);
+		var wheels = Assets.GetItem<MotoPartInfo>("Bike1_Wheels2");
+		Assert.True(wheels.isBought);
+		Assert.Contains(wheels, Config.currentMotoDescriptor.activeParts);
+		MotoUpgradeFake.instance.AddPart(wheels);
+		Assert.Single(MotoUpgradeFake.instance.skin.GetComponentsInChildren<Transform>().Where(mesh => mesh.name == "WheelsMesh"));
+		Click("Page001");
+		Assert.Equal("2,400", Label("MotoChange(Clone)/PriceTag/Price"));
+		Click("Buy");
+		Coins(100);
+		Assert.Equal("Bike2", Config.moto.name);
+		Click("BikeShop", "TestDrive");
+		EngineLoop.RunUntil(() => Application.loadedLevelName == "Forest1");
+		Assert.IsType<BikeTestingRide>(Ride.concreteRide);
+		Assert.Equal("Bike2", Config.testDriveMoto.name);
+	}
+
+	[Fact]
+	public void RiderBuysAPartByCategoryAndAPartLockedByLeagueStaysLocked()
+	{
+		Boot();
+		Click("Customization", "Categories/Item000");
+		var helmet = Assets.GetItem<CharacterPartInfo>("Rider1_Helmet2");
+		var item = UI.instance.currentFrame.GetComponentsInChildren<Vellatix.Gui.UIListItem>().FirstOrDefault(view => view.item == (object)helmet);
+		Click("Parts/" + item.name, "Apply");
+		Coins(2700);
+		Assert.Contains(helmet, Config.currentCharacterDescriptor.activeParts);
+		Click("Customization", "Categories/Item001", "Parts/Item000");
+		Assert.Equal("Reach the Gold league first.", Label("UnifiedMessage(Clone)/Text"));
+		Assert.DoesNotContain(Assets.GetItem<CharacterPartInfo>("Rider1_Suit2"), Config.currentCharacterDescriptor.activeParts);
+	}
+
+	[Fact]
+	public void PackageShopSellsALockedPackForCoinsAndExtraPacksAreListed()
+	{
+		Boot();
+		Click("Play", "Pack001");
+		Assert.Equal("PackageShop", Frame);
+		Assert.Equal("2,000", Label("PackageShop(Clone)/Normal/Price"));
+		Click("Buy");
+		Coins(1000);
+		Assert.Equal("Levels", Frame);
+		Assert.True(Assets.GetItem<Package>("Desert").isUnlocked);
+		Click("Back", "Extra");
+		Assert.Equal("Canyon", Label("ExtraPackages(Clone)/Grid/Page000/Pack000/Title"));
+	}
+}
