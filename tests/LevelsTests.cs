@@ -53,6 +53,13 @@ public class LevelsTests : IDisposable
 		}
 	}
 
+	static string ViewOf(string asset)
+	{
+		foreach (var view in UI.instance.currentFrame.GetComponentsInChildren<MonoBehaviour>())
+			if (view.GetType().GetField("item")?.GetValue(view) == (object)Assets.GetItem<Asset>(asset)) return view.transform.parent.name + "/" + view.name;
+		return null;
+	}
+
 	static void Coins(int coins)
 	{
 		EngineLoop.RunUntil(() => Config.coins == coins, 5f);
@@ -65,18 +72,19 @@ public class LevelsTests : IDisposable
 		Boot(", \"Forest1_Finish@completed\": true, \"Forest1_Time@completed\": true, \"Forest2_Finish@completed\": true");
 		Click("Play");
 		Assert.Equal("3/5", Label("Packages(Clone)/Grid/Page000/Pack000/Progress"));
-		Click("Pack000");
+		Click(ViewOf("Forest"));
 		Assert.Equal("*", Label("Levels(Clone)/Grid/Page000/Level000/Star2"));
 		Click("Prize/Claim");
 		Coins(3500);
 		Assert.Equal("Sponsor gives you its prize!", Label("UnifiedMessage(Clone)/Text"));
 		UnityEngine.Object.DestroyImmediate(GameObject.Find("UnifiedMessage(Clone)"));
-		Click("Back", "Extra", "Pack000");
+		Click("Back", "Extra");
+		Click(ViewOf("Canyon"));
 		Assert.Equal(LevelPlayState.PrevNotBeaten, Assets.GetItem<LevelInfo>("Canyon2").playState);
-		Click("Level001/Locked/SkipForCoins", "UnifiedMessage(Clone)/Yes");
+		Click(ViewOf("Canyon2") + "/Locked/SkipForCoins", "UnifiedMessage(Clone)/Yes");
 		Coins(2600);
 		Assert.True(Assets.GetItem<LevelInfo>("Canyon2").unlocked);
-		Click("Level001");
+		Click(ViewOf("Canyon2"));
 		Assert.Equal("PlayOptions", Frame);
 		Assert.Equal("Canyon2", Ride.selectedLevel.name);
 	}
@@ -107,13 +115,15 @@ public class LevelsTests : IDisposable
 	public void RiderBuysAPartByCategoryAndAPartLockedByLeagueStaysLocked()
 	{
 		Boot();
-		Click("Customization", "Categories/Item000");
+		Click("Customization");
+		Click(ViewOf("Basic"));
+		Click(ViewOf("Rider1_Helmet2"), "Apply");
 		var helmet = Assets.GetItem<CharacterPartInfo>("Rider1_Helmet2");
-		var item = UI.instance.currentFrame.GetComponentsInChildren<Vellatix.Gui.UIListItem>().FirstOrDefault(view => view.item == (object)helmet);
-		Click("Parts/" + item.name, "Apply");
 		Coins(2700);
 		Assert.Contains(helmet, Config.currentCharacterDescriptor.activeParts);
-		Click("Customization", "Categories/Item001", "Parts/Item000");
+		Click("Customization");
+		Click(ViewOf("Prestige"));
+		Click(ViewOf("Rider1_Suit2"));
 		Assert.Equal("Reach the Gold league first.", Label("UnifiedMessage(Clone)/Text"));
 		Assert.DoesNotContain(Assets.GetItem<CharacterPartInfo>("Rider1_Suit2"), Config.currentCharacterDescriptor.activeParts);
 	}
@@ -122,7 +132,8 @@ public class LevelsTests : IDisposable
 	public void PackageShopSellsALockedPackForCoinsAndExtraPacksAreListed()
 	{
 		Boot();
-		Click("Play", "Pack001");
+		Click("Play");
+		Click(ViewOf("Desert"));
 		Assert.Equal("PackageShop", Frame);
 		Assert.Equal("2,000", Label("PackageShop(Clone)/Normal/Price"));
 		Click("Buy");
@@ -130,6 +141,6 @@ public class LevelsTests : IDisposable
 		Assert.Equal("Levels", Frame);
 		Assert.True(Assets.GetItem<Package>("Desert").isUnlocked);
 		Click("Back", "Extra");
-		Assert.Equal("Canyon", Label("ExtraPackages(Clone)/Grid/Page000/Pack000/Title"));
+		Assert.NotNull(ViewOf("Canyon"));
 	}
 }
