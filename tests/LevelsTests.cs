@@ -10,7 +10,7 @@ public class LevelsTests : IDisposable
 {
 	GameServerStandIn.Server _server;
 
-	void Boot(string player = "")
+	void Boot(int coins, string player = "")
 	{
 		var dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "Resources/Bikes")))
@@ -24,7 +24,7 @@ public class LevelsTests : IDisposable
 		listener.Stop();
 		var data = Path.GetTempFileName();
 		int today = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
-		File.WriteAllText(data, "{\"player\": {\"tutorialComplete\": 1, \"coins\": 3000, \"league\": 1, \"lastLoginDay\": " + today + player + "}}");
+		File.WriteAllText(data, "{\"player\": {\"tutorialComplete\": 1, \"coins\": " + coins + ", \"league\": 1, \"lastLoginDay\": " + today + player + "}}");
 		_server = Program.Boot(Path.Combine(Path.GetTempPath(), "levels-" + Guid.NewGuid().ToString("N")), data, port);
 		EngineLoop.RunUntil(() => Frame == "MainMenu");
 	}
@@ -69,7 +69,7 @@ public class LevelsTests : IDisposable
 	[Fact]
 	public void PackagesShowProgressLevelsShowStarsAPrizeIsClaimedAndALockedLevelIsUnlockedForCoinsThenPlayed()
 	{
-		Boot(", \"Forest1_Finish@completed\": true, \"Forest1_Time@completed\": true, \"Forest2_Finish@completed\": true");
+		Boot(3000, ", \"Forest1_Finish@completed\": true, \"Forest1_Time@completed\": true, \"Forest2_Finish@completed\": true");
 		Click("Play");
 		Assert.Equal("3/5", Label("Packages(Clone)/Grid/Page000/Pack000/Progress"));
 		Click(ViewOf("Forest"));
@@ -92,18 +92,18 @@ public class LevelsTests : IDisposable
 	[Fact]
 	public void GarageBuysAPartThenABikeAndTestDrivesIt()
 	{
-		Boot();
+		Boot(10000);
 		Click("BikeShop", "Upgrade", "Page002", "Apply");
-		Coins(2500);
+		Coins(9500);
 		var wheels = Assets.GetItem<MotoPartInfo>("Bike1_Wheels2");
 		Assert.True(wheels.isBought);
 		Assert.Contains(wheels, Config.currentMotoDescriptor.activeParts);
 		MotoUpgradeFake.instance.AddPart(wheels);
 		Assert.Single(MotoUpgradeFake.instance.skin.GetComponentsInChildren<Transform>().Where(mesh => mesh.name == "WheelsMesh"));
 		Click("Page001");
-		Assert.Equal("2,400", Label("MotoChange(Clone)/PriceTag/Price"));
+		Assert.Equal("8,000", Label("MotoChange(Clone)/PriceTag/Price"));
 		Click("Buy");
-		Coins(100);
+		Coins(1500);
 		Assert.Equal("Bike2", Config.moto.name);
 		Click("BikeShop", "TestDrive");
 		EngineLoop.RunUntil(() => Application.loadedLevelName == "Forest1");
@@ -114,7 +114,7 @@ public class LevelsTests : IDisposable
 	[Fact]
 	public void RiderBuysAPartByCategoryAndAPartLockedByLeagueStaysLocked()
 	{
-		Boot();
+		Boot(3000);
 		Click("Customization");
 		Click(ViewOf("Basic"));
 		Click(ViewOf("Rider1_Helmet2"), "Apply");
@@ -131,13 +131,13 @@ public class LevelsTests : IDisposable
 	[Fact]
 	public void PackageShopSellsALockedPackForCoinsAndExtraPacksAreListed()
 	{
-		Boot();
+		Boot(5000);
 		Click("Play");
 		Click(ViewOf("Desert"));
 		Assert.Equal("PackageShop", Frame);
-		Assert.Equal("2,000", Label("PackageShop(Clone)/Normal/Price"));
+		Assert.Equal("3,000", Label("PackageShop(Clone)/Normal/Price"));
 		Click("Buy");
-		Coins(1000);
+		Coins(2000);
 		Assert.Equal("Levels", Frame);
 		Assert.True(Assets.GetItem<Package>("Desert").isUnlocked);
 		Click("Back", "Extra");
