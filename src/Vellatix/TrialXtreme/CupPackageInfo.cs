@@ -22,11 +22,11 @@ public class CupPackageInfo : CupSimpleInfo
     }
 
     /// <summary>
-    /// Returns the first cup bound to this package, compared by reference.
+    /// Returns the first cup bound to this package, compared by reference, or null if none is.
     /// </summary>
     public static CupPackageInfo GetCup(Package pack)
     {
-        return ClrUnityUtils.First(ClrUnityUtils.Where(Assets.GetItems<CupPackageInfo>(), cup => cup._package == pack));
+        return ClrUnityUtils.FirstOrDefault(ClrUnityUtils.Where(Assets.GetItems<CupPackageInfo>(), cup => cup._package == pack));
     }
 }
 }
