@@ -51,10 +51,12 @@ public class HostTests
 	[Fact]
 	public void WithTheServerDownLoginOffersRetryOrOfflineAndGoesOnOffline()
 	{
-		var output = Run("off", "wait 3", "show", "click No", "wait 1", "show");
+		var output = Run("off", "wait 3", "show", "click No", "wait 1", "show", "click Yes", "wait 2", "show");
 		Assert.Contains("Can't connect to the game server.", output);
 		Assert.Contains("label  UI/UnifiedMessage(Clone)/No/Label: Play offline", output);
 		Assert.Contains("You play offline", output);
+		Assert.Contains("Frame: Packages(Clone)", output);
+		Assert.Contains("label  UI/Packages(Clone)/Grid/Page000/Pack000/Title: Forest", output);
 	}
 
 	[Fact]
