@@ -10,7 +10,6 @@ using Xunit;
 
 public class AdsTests : IDisposable
 {
-	static GameServerStandIn.Server _server;
 	readonly StringWriter _log = new StringWriter();
 
 	public AdsTests()
@@ -35,15 +34,8 @@ public class AdsTests : IDisposable
 
 	static void Online(string data)
 	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
 		Registry.settings.Set("countryCode", "de");
-		_server?.Stop();
-		_server = new GameServerStandIn.Server(data);
-		_server.Start(port);
+		TestSetup.Serve(new GameServerStandIn.Server(data));
 	}
 
 	static void Until(Func<bool> done)

@@ -11,7 +11,6 @@ using Object = UnityEngine.Object;
 
 public class BillingTests : IDisposable
 {
-	static GameServerStandIn.Server _server;
 	readonly List<string> _held = new List<string>();
 	readonly string _hostData;
 
@@ -45,14 +44,7 @@ public class BillingTests : IDisposable
 	void Boot()
 	{
 		EngineLoop.Reset();
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
-		_server?.Stop();
-		_server = GameServerStandIn.Server.FromFile(_hostData);
-		_server.Start(port);
+		TestSetup.Serve(GameServerStandIn.Server.FromFile(_hostData));
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
 		EngineLoop.RunUntil(() => Frame() == "MainMenu" || Frame() == "DailyReward");
 		EngineLoop.Run(1f);

@@ -15,7 +15,6 @@ public class CompeteTests : IDisposable
 {
 	const string Rival = "p1";
 	static readonly string[] Countries = { "de", "fr", "it", "es", "pl", "br", "jp", "us", "gb", "nl", "se", "no", "pt", "be", "at", "ch" };
-	static GameServerStandIn.Server _server;
 	static string _url;
 	RideStartPoint _start;
 	RideFinishPoint _finish;
@@ -48,14 +47,8 @@ public class CompeteTests : IDisposable
 			+ "{\"_id\": \"cvc1\", " + cvc + "[\"de\", \"fr\"]}, {\"_id\": \"cvc2\", " + cvc + "[\"it\", \"es\"]}],"
 			+ "\"worldCup\": {\"title\": \"World cup\", \"countries16\": " + List(16) + ", \"countries8\": " + List(8) + ", \"countries4\": " + List(4)
 			+ ", \"contests2\": [\"cvc1\", \"cvc2\"], \"remainMsec\": 86400000}}";
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		_url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/";
-		listener.Stop();
-		Vellatix.Registry.settings.Set("serverUrl", _url);
-		_server?.Stop();
-		_server = new GameServerStandIn.Server(data);
-		_server.Start(new Uri(_url).Port);
+		TestSetup.Serve(new GameServerStandIn.Server(data));
+		_url = Vellatix.Registry.settings.GetString("serverUrl");
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
 		Until(() => Frame() == "MainMenu");
 	}

@@ -17,10 +17,7 @@ public class GameServerTests : IDisposable
 	public GameServerTests()
 	{
 		TestSetup.NewGame();
-		var socket = new TcpListener(IPAddress.Loopback, 0);
-		socket.Start();
-		int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-		socket.Stop();
+		int port = TestSetup.FreePort();
 		_server.Start(port);
 		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
 		Registry.Save();

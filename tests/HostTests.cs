@@ -12,10 +12,7 @@ public class HostTests
 	/// Starts the program as a player would, types the commands and returns what it printed.
 	string Run(string server, params string[] commands)
 	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
+		int port = TestSetup.FreePort();
 		var start = new ProcessStartInfo("dotnet")
 		{
 			RedirectStandardInput = true,

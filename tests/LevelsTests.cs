@@ -18,10 +18,7 @@ public class LevelsTests : IDisposable
 		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		GameServer.Logout();
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
+		int port = TestSetup.FreePort();
 		var data = Path.GetTempFileName();
 		int today = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
 		File.WriteAllText(data, "{\"player\": {\"tutorialComplete\": 1, \"coins\": " + coins + ", \"league\": 1, \"lastLoginDay\": " + today + player + "}}");

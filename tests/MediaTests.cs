@@ -8,7 +8,6 @@ using Object = UnityEngine.Object;
 
 public class MediaTests : IDisposable
 {
-	static GameServerStandIn.Server _server;
 	readonly StringWriter _log = new StringWriter();
 	readonly TextWriter _console = Console.Out;
 
@@ -28,14 +27,7 @@ public class MediaTests : IDisposable
 
 	static void Boot()
 	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
-		_server?.Stop();
-		_server = new GameServerStandIn.Server("{\"player\": {\"tutorialComplete\": 1}}");
-		_server.Start(port);
+		TestSetup.Serve(new GameServerStandIn.Server("{\"player\": {\"tutorialComplete\": 1}}"));
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
 		EngineLoop.RunUntil(() => Frame() == "MainMenu" || Frame() == "DailyReward");
 		if (Frame() == "DailyReward")

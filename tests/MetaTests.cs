@@ -13,7 +13,6 @@ public class MetaTests : IDisposable
 {
 	const string Bob = @"""riders"": [{""deviceId"": ""bob"", ""userName"": ""Bob"", ""scores"": [{""level"": ""Forest1"", ""time"": 30}]}]";
 	const string Settings = @"""globalSettings"": {""shareMultiplier"": 2, ""googleLogin"": 100}, ";
-	static GameServerStandIn.Server _server;
 	readonly StringWriter _log = new StringWriter();
 	readonly TextWriter _console = Console.Out;
 
@@ -43,14 +42,7 @@ public class MetaTests : IDisposable
 
 	static void Boot(string data)
 	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
-		_server?.Stop();
-		_server = new GameServerStandIn.Server("{" + Settings + data.Substring(1));
-		_server.Start(port);
+		TestSetup.Serve(new GameServerStandIn.Server("{" + Settings + data.Substring(1)));
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
 		Until(() => Frame("DailyReward") || Frame("MainMenu"));
 	}

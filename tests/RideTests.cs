@@ -18,7 +18,6 @@ public class RideTests : System.IDisposable
 		Resources.root = System.IO.Path.Combine(dir, "Resources");
 	}
 
-	static GameServerStandIn.Server _server;
 
 	public void Dispose()
 	{
@@ -30,14 +29,7 @@ public class RideTests : System.IDisposable
 
 	static void Online(string data = "{}")
 	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
-		_server?.Stop();
-		_server = new GameServerStandIn.Server(data);
-		_server.Start(port);
+		TestSetup.Serve(new GameServerStandIn.Server(data));
 		Vellatix.Social.SocialManager.LoginDefault();
 		bool done = false;
 		GameServer.Login(() => done = true);

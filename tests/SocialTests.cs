@@ -16,7 +16,6 @@ public class SocialTests : IDisposable
 	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
 		""globalSettings"": {""facebookLogin"": 100},
 		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
-	static GameServerStandIn.Server _server;
 
 	public SocialTests()
 	{
@@ -29,14 +28,7 @@ public class SocialTests : IDisposable
 		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Analytics/Analytics@prefab"));
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
-		_server?.Stop();
-		_server = new GameServerStandIn.Server(Data);
-		_server.Start(port);
+		TestSetup.Serve(new GameServerStandIn.Server(Data));
 		GameServer.Logout();
 		Registry.settings.Set("countryCode", "it");
 		CountryDetection.instance.Locate().MoveNext();

@@ -15,6 +15,28 @@ static class TestSetup
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	}
 
+	static GameServerStandIn.Server _server;
+
+	public static int FreePort()
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	/// Starts the game-server stand-in on a free port of this machine in place of the last one, and points the game at it.
+	public static GameServerStandIn.Server Serve(GameServerStandIn.Server server)
+	{
+		int port = FreePort();
+		Vellatix.Registry.settings.Set("serverUrl", "http://127.0.0.1:" + port + "/");
+		_server?.Stop();
+		_server = server;
+		server.Start(port);
+		return server;
+	}
+
 	/// A new start in the same process: the objects, the session and the static event listeners of the last one are dropped.
 	public static void NewGame()
 	{
