@@ -15,10 +15,6 @@ public class AdsTests : IDisposable
 	public AdsTests()
 	{
 		TestSetup.NewGame();
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Resources/Ads")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		GameServer.Logout();
 		AdsController.inited = false;

@@ -17,11 +17,7 @@ public class BillingTests : IDisposable
 	public BillingTests()
 	{
 		TestSetup.NewGame();
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "host")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
-		_hostData = Path.Combine(dir, "host/veteran.json");
+		_hostData = Path.Combine(AppContext.BaseDirectory, "veteran.json");
 		Boot();
 		GoogleIABManager.queryInventorySucceededEvent += Held;
 	}

@@ -21,10 +21,6 @@ public class CompeteTests : IDisposable
 
 	public CompeteTests()
 	{
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Resources/UI")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		GameServer.Logout();
 	}

@@ -12,10 +12,6 @@ public class LevelsTests : IDisposable
 
 	void Boot(int coins, string player = "")
 	{
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Resources/Bikes")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		GameServer.Logout();
 		int port = TestSetup.FreePort();

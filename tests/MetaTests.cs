@@ -18,10 +18,6 @@ public class MetaTests : IDisposable
 
 	public MetaTests()
 	{
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Resources/UI")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		GameServer.Logout();
 		if (Environment.GetEnvironmentVariable("META_LOG") == null) Console.SetOut(_log);

@@ -12,10 +12,6 @@ public class RideTests : System.IDisposable
 	public RideTests()
 	{
 		TestSetup.NewGame();
-		var dir = System.AppContext.BaseDirectory;
-		while (!System.IO.Directory.Exists(System.IO.Path.Combine(dir, "Resources/Bikes")))
-			dir = System.IO.Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = System.IO.Path.Combine(dir, "Resources");
 	}
 
 

@@ -20,10 +20,6 @@ public class SocialTests : IDisposable
 	public SocialTests()
 	{
 		TestSetup.NewGame();
-		var dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Resources/UI")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-		Resources.root = Path.Combine(dir, "Resources");
 		EngineLoop.Reset();
 		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
