@@ -34,33 +34,19 @@ public class RideTests : System.IDisposable
 
 	static void Wait(System.Func<bool> done)
 	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done() && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.Frame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(done());
+		Play.Until(done);
 	}
 
 	Ride Level(Ride.IRide kind, string level = "Forest1")
 	{
-		if (kind == null)
-			Wait(() => Application.loadedLevelName == level && !Application.isLoadingLevel);
-		else
+		if (kind != null)
 		{
 			Application.LoadLevel(level);
 			new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 			Ride.concreteRide = kind;
 			Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
 		}
-		_start = new GameObject("Start").AddComponent<RideStartPoint>();
-		_start.respawn = _start.transform;
-		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
-		_finish.transform.position = Vector3.forward * 100;
-		var ride = new GameObject("Ride").AddComponent<Ride>();
-		EngineLoop.Frame();
-		return ride;
+		return Play.Level(level, out _start, out _finish);
 	}
 
 	static void Boot()
@@ -73,8 +59,7 @@ public class RideTests : System.IDisposable
 
 	static string Frame()
 	{
-		var info = Vellatix.Gui.UI.instance ? Vellatix.Gui.UI.instance.currentFrameInfo : null;
-		return info ? info.name : null;
+		return Play.Frame();
 	}
 
 	static void Click(string button)
@@ -123,7 +108,7 @@ public class RideTests : System.IDisposable
 
 	static void Enter(Component point, string part = "Frame")
 	{
-		point.SendMessage("OnTriggerEnter", Ride.instance.moto.transform.Find(part).GetComponent<Collider>());
+		Play.Enter(point, part);
 	}
 
 	[Fact]
