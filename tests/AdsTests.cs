@@ -171,4 +171,25 @@ public class AdsTests : IDisposable
 		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
 		File.Delete(image);
 	}
+
+	[Fact]
+	public void AfterTheStartRacesEveryRateThFinishShowsAnInterstitial()
+	{
+		Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"adsStartRace\": 2, \"adsShowRate\": 2, \"adsStartIndex\": 0}}");
+		EngineLoop.Run(61);
+		string shown = "";
+		Ride ride = null;
+		for (int race = 1; race <= 3; race++)
+		{
+			UIHelper.instance.PlaySingle("Forest1");
+			Play.Until(() => !ride);
+			ride = Play.Level("Forest1", out var start, out var finish);
+			Play.Enter(start);
+			Play.Enter(finish);
+			Play.Until(() => Play.Frame() == "RideFinish" && Config.racesCount == race);
+			_log.GetStringBuilder().Clear();
+			shown += Log(() => Play.Click("Back")).Contains("interstitial shown") ? 1 : 0;
+		}
+		Assert.Equal("001", shown);
+	}
 }
