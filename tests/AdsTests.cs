@@ -113,18 +113,12 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void BannersShowOnTheirFramesAndGoAfterAPurchase()
 	{
-		var info = Resources.Load<UIFrameInfo>("UI/Info");
-		var banners = new GameObject("Banners");
-		var noCache = banners.AddComponent<BannerAdControllerNoCache>();
-		var frames = typeof(BannerAdControllerNoCache).GetField("_bannerFrames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		frames.SetValue(noCache, new System.Collections.Generic.List<UIFrameInfo> { info });
-		Boot("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}");
-
-		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
-		Assert.Contains("AdMob: banner hidden", Log(() => UI.instance.Show(Resources.Load<UIFrameInfo>("UI/LegalTerms"))));
+		Assert.Contains("AdMob: banner shown", Log(() => Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}")));
+		Assert.Contains("AdMob: banner hidden", Log(() => Play.Click("Options")));
 		_log.GetStringBuilder().Clear();
-		Assert.Contains("AdMob: banner shown", Log(() => UI.instance.Show(info)));
+		Assert.Contains("AdMob: banner shown", Log(() => Play.Click("Back")));
 
+		var banners = new GameObject("Banners");
 		var top = banners.AddComponent<BannerAdController>();
 		Assert.NotNull(BannerAdController.bannerView);
 		top.enabled = false;
