@@ -140,30 +140,42 @@ public class AdsTests : IDisposable
 	}
 
 	[Fact]
-	public void HouseAdShowsTheServersSplashAndMoreGamesListsTheLinksWithoutAds()
+	public void HouseAdShowsTheServersSplashFromTheMenusMoreGamesButton()
 	{
 		var image = Path.GetTempFileName();
 		File.WriteAllText(image, "house ad");
-		var ads = Boot("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
+		Registry.settings.Set("countryCode", "de");
+		Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
 		EngineLoop.Run(2);
 
-		var button = new GameObject("MoreGames").AddComponent<UIGetMoreGames>();
-		button.SendMessage("G_GetMoreGames");
-		var widgets = ads.transform.Find("DeeAd/Widgets");
+		Play.Click("MoreGames");
+		var widgets = UI.instance.transform.Find("DeeAd/Widgets");
 		Assert.True(widgets.gameObject.activeSelf);
 		Assert.Equal("house ad", System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()));
-		Assert.Contains("OpenURL: https://example.com/house", Log(() => widgets.Find("Image").SendMessage("OnClick")));
+		Assert.Contains("OpenURL: https://example.com/house", Log(() => Play.Click("DeeAd/Widgets/Image")));
 		Assert.False(widgets.gameObject.activeSelf);
+		File.Delete(image);
+	}
+
+	[Fact]
+	public void PausesMoreGamesButtonShowsAnAdOrWithoutAdsTheGamesList()
+	{
+		Play.Menu("{\"player\": {\"tutorialComplete\": 1}}");
+		UIHelper.instance.PlaySingle("Forest1");
+		Play.Level("Forest1", out var start, out _);
+		Play.Enter(start);
+		Play.Click("Pause");
+		Assert.Contains("interstitial shown", Log(() => Play.Click("MoreGames")));
 
 		Profile.Get().Set(AdsHelper.adsDisableKey, true);
-		button.SendMessage("G_GetMoreGames");
-		Assert.False(widgets.gameObject.activeSelf);
+		_log.GetStringBuilder().Clear();
+		Assert.DoesNotContain("interstitial shown", Log(() => Play.Click("MoreGames")));
+		Assert.Equal("RidePause", Play.Frame());
 		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
 		var gmg = UIHelper.instance.GetComponentInChildren<UIGmg>();
 		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
-		gmg.transform.Find("Back").SendMessage("OnClick");
+		Play.Click("Back");
 		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
-		File.Delete(image);
 	}
 
 	[Fact]
