@@ -174,8 +174,36 @@ public class AdsTests : IDisposable
 		Assert.False(UI.instance.currentFrame.gameObject.activeSelf);
 		var gmg = UIHelper.instance.GetComponentInChildren<UIGmg>();
 		Assert.Equal(Assets.GetItems<GameLinkInfo>().Count(), gmg.list.transform.childCount);
-		Play.Click("Back");
+		var game = gmg.list.transform.Find("Item000").GetComponent<UIGmgItem>();
+		var log = Log(() =>
+		{
+			Play.Click("List/Item000");
+			Play.Click("Back");
+		});
+		Assert.Contains("OpenURL: https://example.com/", log);
+		Assert.Contains("Flurry event: Click GMG label=" + game.linkTitle + " ", log);
+		Assert.Contains("Flurry event: Click GMG label=RidePause ", log);
 		Assert.True(UI.instance.currentFrame.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ToggleAndTimerButtonsLogTheirEventsToFlurry()
+	{
+		Play.Menu("{\"player\": {\"tutorialComplete\": 1, \"levelsReported\": 3}, \"contests\": [{\"_id\": \"t1\", \"title\": \"Forest sprint\", \"level\": \"Forest1\", \"bet\": 100, \"remain\": 86400000}]}");
+		Play.Click("Options");
+		var log = Log(() =>
+		{
+			Play.Click("Music");
+			Play.Click("Music");
+			Play.Click("Back");
+			Play.Click("Contests");
+			Play.Until(() => Program.Find("List/Item000") != null);
+			EngineLoop.Run(5.5f);
+			Play.Click("List/Item000");
+		});
+		Assert.Contains("Flurry event: Click Settings label=Music off ", log);
+		Assert.Contains("Flurry event: Click Settings label=Music on ", log);
+		Assert.Contains("Flurry event: Timers Timers label=Tournament screen value=5", log);
 	}
 
 	[Fact]
