@@ -39,7 +39,9 @@ public class CompeteTests : IDisposable
 		string cvc = "\"level\": \"Forest2\", \"bet\": 50, \"remain\": 86400000, \"topScoresCount\": 10, \"countries\": ";
 		var data = "{\"player\": {\"coins\": 1000, \"tutorialComplete\": 1, \"levelsReported\": 12, \"lastLoginDay\": " + today + "},"
 			+ "\"riders\": [{\"deviceId\": \"fb:1001\", \"userName\": \"Rival\", \"country\": \"de\", \"scores\": [{\"level\": \"Forest1\", \"time\": 3}, {\"level\": \"Forest1\", \"time\": 3, \"contest\": \"t1\"}, {\"level\": \"Forest2\", \"time\": 3, \"contest\": \"cvc1\"}]}],"
+			+ "\"globalSettings\": {\"lbRidePrice\": 300},"
 			+ "\"contests\": [{\"_id\": \"t1\", \"title\": \"Forest sprint\", \"level\": \"Forest1\", \"bet\": 100, \"secondBet\": 50, \"remain\": 86400000, \"prizes\": [1000, 500]},"
+			+ "{\"_id\": \"t2\", \"title\": \"Forest trial\", \"level\": \"Forest1\", \"bet\": 100, \"remain\": 86400000, \"prizes\": [300]},"
 			+ "{\"_id\": \"cvc1\", " + cvc + "[\"de\", \"fr\"]}, {\"_id\": \"cvc2\", " + cvc + "[\"it\", \"es\"]}],"
 			+ "\"worldCup\": {\"title\": \"World cup\", \"countries16\": " + List(16) + ", \"countries8\": " + List(8) + ", \"countries4\": " + List(4)
 			+ ", \"contests2\": [\"cvc1\", \"cvc2\"], \"remainMsec\": 86400000}}";
@@ -302,5 +304,62 @@ public class CompeteTests : IDisposable
 		Until(() => Frame() == "ContestCountryVsCountry" && Find("Price").gameObject.activeSelf);
 		Assert.Equal("it", Find("LeftFlag").GetComponent<UITexture>().mainTexture.name);
 		Assert.Equal("es", Find("RightFlag").GetComponent<UITexture>().mainTexture.name);
+	}
+
+	[Fact]
+	public void LeaderboardRideIsChargedAndItsFinishShowsTheTimesAndBothPlaces()
+	{
+		Boot();
+		UIHelper.instance.PlayLeaderboard("Forest1", null, null);
+		Level();
+		Assert.Equal(700, Config.coins);
+		Assert.Equal("Ride", Frame());
+		RideToTheFinish();
+		Until(() => Frame() == "LeaderboardFinish" && Label("Position") != "");
+		Assert.Equal("#1", Label("Position"));
+		Assert.Equal("#2", Label("OpponentPosition"));
+		Assert.Equal(Vellatix.StringUtils.SecondsToRaceTimeString(3), Label("OpponentTime"));
+		Assert.Equal(Vellatix.StringUtils.SecondsToRaceTimeString(Ride.instance.distanceTime), Label("Time"));
+		Assert.Equal("Rival", Label("Opponent/Name"));
+		Click("Next");
+		Until(() => Frame() == "MainMenu" && Application.loadedLevelName == "_Main");
+	}
+
+	[Fact]
+	public void ContestRidePausesFailsContinuesFromItsCheckpointAndFinishesWithItsPlaceAndPrize()
+	{
+		Boot();
+		Click("Contests");
+		Until(() => Frame() == "Contests" && Find("Scroll/List/Item001") != null);
+		Assert.Equal("Forest trial", Label("Scroll/List/Item001/Title"));
+		Click("Scroll/List/Item001");
+		Until(() => Frame() == "ContestScores" && Label("My/Place") == "-");
+		Click("Race");
+		Level();
+		Assert.Equal("Ride", Frame());
+		Click("Pause");
+		Assert.Equal("ContestPause", Frame());
+		Click("Continue");
+		Enter(_start);
+		EngineLoop.Run(1);
+		var checkpoint = (GameObject)Object.Instantiate(Resources.Load("Track/Checkpoint"), Vector3.forward * 40, Quaternion.identity);
+		EngineLoop.Frame();
+		Enter(checkpoint.GetComponent<RideCheckpoint>());
+		Click("Pause");
+		Click("Crash");
+		Until(() => Frame() == "ContestFail");
+		var ride = Ride.instance;
+		Click("Continue");
+		Until(() => !ride);
+		Level();
+		Assert.Equal("Ride", Frame());
+		Enter(_finish);
+		Until(() => Frame() == "ContestFinish" && Label("Place") != "");
+		Assert.Equal("1", Label("Place"));
+		Assert.Equal("300", Label("Prize"));
+		Assert.Equal(Vellatix.StringUtils.SecondsToString(Ride.instance.distanceTime), Label("Time"));
+		Assert.Equal(900, Config.coins);
+		Click("Next");
+		Until(() => Frame() == "Contests");
 	}
 }

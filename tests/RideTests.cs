@@ -204,8 +204,8 @@ public class RideTests : System.IDisposable
 		hard.SubscribeResult(r => result = r);
 		Wait(() => result != null);
 		Assert.Equal(Ride.State.Victory, ride.state);
-		Assert.Equal(1, result.position);
-		Assert.Equal(2, result.opponentPosition);
+		Assert.Equal(0, result.position);
+		Assert.Equal(1, result.opponentPosition);
 		Assert.True(new LeaderboardRide(null).CanContinue());
 		Assert.False(hard.CanContinue());
 		Assert.False(hard.CanRestart(0));

@@ -121,7 +121,7 @@ namespace GameServerStandIn
 				case "Login": return Login(q);
 				case "RideStart": return RideStart(p, q, "duel", Num(q["bet"]));
 				case "TrainingRideStart": return RideStart(p, q, "training", 0);
-				case "RideStartLeaderboard": return RideStart(p, q, "leaderboard", 0);
+				case "RideStartLeaderboard": Pay(p, Num(_data["globalSettings"]?["lbRidePrice"]), 0); return RideStart(p, q, "leaderboard", 0);
 				case "RideRandomScore": return RideRandomScore(p, q);
 				case "ReportScore": case "ReportTrainingScore": case "ReportLeaderboardScore": return Report(p, q);
 				case "GetLevelTopScores": return Ranked(p, Str(q["level"]), s => true);
@@ -471,7 +471,7 @@ namespace GameServerStandIn
 		int Position(Player p, string level)
 		{
 			var best = Best(p.id, level);
-			return best == null ? 0 : _scores.Count(s => Str(s["level"]) == level && Num(s["time"]) < Num(best["time"])) + 1;
+			return best == null ? -1 : _scores.Count(s => Str(s["level"]) == level && Num(s["time"]) < Num(best["time"]));
 		}
 
 		JsonObject Ranked(Player p, string level, Func<JsonObject, bool> filter)
