@@ -362,4 +362,36 @@ public class CompeteTests : IDisposable
 		Click("Next");
 		Until(() => Frame() == "Contests");
 	}
+	[Fact]
+	public void TopShadowPlaysOnTheObserverFrameFromTheStartToTheFinish()
+	{
+		Boot();
+		var bike = Config.currentMotoDescriptor.CreateMoto();
+		var writer = new Vellatix.TrialXtreme.Ghost.GhostWriter();
+		for (int i = 0; i <= 10; i++)
+		{
+			bike.transform.position = Vector3.forward * i * 10;
+			writer.Put(i * 0.2f, bike);
+		}
+		Object.Destroy(bike.gameObject);
+		AsRival("TakeContest", "\"contestId\": \"t1\", \"forFree\": true");
+		var report = new JsonHash { { "contestId", "t1" }, { "level", "Forest1" }, { "time", 2 }, { "record", writer.Compress() }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } }.ToString();
+		AsRival("ContestReport", report.Substring(1, report.Length - 2));
+		Click("Contests");
+		Until(() => Frame() == "Contests" && Find("Scroll/List/Item000") != null);
+		Click("Scroll/List/Item000");
+		Until(() => Frame() == "ContestScores" && Find("WatchTopShadow").gameObject.activeSelf);
+		Click("WatchTopShadow");
+		Level();
+		Assert.Equal("RideObserver", Frame());
+		var ghost = Object.FindObjectsOfType<Moto>().Single(moto => !moto.transform.parent);
+		_start.SendMessage("OnTriggerEnter", ghost.GetComponentInChildren<Collider>());
+		Until(() => Ride.instance.opponentProgress > 0.99f);
+		Assert.InRange(Camera.main.transform.position.z, 80, 100);
+		Until(() => Frame() == "ViewShadowFinish");
+		Assert.Equal("Rival", Label("Opponent/Name"));
+		Until(() => Label("Time") == Vellatix.StringUtils.SecondsToString(2));
+		Click("Back");
+		Until(() => Frame() == "ContestScores" && Application.loadedLevelName == "_Main");
+	}
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (!obj) return;
-			if (t > 0f) EngineLoop.Schedule(t, () => DestroyImmediate(obj));
+			if (t > 0f || obj is Component) EngineLoop.Schedule(t, () => DestroyImmediate(obj));
 			else DestroyImmediate(obj);
 		}
 

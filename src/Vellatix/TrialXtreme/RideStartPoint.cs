@@ -19,7 +19,7 @@ namespace Vellatix.TrialXtreme
 		void OnTriggerEnter(Collider coll)
 		{
 			Moto moto = coll.GetParentComponent<Moto>();
-			if (_entered || !moto || moto != Ride.instance.moto)
+			if (_entered || !moto || moto != Ride.instance.moto && !(Ride.concreteRide is ViewShadowRide))
 				return;
 			_entered = true;
 			if (enter != null)

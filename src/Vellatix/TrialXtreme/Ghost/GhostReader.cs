@@ -55,7 +55,7 @@ namespace Vellatix.TrialXtreme.Ghost
             // 0.5 and 1.0 with time 0.75 give _current = 2 and k = 0.5.
             while(true)
             {
-                if(_current >= _frames.Count - 1)
+                if(_current >= _frames.Count - 1 && _frames[_current].time <= time)
                 {
                     break;
                 }
