@@ -362,6 +362,7 @@ public class CompeteTests : IDisposable
 		Click("Next");
 		Until(() => Frame() == "Contests");
 	}
+
 	[Fact]
 	public void TopShadowPlaysOnTheObserverFrameFromTheStartToTheFinish()
 	{
@@ -383,6 +384,10 @@ public class CompeteTests : IDisposable
 		Until(() => Frame() == "ContestScores" && Find("WatchTopShadow").gameObject.activeSelf);
 		Click("WatchTopShadow");
 		Level();
+		Assert.Equal("RideObserver", Frame());
+		Click("Pause");
+		Assert.Equal("ViewShadowPause", Frame());
+		Click("Continue");
 		Assert.Equal("RideObserver", Frame());
 		var ghost = Object.FindObjectsOfType<Moto>().Single(moto => !moto.transform.parent);
 		_start.SendMessage("OnTriggerEnter", ghost.GetComponentInChildren<Collider>());
