@@ -97,7 +97,7 @@ namespace UnityEngine
 
 		public static void CaptureScreenshot(string filename)
 		{
-			File.WriteAllBytes(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename), new byte[0]);
+			File.WriteAllBytes(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename), new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
 		}
 
 		public static void LoadLevel(string name)

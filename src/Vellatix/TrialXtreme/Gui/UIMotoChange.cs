@@ -315,7 +315,7 @@ namespace Vellatix.TrialXtreme.Gui
 		}
 
 		private void G_TakePhoto() {
-			UIHelper.instance.ShowTakePhoto();
+			UIHelper.instance.TakeScreenshot(screenshotFilePath => UIHelper.instance.ShowScreenshotFrame(screenshotFilePath));
 		}
 
 		private void OnArrowRight() {
