@@ -146,11 +146,11 @@ public class RideTests : System.IDisposable
 		return writer.Compress();
 	}
 
-	static string Rival(float time, string level = "Forest1")
+	static string Rival(float time, string level = "Forest1", JsonHash player = null)
 	{
 		var score = new JsonHash { { "level", level }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
 		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
-		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
+		return new JsonHash { { "player", player ?? new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
 	}
 
 	[Theory]
@@ -180,6 +180,70 @@ public class RideTests : System.IDisposable
 		Assert.True(duel.CanRestart(2));
 		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
 		Assert.False(duel.CanRestart(4));
+	}
+
+	static string Label(string path)
+	{
+		return Vellatix.Gui.UI.instance.currentFrame.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// From the main menu to a duel for cash on Forest1 against the rival's 3 s ride, up to the opponent info; the player has finished the level's training ride.
+	Ride DuelFromTheMenus(params string[] done)
+	{
+		var player = new JsonHash { { "coins", 1000 }, { "tutorialComplete", 1 }, { "Forest1_Finish@completed", true } };
+		foreach (var key in done) player.Set(key, true);
+		Play.Menu(Rival(3, "Forest1", player));
+		Play.Click("Play");
+		Play.Click("Pack000");
+		Play.Click("Level000");
+		Play.Click("ForMoney");
+		return Level(null);
+	}
+
+	void RideToTheDuelFinish()
+	{
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		Wait(() => Frame() == "DuelFinish" && Label("OpponentTime") == StringUtils.SecondsToString(3));
+	}
+
+	[Fact]
+	public void DuelForCashFromTheMenusShowsTheRivalThenPaysOnTheDuelFinishAndAsksToRate()
+	{
+		Registry.settings.Set("analyticsStorageDataV3", new JsonHash { { "sessionsCount", 5 } });
+		var ride = DuelFromTheMenus("Forest1_Time@completed", "Forest1@cup");
+		Assert.Equal("OpponentInfo", Frame());
+		Assert.Equal("Rival", Label("Opponent/Name"));
+		var bike = ride.moto.GetComponent<MotoDynamic>();
+		Assert.Equal(1, bike.brake);
+		Play.Click("Skip");
+		Assert.Equal("Ride", Frame());
+		EngineLoop.Frame();
+		Assert.Equal(0, bike.brake);
+		RideToTheDuelFinish();
+		Assert.Equal("1,000", Label("Prize/Money"));
+		Assert.Equal("You won:", Label("Prize/Header"));
+		Assert.Equal(1500, Config.coins);
+		Play.Click("Next");
+		Wait(() => Frame() == "RateUs");
+		Assert.Null(GameObject.Find("LevelCups(Clone)"));
+	}
+
+	[Fact]
+	public void DuelThatDoesTheLevelsLastTaskRaisesItsCupAndTheLevelsCount()
+	{
+		DuelFromTheMenus();
+		Play.Click("Skip");
+		RideToTheDuelFinish();
+		Play.Click("LevelCups(Clone)/Yes");
+		Assert.True(Assets.GetItem<LevelInfo>("Forest1").gotCup);
+		Assert.Equal(1, Config.levelCups);
+		Play.Click("Back");
+		Wait(() => Frame() == "PlayOptions" && Application.loadedLevelName == "_Main");
+		Play.Click("PlayOptions(Clone)/Back");
+		Wait(() => Frame() == "Levels");
+		Assert.Equal("1/2", Label("Cups"));
 	}
 
 	static T Start<T>(System.Action<System.Action<Score2>> start, System.Func<Score2, T> kind)

@@ -409,6 +409,12 @@ namespace GameServerStandIn
 			}
 			Add(p, "coins", coinsForTasks);
 			reply["coinsForTasks"] = coinsForTasks;
+			var levelTasks = Names(q["levelTasks"]);
+			if (levelTasks.Count > 0 && levelTasks.All(t => Bool(p.profile[t + "@completed"])) && !Bool(p.profile[level + "@cup"]))
+			{
+				Set(p, level + "@cup", true);
+				Add(p, "levelCups", 1);
+			}
 			var best = Best(p.id, level);
 			if (time > 0 && (best == null || time < Num(best["time"])))
 			{

@@ -149,8 +149,10 @@ namespace UnityEngine
 	{
 		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
+		public TextAsset(byte[] bytes) { _bytes = bytes; }
+		readonly byte[] _bytes;
 		public string text { get; set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+		public byte[] bytes { get { return _bytes ?? System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public class Sprite : Object

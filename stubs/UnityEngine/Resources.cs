@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Resources (assets and views read from Resources/<path>.json, missing art as blank placeholders), Instantiate's deep copy, and WWW (real HTTP through HttpClient, and file://).
+// Stand-in for the Unity engine's Resources (assets and views read from Resources/<path>.json, binary TextAssets from Resources/<path>.bytes, missing art as blank placeholders), Instantiate's deep copy, and WWW (real HTTP through HttpClient, and file://).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,7 +28,9 @@ namespace UnityEngine
 			if (!_cache.TryGetValue(path, out var obj))
 			{
 				var file = Path.Combine(root, path + ".json");
-				if (File.Exists(file) && type == typeof(TextAsset)) obj = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+				var binary = Path.Combine(root, path + ".bytes");
+				if (File.Exists(binary) && type == typeof(TextAsset)) obj = new TextAsset(File.ReadAllBytes(binary)) { name = Path.GetFileName(path) };
+				else if (File.Exists(file) && type == typeof(TextAsset)) obj = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 				else if (File.Exists(file)) obj = Parse(path, JsonDocument.Parse(File.ReadAllText(file)).RootElement);
 				else if (_placeholders.Any(p => p.IsAssignableFrom(type) || type.IsAssignableFrom(p) && type != typeof(Object)))
 					obj = Placeholder(type == typeof(Texture) ? typeof(Texture2D) : type, path);

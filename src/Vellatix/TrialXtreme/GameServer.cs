@@ -119,7 +119,7 @@ namespace Vellatix.TrialXtreme
 				tasks.Add(Args("name", task.name, "prize", task.prize));
 			}
 			return Args("level", data.level.name, "time", data.time, "record", data.record, "moto", data.moto, "character", data.character,
-				"bikePower", data.bikePower, "bikeSpeed", data.bikeSpeed, "bikeJump", data.bikeJump, "tasks", tasks);
+				"bikePower", data.bikePower, "bikeSpeed", data.bikeSpeed, "bikeJump", data.bikeJump, "tasks", tasks, "levelTasks", data.level.starsAndStyle);
 		}
 		#endregion
 

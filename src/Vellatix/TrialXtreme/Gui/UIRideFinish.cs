@@ -5,8 +5,13 @@ using Vellatix.Gui;
 
 namespace Vellatix.TrialXtreme.Gui
 {
-	public static class UIRideFinish
+	public class UIRideFinish : MonoBehaviour
 	{
+		public void PressBack()
+		{
+			UI.instance.currentFrame.BackOnScene("_Main");
+		}
+
 		public static IEnumerator AnimateLabelValue(UILabel label, string format, float from, float to, float duration, float delay = 0f)
 		{
 			return AnimateLabelValue(label, value => string.Format(format, Mathf.RoundToInt(value)), from, to, duration, delay);
