@@ -46,6 +46,12 @@ public class RideTests : System.IDisposable
 			Ride.concreteRide = kind;
 			Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
 		}
+		else
+		{
+			// A reload destroys the level's last ride before the new one is placed.
+			var last = Ride.instance;
+			Wait(() => !last);
+		}
 		return Play.Level(level, out _start, out _finish);
 	}
 
@@ -106,6 +112,32 @@ public class RideTests : System.IDisposable
 		Wait(() => Application.loadedLevelName == "_Main" && !Application.isLoadingLevel);
 	}
 
+	[Fact]
+	public void NewPlayersTutorialRidesAloneThenAgainstTheDummysRecordAndEndsOnTheMainMenu()
+	{
+		TestSetup.Serve(GameServerStandIn.Server.FromFile(System.IO.Path.Combine(System.AppContext.BaseDirectory, "new-player.json")));
+		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		Play.Click("Ok");
+		Level(null);
+		Play.Click("UnifiedMessage(Clone)/Yes");
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		Play.Click("UnifiedMessage(Clone)/Yes");
+		Play.Click("ChooseControls(Clone)/Next");
+		var ride = Level(null);
+		Assert.Equal("OpponentInfo", Frame());
+		Play.Click("Skip");
+		Enter(_start);
+		EngineLoop.Run(2);
+		var dummy = Object.FindObjectsOfType<Moto>().Single(moto => moto != ride.moto && !moto.transform.parent);
+		Assert.Equal(100 * ride.distanceTime / Ride.concreteRide.ghost.time, dummy.transform.position.z, 0);
+		Enter(_finish);
+		Wait(() => Frame() == "MainMenu" && Config.coins == 1500 && GameObject.Find("UnifiedMessage(Clone)"));
+		Assert.True(Config.gotTutorialMoney);
+		Assert.StartsWith("Tutorial done!", GameObject.Find("UnifiedMessage(Clone)").transform.Find("Text").GetComponent<UILabel>().text);
+	}
+
 	static void Enter(Component point, string part = "Frame")
 	{
 		Play.Enter(point, part);
@@ -130,6 +162,8 @@ public class RideTests : System.IDisposable
 		var stars = Vellatix.Gui.UI.instance.currentFrame.GetComponentsInChildren<Vellatix.TrialXtreme.Gui.UITask>();
 		Assert.Equal(2, stars.Length);
 		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
+		Play.Click("RideFinish(Clone)/Back");
+		Wait(() => Application.loadedLevelName == "_Main" && Frame() == "MainMenu");
 	}
 
 	static byte[] Record(float seconds)
