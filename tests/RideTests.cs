@@ -46,6 +46,12 @@ public class RideTests : System.IDisposable
 			Ride.concreteRide = kind;
 			Ride.selectedLevel = Assets.GetItem<LevelInfo>(level);
 		}
+		else
+		{
+			// A reload destroys the level's last ride before the new one is placed.
+			var last = Ride.instance;
+			Wait(() => !last);
+		}
 		return Play.Level(level, out _start, out _finish);
 	}
 
@@ -106,6 +112,32 @@ public class RideTests : System.IDisposable
 		Wait(() => Application.loadedLevelName == "_Main" && !Application.isLoadingLevel);
 	}
 
+	[Fact]
+	public void NewPlayersTutorialRidesAloneThenAgainstTheDummysRecordAndEndsOnTheMainMenu()
+	{
+		TestSetup.Serve(GameServerStandIn.Server.FromFile(System.IO.Path.Combine(System.AppContext.BaseDirectory, "new-player.json")));
+		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		Play.Click("Ok");
+		Level(null);
+		Play.Click("UnifiedMessage(Clone)/Yes");
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		Play.Click("UnifiedMessage(Clone)/Yes");
+		Play.Click("ChooseControls(Clone)/Next");
+		var ride = Level(null);
+		Assert.Equal("OpponentInfo", Frame());
+		Play.Click("Skip");
+		Enter(_start);
+		EngineLoop.Run(2);
+		var dummy = Object.FindObjectsOfType<Moto>().Single(moto => moto != ride.moto && !moto.transform.parent);
+		Assert.Equal(100 * ride.distanceTime / Ride.concreteRide.ghost.time, dummy.transform.position.z, 0);
+		Enter(_finish);
+		Wait(() => Frame() == "MainMenu" && Config.coins == 1500 && GameObject.Find("UnifiedMessage(Clone)"));
+		Assert.True(Config.gotTutorialMoney);
+		Assert.StartsWith("Tutorial done!", GameObject.Find("UnifiedMessage(Clone)").transform.Find("Text").GetComponent<UILabel>().text);
+	}
+
 	static void Enter(Component point, string part = "Frame")
 	{
 		Play.Enter(point, part);
@@ -130,6 +162,8 @@ public class RideTests : System.IDisposable
 		var stars = Vellatix.Gui.UI.instance.currentFrame.GetComponentsInChildren<Vellatix.TrialXtreme.Gui.UITask>();
 		Assert.Equal(2, stars.Length);
 		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
+		Play.Click("RideFinish(Clone)/Back");
+		Wait(() => Application.loadedLevelName == "_Main" && Frame() == "MainMenu");
 	}
 
 	static byte[] Record(float seconds)
@@ -146,11 +180,11 @@ public class RideTests : System.IDisposable
 		return writer.Compress();
 	}
 
-	static string Rival(float time, string level = "Forest1")
+	static string Rival(float time, string level = "Forest1", JsonHash player = null)
 	{
 		var score = new JsonHash { { "level", level }, { "time", time }, { "record", Record(time) }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } };
 		var rival = new JsonHash { { "deviceId", "rival" }, { "userName", "Rival" }, { "scores", new List<object> { score } } };
-		return new JsonHash { { "player", new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
+		return new JsonHash { { "player", player ?? new JsonHash { { "coins", 1000 } } }, { "riders", new List<object> { rival } } }.ToString();
 	}
 
 	[Theory]
@@ -180,6 +214,70 @@ public class RideTests : System.IDisposable
 		Assert.True(duel.CanRestart(2));
 		Assert.Equal(VideoAdsController.IsRestartLevelAvailable, duel.CanRestart(3));
 		Assert.False(duel.CanRestart(4));
+	}
+
+	static string Label(string path)
+	{
+		return Vellatix.Gui.UI.instance.currentFrame.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// From the main menu to a duel for cash on Forest1 against the rival's 3 s ride, up to the opponent info; the player has finished the level's training ride.
+	Ride DuelFromTheMenus(params string[] done)
+	{
+		var player = new JsonHash { { "coins", 1000 }, { "tutorialComplete", 1 }, { "Forest1_Finish@completed", true } };
+		foreach (var key in done) player.Set(key, true);
+		Play.Menu(Rival(3, "Forest1", player));
+		Play.Click("Play");
+		Play.Click("Pack000");
+		Play.Click("Level000");
+		Play.Click("ForMoney");
+		return Level(null);
+	}
+
+	void RideToTheDuelFinish()
+	{
+		Enter(_start);
+		EngineLoop.Run(2);
+		Enter(_finish);
+		Wait(() => Frame() == "DuelFinish" && Label("OpponentTime") == StringUtils.SecondsToString(3));
+	}
+
+	[Fact]
+	public void DuelForCashFromTheMenusShowsTheRivalThenPaysOnTheDuelFinishAndAsksToRate()
+	{
+		Registry.settings.Set("analyticsStorageDataV3", new JsonHash { { "sessionsCount", 5 } });
+		var ride = DuelFromTheMenus("Forest1_Time@completed", "Forest1@cup");
+		Assert.Equal("OpponentInfo", Frame());
+		Assert.Equal("Rival", Label("Opponent/Name"));
+		var bike = ride.moto.GetComponent<MotoDynamic>();
+		Assert.Equal(1, bike.brake);
+		Play.Click("Skip");
+		Assert.Equal("Ride", Frame());
+		EngineLoop.Frame();
+		Assert.Equal(0, bike.brake);
+		RideToTheDuelFinish();
+		Assert.Equal("1,000", Label("Prize/Money"));
+		Assert.Equal("You won:", Label("Prize/Header"));
+		Assert.Equal(1500, Config.coins);
+		Play.Click("Next");
+		Wait(() => Frame() == "RateUs");
+		Assert.Null(GameObject.Find("LevelCups(Clone)"));
+	}
+
+	[Fact]
+	public void DuelThatDoesTheLevelsLastTaskRaisesItsCupAndTheLevelsCount()
+	{
+		DuelFromTheMenus();
+		Play.Click("Skip");
+		RideToTheDuelFinish();
+		Play.Click("LevelCups(Clone)/Yes");
+		Assert.True(Assets.GetItem<LevelInfo>("Forest1").gotCup);
+		Assert.Equal(1, Config.levelCups);
+		Play.Click("Back");
+		Wait(() => Frame() == "PlayOptions" && Application.loadedLevelName == "_Main");
+		Play.Click("PlayOptions(Clone)/Back");
+		Wait(() => Frame() == "Levels");
+		Assert.Equal("1/2", Label("Cups"));
 	}
 
 	static T Start<T>(System.Action<System.Action<Score2>> start, System.Func<Score2, T> kind)
