@@ -77,4 +77,18 @@ public class OfferTests : IDisposable
 		Play.Click("ShareScreenshot(Clone)/Back");
 		Play.Until(() => Play.Frame() == "MotoChange");
 	}
+
+	[Fact]
+	public void APhotoOnARidesPauseReachesTheShareScreenAndBackLeadsToThePause()
+	{
+		Play.Menu(@"{""player"": {""tutorialComplete"": 1}}");
+		UIHelper.instance.PlaySingle("Forest1");
+		Play.Level("Forest1", out var start, out _);
+		Play.Enter(start);
+		Play.Click("Pause");
+		Play.Click("RidePause(Clone)/Photo");
+		Play.Until(() => Play.Frame() == "ShareScreenshot");
+		Play.Click("ShareScreenshot(Clone)/Back");
+		Play.Until(() => Play.Frame() == "RidePause");
+	}
 }

@@ -268,7 +268,9 @@ public class RideTests : System.IDisposable
 	public void DuelThatDoesTheLevelsLastTaskRaisesItsCupAndTheLevelsCount()
 	{
 		DuelFromTheMenus();
-		Play.Click("Skip");
+		EngineLoop.Run(2.9f);
+		Assert.Equal("OpponentInfo", Frame());
+		Play.Until(() => Frame() == "Ride");
 		RideToTheDuelFinish();
 		Play.Click("LevelCups(Clone)/Yes");
 		Assert.True(Assets.GetItem<LevelInfo>("Forest1").gotCup);

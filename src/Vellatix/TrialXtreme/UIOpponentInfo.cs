@@ -68,6 +68,7 @@ namespace Vellatix.TrialXtreme
             }
 
             StartCoroutine(CreateRiders(ghost));
+            StartCoroutine(C_Countdown());
         }
 
         IEnumerator CreateRiders(IGhost ghost)
