@@ -82,9 +82,9 @@ public class MediaTests : IDisposable
 	{
 		Application.systemLanguage = SystemLanguage.German;
 		Language.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		EngineLoop.Frame();
-		UI.instance.Show(Resources.Load<UIFrameInfo>("UI/LegalTerms"), new Action(() => { }));
+		TestSetup.Serve(new GameServerStandIn.Server("{}"));
+		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
+		Play.Until(() => Frame() == "LegalTerms");
 		EngineLoop.Frame();
 		var label = UI.instance.currentFrame.transform.Find("Text").GetComponent<UILabel>();
 		Assert.StartsWith("Mit dem Spielen", label.text);

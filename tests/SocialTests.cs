@@ -13,23 +13,15 @@ using Xunit;
 
 public class SocialTests : IDisposable
 {
-	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
+	const string Data = @"{""player"": {""tutorialComplete"": 1, ""coins"": 1000, ""fame"": 100, ""rating"": 1200},
 		""globalSettings"": {""facebookLogin"": 100},
 		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
 
 	public SocialTests()
 	{
 		TestSetup.NewGame();
-		EngineLoop.Reset();
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Analytics/Analytics@prefab"));
-		TestSetup.Serve(new GameServerStandIn.Server(Data));
-		GameServer.Logout();
 		Registry.settings.Set("countryCode", "it");
-		CountryDetection.instance.Locate().MoveNext();
-		SocialManager.LoginDefault();
-		Login();
+		Play.Menu(Data);
 	}
 
 	public void Dispose()
@@ -135,8 +127,6 @@ public class SocialTests : IDisposable
 	{
 		Application.LoadLevel("Forest1");
 		EngineLoop.Frame();
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		new GameObject("Achievements").AddComponent<AchievementsController>();
 		PlayGamesPlatform.Instance.Authenticate(ok => { });
 		EngineLoop.Frame();
 
@@ -168,7 +158,7 @@ public class SocialTests : IDisposable
 		var storage = new JsonHash();
 		storage.Set("sessionsCount", 3);
 		Registry.settings.Set("analyticsStorageDataV3", storage);
-		new GameObject("Storage").AddComponent<AnalyticsDataStorage>();
+		AnalyticsDataStorage.instance.SendMessage("Load");
 		Login();
 		Until(() => Profile.GetInt("LaunchGame@progress") > 0);
 		Assert.NotNull(PlayGamesPlatform.Instance.GetAchievement("achievement_launch_game"));

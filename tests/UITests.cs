@@ -14,10 +14,7 @@ public class UITests
 
 	static UI StartUI()
 	{
-		EngineLoop.Reset();
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		EngineLoop.Frame();
+		Play.Menu("{\"player\": {\"tutorialComplete\": 1}}");
 		return UI.instance;
 	}
 
