@@ -73,8 +73,10 @@ public class SocialTests : IDisposable
 		Until(() => friends != null);
 		Assert.Equal(new[] { "fb:1001" }, friends);
 
-		var invite = new GameObject("Invite").AddComponent<UIInviteButton>();
-		invite.SendMessage("OnClick");
+		Registry.settings.Set("tutorial_Leaderboard", true);
+		Play.Click("Rank");
+		Play.Click("Tabs/Friends");
+		Play.Click("AddFriends/Invite");
 		Until(() => Profile.GetInt("facebookInvite") > 0);
 		Assert.Equal(1, Profile.GetInt("facebookInvite"));
 
@@ -106,14 +108,13 @@ public class SocialTests : IDisposable
 	public void LeaderboardTabsListTheRankedPlayers()
 	{
 		Registry.settings.Set("tutorial_Leaderboard", true);
-		Config.leaderboardToShow = 1;
-		Resources.Load<UIFrameInfo>("UI/Leaderboard").Show(null);
+		Play.Click("Rank");
 		Until(() => Column("Position").Length > 0);
+		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Name"));
+		Click("Tabs/Local");
+		Until(() => Column("Position").Length == 2);
 		Assert.Equal(new[] { "1", "2" }, Column("Position"));
 		Assert.Equal(new[] { "Boris", GameServer.userName }, Column("Name"));
-		Click("Tabs/Global");
-		Until(() => Column("Position").Length == 3);
-		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Name"));
 
 		Registry.settings.Set("tutorial_LeaderboardKnockoutsLocal", true);
 		UIKnockoutsLeaderboard.OpenLeaderboard(Resources.Load<UIFrameInfo>("UI/KnockoutsLeaderboard"));
