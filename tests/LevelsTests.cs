@@ -86,7 +86,8 @@ public class LevelsTests : IDisposable
 	public void GarageBuysAPartThenABikeAndTestDrivesIt()
 	{
 		Boot(10000);
-		Click("BikeShop", "Upgrade", "Page002", "Apply");
+		Click("BikeShop", "Upgrade");
+		Click(ViewOf("Bike1_Wheels2"), "Apply");
 		Coins(9500);
 		var wheels = Assets.GetItem<MotoPartInfo>("Bike1_Wheels2");
 		Assert.True(wheels.isBought);

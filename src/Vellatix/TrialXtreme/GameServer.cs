@@ -264,7 +264,7 @@ namespace Vellatix.TrialXtreme
 		public static void CreateKnockout(int bet, string opponentId, bool friend, bool revenge, string knockoutId, Action<Knockout> callback)
 		{
 			var type = revenge ? KnockoutType.Revenge : friend ? KnockoutType.Friend : KnockoutType.Standard;
-			Call("CreateKnockout", Args("bet", bet, "opponentId", opponentId, "knockoutType", (int)type, "revengeOf", knockoutId), reply => callback(Item(reply, "knockout", h => new Knockout(h))));
+			Call("CreateKnockout", Args("bet", bet, "opponentId", opponentId, "knockoutType", (int)type, "revengeOf", knockoutId), reply => callback(Item(reply, "knockout", h => new Knockout(h))), (error, info) => callback(null));
 		}
 
 		public static void StartKnockoutRide(string knockoutId, Action<KnockoutFull> callback)

@@ -4,8 +4,16 @@ namespace Vellatix.TrialXtreme
 {
     public class BikeTestingRide : SingleRide
     {
-        public BikeTestingRide() : base()
+        readonly MotoInfo.Descriptor _moto;
+
+        public BikeTestingRide(MotoInfo moto) : base()
         {
+            _moto = new MotoInfo.Descriptor(moto);
+        }
+
+        public override MotoInfo.Descriptor forceMoto
+        {
+            get { return _moto; }
         }
     }
     /// <summary>

@@ -890,7 +890,7 @@ namespace Vellatix.TrialXtreme.Gui
 
         public void TestBike(LevelInfo level, MotoInfo testdriveMoto)
         {
-            Ride.concreteRide = new BikeTestingRide();
+            Ride.concreteRide = new BikeTestingRide(testdriveMoto);
             Config.testDriveMoto = testdriveMoto;
             RestartCount = 0;
             Ride.CleanCheckpoints();

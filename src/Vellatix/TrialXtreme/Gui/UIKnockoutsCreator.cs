@@ -69,6 +69,7 @@ namespace Vellatix.TrialXtreme.Gui
 					if (knockout == null)
 					{
 						response.done = true;
+						UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("knockoutRefusedMessage"), null);
 						return;
 					}
 					opponent = null;

@@ -74,13 +74,12 @@ namespace Vellatix.TrialXtreme.Gui
 			int num = 0;
 			StringBuilder stringBuilder = new StringBuilder();
 			// Picks the first playable uncompleted level whose predecessor is done or unlocked, or
-			// a finished level whose next level needs it completed. First() throws if no level
-			// matches.
+			// a finished level whose next level needs it completed; none when every level is done.
 			LevelInfo c = _pack.levels.Where(level=>
 			{
 				return !level.isCompleted && (level.prevLevel == null || level.prevLevel.isCompleted ||level.prevLevel.unlocked) ||
 				       (level.isCompleted || level.unlocked) && level.nextLevel != null && level.nextLevel.NeedComplelePrevious();
-			}).First();
+			}).FirstOrDefault();
 			Transform transform2 = null;
 			foreach (LevelInfo current in this._pack.levels)
 			{

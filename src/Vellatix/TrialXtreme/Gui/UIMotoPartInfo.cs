@@ -134,9 +134,8 @@ namespace Vellatix.TrialXtreme.Gui
 
                 if (soActive)
                 {
-                    // The timer is tied to a UICharacterCustomization parent, so one must exist
-                    // above this entry.
-                    _soTimer.InitTimer(GetComponentInParent<UICharacterCustomization>().gameObject, so);
+                    // The timer refreshes the frame that holds this entry.
+                    _soTimer.InitTimer(GetComponentInParent<UIFrame>().gameObject, so);
                 }
             }
 

@@ -6,10 +6,7 @@ namespace Vellatix.TrialXtreme.Gui
 	public class UIMotoUpgradeSelect : MonoBehaviour
 	{
 		[SerializeField]
-		private UIPagedGrid _partsGrid;
-
-		[SerializeField]
-		private UIMotoPartIcon _partViewSource;
+		private UIList _parts;
 
 		void OnShowArgs(object arg)
 		{
@@ -18,27 +15,17 @@ namespace Vellatix.TrialXtreme.Gui
 
 		void OnShow()
 		{
-			foreach (var view in _partsGrid.GetComponentsInChildren<UIMotoPartIcon>())
-			{
-				DestroyImmediate(view.gameObject);
-			}
-			var chooseList = _partsGrid.GetComponent<UIChooseList>();
-			int i = 0;
-			foreach (var part in MotoCustomizer.instance.moto.parts.SortToList(p => p.priceCoins))
-			{
-				var view = _partViewSource.Clone(_partsGrid.transform);
-				view.transform.localScale = Vector3.one;
-				view.name = string.Format("Part{0:000}", i++);
-				view.Init(chooseList, part);
-				view.UpdateItem();
-			}
-			_partsGrid.Reposition();
-			chooseList.Init(_partsGrid.arrangement, _partsGrid.pageRealWidth, _partsGrid.pageRealHeight);
+			_parts.UpdateList(MotoCustomizer.instance.moto.parts.SortToList(p => p.priceCoins));
 		}
 
 		void OnHide()
 		{
 			MotoCustomizer.instance.Reset();
+		}
+
+		void SelectedItemChanged(UIList list)
+		{
+			SelectMotoPart((MotoPartInfo)list.selectedItem);
 		}
 
 		public void SelectMotoPart(MotoPartInfo part)

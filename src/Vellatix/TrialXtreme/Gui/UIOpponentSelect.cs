@@ -1,5 +1,6 @@
 using Vellatix;
 using Vellatix.Gui;
+using Vellatix.Social;
 using UnityEngine;
 
 
@@ -29,8 +30,22 @@ namespace Vellatix.TrialXtreme.Gui
             }
         }
 
+        /// <summary>
+        /// Lists the player's friends' scores on the selected level.
+        /// </summary>
         void updateScores()
         {
+            SocialManager.GetFriends(friendIds =>
+            {
+                GameServer.FetchScores(Ride.selectedLevel.name, friendIds, scores =>
+                {
+                    if (this == null)
+                    {
+                        return;
+                    }
+                    _uiList.UpdateList(scores);
+                });
+            });
         }
     }
 }
