@@ -86,10 +86,13 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void ABronzeRiderIsRefusedASilverPartAndTheTestDriveRidesTheTestedBike()
 	{
-		Menu(@", ""league"": 0");
+		Menu(@", ""league"": 0", Anna + @", ""specialOffers"": [{""_id"": ""sale"", ""type"": ""SaleAll"", ""remain"": 3600, ""newPrice"": 30}]");
 		var wheels = Assets.GetItem<MotoPartInfo>("Bike1_Wheels2");
 		Play.Click("BikeShop");
 		Play.Click("Upgrade");
+		Play.Until(() => View("Bike1_Wheels2") != null);
+		Assert.Equal("350", Label(View("Bike1_Wheels2") + "/Single/Coins"));
+		Assert.Equal("league_silver", UI.instance.currentFrame.transform.Find(View("Bike1_Wheels2") + "/League").GetComponent<UISprite>().spriteName);
 		Play.Click(View("Bike1_Wheels2"));
 		Assert.Equal("Reach the Silver league first.", Message());
 		Assert.DoesNotContain(wheels, MotoCustomizer.instance.descriptor.activeParts);
