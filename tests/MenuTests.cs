@@ -15,10 +15,12 @@ public class MenuTests : IDisposable
 	public MenuTests()
 	{
 		TestSetup.NewGame();
+		Shop.specialOffers.Clear();
 	}
 
 	public void Dispose()
 	{
+		Shop.specialOffers.Clear();
 		Prime31.Facebook.friendIds.Clear();
 		GameServer.Logout();
 		EngineLoop.Reset();
@@ -88,6 +90,7 @@ public class MenuTests : IDisposable
 	{
 		Menu(@", ""league"": 0", Anna + @", ""specialOffers"": [{""_id"": ""sale"", ""type"": ""SaleAll"", ""remain"": 3600, ""newPrice"": 30}]");
 		var wheels = Assets.GetItem<MotoPartInfo>("Bike1_Wheels2");
+		Play.Until(() => Shop.GetSpecialOffer(wheels) != null);
 		Play.Click("BikeShop");
 		Play.Click("Upgrade");
 		Play.Until(() => View("Bike1_Wheels2") != null);
@@ -96,7 +99,7 @@ public class MenuTests : IDisposable
 		Play.Click(View("Bike1_Wheels2"));
 		Assert.Equal("Reach the Silver league first.", Message());
 		Assert.DoesNotContain(wheels, MotoCustomizer.instance.descriptor.activeParts);
-		Object.DestroyImmediate(Object.FindObjectOfType<UIContextUnifiedMessage>().gameObject);
+		Play.Click("UnifiedMessage(Clone)/No");
 		Play.Click("Apply");
 		Play.Until(() => Play.Frame() == "MotoChange");
 		Assert.False(wheels.isBought);
@@ -134,6 +137,7 @@ public class MenuTests : IDisposable
 		Open("Forest1");
 		Play.Click("Competitive");
 		Play.Until(() => Play.Frame() == "LevelScores" && UI.instance.currentFrame.GetComponentsInChildren<UILevelScoreItem>().Length == 1);
+		Assert.Equal("1", Label("Scroll/List/Item000/Position"));
 		Assert.Equal("Anna", Label("Scroll/List/Item000/Selected/Name"));
 		Play.Click("PlayNow");
 		Play.Until(() => Application.loadedLevelName == "Forest1" && Ride.concreteRide is LeaderboardRide);

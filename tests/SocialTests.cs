@@ -75,6 +75,7 @@ public class SocialTests : IDisposable
 
 		Registry.settings.Set("tutorial_Leaderboard", true);
 		Play.Click("Rank");
+		Until(() => Column("Position").Length > 0);
 		Play.Click("Tabs/Friends");
 		Play.Click("AddFriends/Invite");
 		Until(() => Profile.GetInt("facebookInvite") > 0);

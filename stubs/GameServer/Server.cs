@@ -481,7 +481,7 @@ namespace GameServerStandIn
 			{
 				var copy = s.DeepClone().AsObject();
 				copy.Remove("record");
-				copy["position"] = ++position;
+				copy["position"] = position++;
 				return (JsonNode)copy;
 			}).ToArray()) };
 		}
