@@ -13,23 +13,15 @@ using Xunit;
 
 public class SocialTests : IDisposable
 {
-	const string Data = @"{""player"": {""coins"": 1000, ""fame"": 100, ""rating"": 1200},
+	const string Data = @"{""player"": {""tutorialComplete"": 1, ""coins"": 1000, ""fame"": 100, ""rating"": 1200},
 		""globalSettings"": {""facebookLogin"": 100},
 		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
 
 	public SocialTests()
 	{
 		TestSetup.NewGame();
-		EngineLoop.Reset();
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Root"));
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Analytics/Analytics@prefab"));
-		TestSetup.Serve(new GameServerStandIn.Server(Data));
-		GameServer.Logout();
 		Registry.settings.Set("countryCode", "it");
-		CountryDetection.instance.Locate().MoveNext();
-		SocialManager.LoginDefault();
-		Login();
+		Play.Menu(Data);
 	}
 
 	public void Dispose()
@@ -81,8 +73,11 @@ public class SocialTests : IDisposable
 		Until(() => friends != null);
 		Assert.Equal(new[] { "fb:1001" }, friends);
 
-		var invite = new GameObject("Invite").AddComponent<UIInviteButton>();
-		invite.SendMessage("OnClick");
+		Registry.settings.Set("tutorial_Leaderboard", true);
+		Play.Click("Rank");
+		Until(() => Column("Position").Length > 0);
+		Play.Click("Tabs/Friends");
+		Play.Click("AddFriends/Invite");
 		Until(() => Profile.GetInt("facebookInvite") > 0);
 		Assert.Equal(1, Profile.GetInt("facebookInvite"));
 
@@ -114,14 +109,13 @@ public class SocialTests : IDisposable
 	public void LeaderboardTabsListTheRankedPlayers()
 	{
 		Registry.settings.Set("tutorial_Leaderboard", true);
-		Config.leaderboardToShow = 1;
-		Resources.Load<UIFrameInfo>("UI/Leaderboard").Show(null);
+		Play.Click("Rank");
 		Until(() => Column("Position").Length > 0);
+		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Name"));
+		Click("Tabs/Local");
+		Until(() => Column("Position").Length == 2);
 		Assert.Equal(new[] { "1", "2" }, Column("Position"));
 		Assert.Equal(new[] { "Boris", GameServer.userName }, Column("Name"));
-		Click("Tabs/Global");
-		Until(() => Column("Position").Length == 3);
-		Assert.Equal(new[] { "Anna", "Boris", GameServer.userName }, Column("Name"));
 
 		Registry.settings.Set("tutorial_LeaderboardKnockoutsLocal", true);
 		UIKnockoutsLeaderboard.OpenLeaderboard(Resources.Load<UIFrameInfo>("UI/KnockoutsLeaderboard"));
@@ -135,8 +129,6 @@ public class SocialTests : IDisposable
 	{
 		Application.LoadLevel("Forest1");
 		EngineLoop.Frame();
-		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
-		new GameObject("Achievements").AddComponent<AchievementsController>();
 		PlayGamesPlatform.Instance.Authenticate(ok => { });
 		EngineLoop.Frame();
 
@@ -168,7 +160,7 @@ public class SocialTests : IDisposable
 		var storage = new JsonHash();
 		storage.Set("sessionsCount", 3);
 		Registry.settings.Set("analyticsStorageDataV3", storage);
-		new GameObject("Storage").AddComponent<AnalyticsDataStorage>();
+		AnalyticsDataStorage.instance.SendMessage("Load");
 		Login();
 		Until(() => Profile.GetInt("LaunchGame@progress") > 0);
 		Assert.NotNull(PlayGamesPlatform.Instance.GetAchievement("achievement_launch_game"));
