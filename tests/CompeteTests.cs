@@ -39,7 +39,6 @@ public class CompeteTests : IDisposable
 		string cvc = "\"level\": \"Forest2\", \"bet\": 50, \"remain\": 86400000, \"topScoresCount\": 10, \"countries\": ";
 		var data = "{\"player\": {\"coins\": 1000, \"tutorialComplete\": 1, \"levelsReported\": 12, \"lastLoginDay\": " + today + "},"
 			+ "\"riders\": [{\"deviceId\": \"fb:1001\", \"userName\": \"Rival\", \"country\": \"de\", \"scores\": [{\"level\": \"Forest1\", \"time\": 3}, {\"level\": \"Forest1\", \"time\": 3, \"contest\": \"t1\"}, {\"level\": \"Forest2\", \"time\": 3, \"contest\": \"cvc1\"}]}],"
-			+ "\"globalSettings\": {\"lbRidePrice\": 300},"
 			+ "\"contests\": [{\"_id\": \"t1\", \"title\": \"Forest sprint\", \"level\": \"Forest1\", \"bet\": 100, \"secondBet\": 50, \"remain\": 86400000, \"prizes\": [1000, 500]},"
 			+ "{\"_id\": \"t2\", \"title\": \"Forest trial\", \"level\": \"Forest1\", \"bet\": 100, \"remain\": 86400000, \"prizes\": [300]},"
 			+ "{\"_id\": \"cvc1\", " + cvc + "[\"de\", \"fr\"]}, {\"_id\": \"cvc2\", " + cvc + "[\"it\", \"es\"]}],"
@@ -98,18 +97,12 @@ public class CompeteTests : IDisposable
 
 	void Level(string level = "Forest1")
 	{
-		Until(() => Application.loadedLevelName == level && !Application.isLoadingLevel);
-		_start = new GameObject("Start").AddComponent<RideStartPoint>();
-		_start.respawn = _start.transform;
-		_finish = new GameObject("Finish").AddComponent<RideFinishPoint>();
-		_finish.transform.position = Vector3.forward * 100;
-		new GameObject("Ride").AddComponent<Ride>();
-		EngineLoop.Frame();
+		Play.Level(level, out _start, out _finish);
 	}
 
 	void Enter(Component point)
 	{
-		point.SendMessage("OnTriggerEnter", Ride.instance.moto.transform.Find("Frame").GetComponent<Collider>());
+		Play.Enter(point);
 	}
 
 	void RideToTheFinish()
@@ -304,25 +297,6 @@ public class CompeteTests : IDisposable
 		Until(() => Frame() == "ContestCountryVsCountry" && Find("Price").gameObject.activeSelf);
 		Assert.Equal("it", Find("LeftFlag").GetComponent<UITexture>().mainTexture.name);
 		Assert.Equal("es", Find("RightFlag").GetComponent<UITexture>().mainTexture.name);
-	}
-
-	[Fact]
-	public void LeaderboardRideIsChargedAndItsFinishShowsTheTimesAndBothPlaces()
-	{
-		Boot();
-		UIHelper.instance.PlayLeaderboard("Forest1", null, null);
-		Level();
-		Assert.Equal(700, Config.coins);
-		Assert.Equal("Ride", Frame());
-		RideToTheFinish();
-		Until(() => Frame() == "LeaderboardFinish" && Label("Position") != "");
-		Assert.Equal("#1", Label("Position"));
-		Assert.Equal("#2", Label("OpponentPosition"));
-		Assert.Equal(Vellatix.StringUtils.SecondsToRaceTimeString(3), Label("OpponentTime"));
-		Assert.Equal(Vellatix.StringUtils.SecondsToRaceTimeString(Ride.instance.distanceTime), Label("Time"));
-		Assert.Equal("Rival", Label("Opponent/Name"));
-		Click("Next");
-		Until(() => Frame() == "MainMenu" && Application.loadedLevelName == "_Main");
 	}
 
 	[Fact]

@@ -15,12 +15,10 @@ public class MenuTests : IDisposable
 	public MenuTests()
 	{
 		TestSetup.NewGame();
-		Shop.specialOffers.Clear();
 	}
 
 	public void Dispose()
 	{
-		Shop.specialOffers.Clear();
 		Prime31.Facebook.friendIds.Clear();
 		GameServer.Logout();
 		EngineLoop.Reset();
@@ -131,17 +129,30 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void LevelScoresListTheTopAndStartALeaderboardRide()
+	public void LevelScoresListTheTopAndALeaderboardRideIsChargedAndFinishesWithBothPlaces()
 	{
-		Menu(@", ""Forest1_Finish@completed"": true");
+		Menu(@", ""Forest1_Finish@completed"": true", Anna + @", ""globalSettings"": {""lbRidePrice"": 300}");
 		Open("Forest1");
 		Play.Click("Competitive");
 		Play.Until(() => Play.Frame() == "LevelScores" && UI.instance.currentFrame.GetComponentsInChildren<UILevelScoreItem>().Length == 1);
 		Assert.Equal("1", Label("Scroll/List/Item000/Position"));
 		Assert.Equal("Anna", Label("Scroll/List/Item000/Selected/Name"));
 		Play.Click("PlayNow");
-		Play.Until(() => Application.loadedLevelName == "Forest1" && Ride.concreteRide is LeaderboardRide);
+		var ride = Play.Level("Forest1", out var start, out var finish);
+		Assert.IsType<LeaderboardRide>(Ride.concreteRide);
 		Assert.Equal("Anna", Ride.concreteRide.ghost.playerName);
+		Assert.Equal(9700, Config.coins);
+		Play.Enter(start);
+		EngineLoop.Run(2);
+		Play.Enter(finish);
+		Play.Until(() => Play.Frame() == "LeaderboardFinish" && Label("Position") != "");
+		Assert.Equal("#1", Label("Position"));
+		Assert.Equal("#2", Label("OpponentPosition"));
+		Assert.Equal(StringUtils.SecondsToRaceTimeString(30), Label("OpponentTime"));
+		Assert.Equal(StringUtils.SecondsToRaceTimeString(ride.distanceTime), Label("Time"));
+		Assert.Equal("Anna", Label("Opponent/Name"));
+		Play.Click("Next");
+		Play.Until(() => Play.Frame() == "LevelScores" && Application.loadedLevelName == "_Main");
 	}
 
 	[Fact]

@@ -96,7 +96,7 @@ public class SocialTests : IDisposable
 		Resources.Load<UIFrameInfo>("UI/ShareScreenshot").Show(screenshot);
 		Click("Facebook");
 		Until(() => !UI.instance.currentFrame.transform.Find("Facebook").gameObject.activeSelf);
-		Assert.Equal("SharePhotoToSuccess", UI.instance.GetComponentInChildren<UIContextUnifiedMessage>().transform.Find("Text").GetComponent<UILabel>().text);
+		Assert.Equal("Your photo is shared on Facebook.", UI.instance.GetComponentInChildren<UIContextUnifiedMessage>().transform.Find("Text").GetComponent<UILabel>().text);
 
 		UIPlayerAvatar.ShowShowcase(GameServer.profileId);
 		Until(() => UI.instance.currentFrameInfo == UI.instance.showcase);

@@ -50,6 +50,7 @@ static class TestSetup
 		typeof(Vellatix.Subscription).GetField("_isActive", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(Vellatix.CountryDetection).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		GoogleIAB.testAnswersPaid = false;
+		Vellatix.TrialXtreme.Shop.specialOffers.Clear();
 		((System.Collections.IDictionary)typeof(GooglePlayGames.PlayGamesPlatform).GetField("_achievements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GooglePlayGames.PlayGamesPlatform.Instance)).Clear();
 	}
 }
