@@ -146,12 +146,12 @@ public class AdsTests : IDisposable
 		File.WriteAllText(image, "house ad");
 		Registry.settings.Set("countryCode", "de");
 		Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"advertisement\": [{\"provider\": \"DeeAd\", \"fallback\": [\"Chartboost\"], \"custom\": {\"image\": \"file://" + image + "\", \"link\": \"https://example.com/house\"}}]}");
-		EngineLoop.Run(2);
+		Play.Until(() => UI.instance.GetComponentInChildren<DeeAdWrapper>() != null);
 
 		Play.Click("MoreGames");
 		var widgets = UI.instance.transform.Find("DeeAd/Widgets");
 		Assert.True(widgets.gameObject.activeSelf);
-		Assert.Equal("house ad", System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()));
+		Play.Until(() => System.Text.Encoding.UTF8.GetString(((Texture2D)widgets.Find("Image").GetComponent<UITexture>().mainTexture).EncodeToPNG()) == "house ad");
 		Assert.Contains("OpenURL: https://example.com/house", Log(() => Play.Click("DeeAd/Widgets/Image")));
 		Assert.False(widgets.gameObject.activeSelf);
 		File.Delete(image);
