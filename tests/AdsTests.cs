@@ -49,6 +49,13 @@ public class AdsTests : IDisposable
 		return scene;
 	}
 
+	/// The main menu, once the ads provider that the server's settings choose is in place.
+	static void Menu(string data)
+	{
+		Play.Menu(data);
+		Play.Until(() => UI.instance.GetComponentInChildren<AbstractAdsProvider>() != null);
+	}
+
 	string Log(Action action)
 	{
 		var console = Console.Out;
@@ -160,7 +167,7 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void PausesMoreGamesButtonShowsAnAdOrWithoutAdsTheGamesList()
 	{
-		Play.Menu("{\"player\": {\"tutorialComplete\": 1}}");
+		Menu("{\"player\": {\"tutorialComplete\": 1}}");
 		UIHelper.instance.PlaySingle("Forest1");
 		Play.Level("Forest1", out var start, out _);
 		Play.Enter(start);
@@ -209,7 +216,7 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void AfterTheStartRacesEveryRateThFinishShowsAnInterstitial()
 	{
-		Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"adsStartRace\": 2, \"adsShowRate\": 2, \"adsStartIndex\": 0}}");
+		Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"adsStartRace\": 2, \"adsShowRate\": 2, \"adsStartIndex\": 0}}");
 		EngineLoop.Run(61);
 		string shown = "";
 		Ride ride = null;
