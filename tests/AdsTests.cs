@@ -120,7 +120,7 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void BannersShowOnTheirFramesAndGoAfterAPurchase()
 	{
-		Assert.Contains("AdMob: banner shown", Log(() => Play.Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}")));
+		Assert.Contains("AdMob: banner shown", Log(() => Menu("{\"player\": {\"tutorialComplete\": 1}, \"globalSettings\": {\"abSmartBannerAvailable\": 1, \"abCenterBannerAvailable\": 1}, \"products\": {\"remove_ads\": {\"adsDisable\": true}}}")));
 		Assert.Contains("AdMob: banner hidden", Log(() => Play.Click("Options")));
 		_log.GetStringBuilder().Clear();
 		Assert.Contains("AdMob: banner shown", Log(() => Play.Click("Back")));
