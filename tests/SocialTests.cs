@@ -116,6 +116,8 @@ public class SocialTests : IDisposable
 		Until(() => Column("Position").Length == 2);
 		Assert.Equal(new[] { "1", "2" }, Column("Position"));
 		Assert.Equal(new[] { "Boris", GameServer.userName }, Column("Name"));
+		Play.Click("Back");
+		Until(() => Play.Frame() == "MainMenu");
 
 		Registry.settings.Set("tutorial_LeaderboardKnockoutsLocal", true);
 		UIKnockoutsLeaderboard.OpenLeaderboard(Resources.Load<UIFrameInfo>("UI/KnockoutsLeaderboard"));
