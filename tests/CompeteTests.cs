@@ -100,16 +100,11 @@ public class CompeteTests : IDisposable
 		Play.Level(level, out _start, out _finish);
 	}
 
-	void Enter(Component point)
-	{
-		Play.Enter(point);
-	}
-
 	void RideToTheFinish()
 	{
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
-		Enter(_finish);
+		Play.Enter(_finish);
 	}
 
 	static T Server<T>(Action<Action<T>> call) where T : class
@@ -314,11 +309,11 @@ public class CompeteTests : IDisposable
 		Click("Pause");
 		Assert.Equal("ContestPause", Frame());
 		Click("Continue");
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(1);
 		var checkpoint = (GameObject)Object.Instantiate(Resources.Load("Track/Checkpoint"), Vector3.forward * 40, Quaternion.identity);
 		EngineLoop.Frame();
-		Enter(checkpoint.GetComponent<RideCheckpoint>());
+		Play.Enter(checkpoint.GetComponent<RideCheckpoint>());
 		Click("Pause");
 		Click("Crash");
 		Until(() => Frame() == "ContestFail");
@@ -327,7 +322,7 @@ public class CompeteTests : IDisposable
 		Until(() => !ride);
 		Level();
 		Assert.Equal("Ride", Frame());
-		Enter(_finish);
+		Play.Enter(_finish);
 		Until(() => Frame() == "ContestFinish" && Label("Place") != "");
 		Assert.Equal("1", Label("Place"));
 		Assert.Equal("300", Label("Prize"));

@@ -29,12 +29,7 @@ public class RideTests : System.IDisposable
 		Vellatix.Social.SocialManager.LoginDefault();
 		bool done = false;
 		GameServer.Login(() => done = true);
-		Wait(() => done);
-	}
-
-	static void Wait(System.Func<bool> done)
-	{
-		Play.Until(done);
+		Play.Until(() => done);
 	}
 
 	Ride Level(Ride.IRide kind, string level = "Forest1")
@@ -50,7 +45,7 @@ public class RideTests : System.IDisposable
 		{
 			// A reload destroys the level's last ride before the new one is placed.
 			var last = Ride.instance;
-			Wait(() => !last);
+			Play.Until(() => !last);
 		}
 		return Play.Level(level, out _start, out _finish);
 	}
@@ -60,12 +55,7 @@ public class RideTests : System.IDisposable
 		int today = (int)(System.DateTime.UtcNow - System.DateTime.UnixEpoch).TotalDays;
 		Online("{\"player\": {\"tutorialComplete\": 1, \"coins\": 1000, \"lastLoginDay\": " + today + "}}");
 		Object.Instantiate(Resources.Load<GameObject>("Scenes/_Main"));
-		Wait(() => Frame() == "MainMenu");
-	}
-
-	static string Frame()
-	{
-		return Play.Frame();
+		Play.Until(() => Play.Frame() == "MainMenu");
 	}
 
 	static void Click(string button)
@@ -81,22 +71,22 @@ public class RideTests : System.IDisposable
 		Boot();
 		Vellatix.TrialXtreme.Gui.UIHelper.instance.PlaySingle("Forest1");
 		var ride = Level(null);
-		Assert.Equal("Ride", Frame());
-		Enter(_start);
+		Assert.Equal("Ride", Play.Frame());
+		Play.Enter(_start);
 		EngineLoop.Run(1);
 		Click("Pause");
-		Assert.Equal("RidePause", Frame());
+		Assert.Equal("RidePause", Play.Frame());
 		Assert.Equal(0, Time.timeScale);
 		float time = ride.distanceTime;
 		EngineLoop.Run(1);
 		Assert.Equal(time, ride.distanceTime);
 		Click("Continue");
-		Assert.Equal("Ride", Frame());
-		Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
+		Assert.Equal("Ride", Play.Frame());
+		Play.Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
 		time = ride.distanceTime;
 		Click("Pause");
 		Click("Crash");
-		Wait(() => Frame() == "RideFail");
+		Play.Until(() => Play.Frame() == "RideFail");
 		Assert.True(Vellatix.Gui.UI.instance.currentFrame.transform.Find("Continue").gameObject.activeSelf);
 		Click("Continue");
 		ride = Level(null);
@@ -109,7 +99,7 @@ public class RideTests : System.IDisposable
 		Assert.Equal(_start.transform.position, ride.moto.transform.position);
 		Click("Pause");
 		Click("Exit");
-		Wait(() => Application.loadedLevelName == "_Main" && !Application.isLoadingLevel);
+		Play.Until(() => Application.loadedLevelName == "_Main" && !Application.isLoadingLevel);
 	}
 
 	[Fact]
@@ -120,27 +110,22 @@ public class RideTests : System.IDisposable
 		Play.Click("Ok");
 		Level(null);
 		Play.Click("UnifiedMessage(Clone)/Yes");
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
-		Enter(_finish);
+		Play.Enter(_finish);
 		Play.Click("UnifiedMessage(Clone)/Yes");
 		Play.Click("ChooseControls(Clone)/Next");
 		var ride = Level(null);
-		Assert.Equal("OpponentInfo", Frame());
+		Assert.Equal("OpponentInfo", Play.Frame());
 		Play.Click("Skip");
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
 		var dummy = Object.FindObjectsOfType<Moto>().Single(moto => moto != ride.moto && !moto.transform.parent);
 		Assert.Equal(100 * ride.distanceTime / Ride.concreteRide.ghost.time, dummy.transform.position.z, 0);
-		Enter(_finish);
-		Wait(() => Frame() == "MainMenu" && Config.coins == 1500 && GameObject.Find("UnifiedMessage(Clone)"));
+		Play.Enter(_finish);
+		Play.Until(() => Play.Frame() == "MainMenu" && Config.coins == 1500 && GameObject.Find("UnifiedMessage(Clone)"));
 		Assert.True(Config.gotTutorialMoney);
 		Assert.StartsWith("Tutorial done!", GameObject.Find("UnifiedMessage(Clone)").transform.Find("Text").GetComponent<UILabel>().text);
-	}
-
-	static void Enter(Component point, string part = "Frame")
-	{
-		Play.Enter(point, part);
 	}
 
 	[Fact]
@@ -150,12 +135,12 @@ public class RideTests : System.IDisposable
 		Boot();
 		Vellatix.TrialXtreme.Gui.UIHelper.instance.PlaySingle("Forest1");
 		var ride = Level(null);
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
-		Enter(_finish);
+		Play.Enter(_finish);
 		RideResult result = null;
 		((SingleRide)Ride.concreteRide).SubscribeResult(r => result = r);
-		Wait(() => Frame() == "RideFinish");
+		Play.Until(() => Play.Frame() == "RideFinish");
 		Assert.Equal(Ride.State.Single, ride.state);
 		Assert.InRange(ride.distanceTime, 1.9f, 2.1f);
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
@@ -163,7 +148,7 @@ public class RideTests : System.IDisposable
 		Assert.Equal(2, stars.Length);
 		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
 		Play.Click("RideFinish(Clone)/Back");
-		Wait(() => Application.loadedLevelName == "_Main" && Frame() == "MainMenu");
+		Play.Until(() => Application.loadedLevelName == "_Main" && Play.Frame() == "MainMenu");
 	}
 
 	static byte[] Record(float seconds)
@@ -197,17 +182,17 @@ public class RideTests : System.IDisposable
 		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest1");
 		Score2 rival = null;
 		GameServer.RideStart("Forest1", null, s => rival = s);
-		Wait(() => rival != null);
+		Play.Until(() => rival != null);
 		var duel = new DuelRide(rival, false);
 		var ride = Level(duel);
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(0.5f);
 		Assert.Equal(0.5f / rivalTime, ride.opponentProgress, 1);
 		EngineLoop.Run(1.5f);
-		Enter(_finish);
+		Play.Enter(_finish);
 		RideResult result = null;
 		duel.SubscribeResult((r, cups) => result = r);
-		Wait(() => result != null);
+		Play.Until(() => result != null);
 		Assert.Equal(state, ride.state);
 		Assert.Equal(rivalTime, result.opponentTime);
 		Assert.Equal(state == Ride.State.Victory ? 1000 : 0, result.coinsForDuel);
@@ -236,10 +221,10 @@ public class RideTests : System.IDisposable
 
 	void RideToTheDuelFinish()
 	{
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
-		Enter(_finish);
-		Wait(() => Frame() == "DuelFinish" && Label("OpponentTime") == StringUtils.SecondsToString(3));
+		Play.Enter(_finish);
+		Play.Until(() => Play.Frame() == "DuelFinish" && Label("OpponentTime") == StringUtils.SecondsToString(3));
 	}
 
 	[Fact]
@@ -247,12 +232,12 @@ public class RideTests : System.IDisposable
 	{
 		Registry.settings.Set("analyticsStorageDataV3", new JsonHash { { "sessionsCount", 5 } });
 		var ride = DuelFromTheMenus("Forest1_Time@completed", "Forest1@cup");
-		Assert.Equal("OpponentInfo", Frame());
+		Assert.Equal("OpponentInfo", Play.Frame());
 		Assert.Equal("Rival", Label("Opponent/Name"));
 		var bike = ride.moto.GetComponent<MotoDynamic>();
 		Assert.Equal(1, bike.brake);
 		Play.Click("Skip");
-		Assert.Equal("Ride", Frame());
+		Assert.Equal("Ride", Play.Frame());
 		EngineLoop.Frame();
 		Assert.Equal(0, bike.brake);
 		RideToTheDuelFinish();
@@ -260,7 +245,7 @@ public class RideTests : System.IDisposable
 		Assert.Equal("You won:", Label("Prize/Header"));
 		Assert.Equal(1500, Config.coins);
 		Play.Click("Next");
-		Wait(() => Frame() == "RateUs");
+		Play.Until(() => Play.Frame() == "RateUs");
 		Assert.Null(GameObject.Find("LevelCups(Clone)"));
 	}
 
@@ -269,16 +254,16 @@ public class RideTests : System.IDisposable
 	{
 		DuelFromTheMenus();
 		EngineLoop.Run(2.9f);
-		Assert.Equal("OpponentInfo", Frame());
-		Play.Until(() => Frame() == "Ride");
+		Assert.Equal("OpponentInfo", Play.Frame());
+		Play.Until(() => Play.Frame() == "Ride");
 		RideToTheDuelFinish();
 		Play.Click("LevelCups(Clone)/Yes");
 		Assert.True(Assets.GetItem<LevelInfo>("Forest1").gotCup);
 		Assert.Equal(1, Config.levelCups);
 		Play.Click("Back");
-		Wait(() => Frame() == "PlayOptions" && Application.loadedLevelName == "_Main");
+		Play.Until(() => Play.Frame() == "PlayOptions" && Application.loadedLevelName == "_Main");
 		Play.Click("PlayOptions(Clone)/Back");
-		Wait(() => Frame() == "Levels");
+		Play.Until(() => Play.Frame() == "Levels");
 		Assert.Equal("1/2", Label("Cups"));
 	}
 
@@ -286,7 +271,7 @@ public class RideTests : System.IDisposable
 	{
 		Score2 rival = null;
 		start(s => rival = s);
-		Wait(() => rival != null);
+		Play.Until(() => rival != null);
 		return kind(rival);
 	}
 
@@ -297,12 +282,12 @@ public class RideTests : System.IDisposable
 		Online(Rival(3));
 		var hard = Start(s => GameServer.RideStartLeaderboard("Forest1", null, s), s => new HardRide(s));
 		var ride = Level(hard);
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
-		Enter(_finish);
+		Play.Enter(_finish);
 		RideResult result = null;
 		hard.SubscribeResult(r => result = r);
-		Wait(() => result != null);
+		Play.Until(() => result != null);
 		Assert.Equal(Ride.State.Victory, ride.state);
 		Assert.Equal(0, result.position);
 		Assert.Equal(1, result.opponentPosition);
@@ -319,16 +304,16 @@ public class RideTests : System.IDisposable
 		Ride.selectedLevel = Assets.GetItem<LevelInfo>("Forest2");
 		var duel = Start(s => GameServer.RideStart("Forest2", null, s), s => new DuelRide(s, false));
 		var ride = Level(duel, "Forest2");
-		Enter(_start);
+		Play.Enter(_start);
 		for (int i = 0; i < 20; i++)
 		{
 			ride.moto.transform.Rotate(40, 0, 0);
 			EngineLoop.Frame();
 		}
-		Enter(_finish);
+		Play.Enter(_finish);
 		bool reported = false;
 		duel.SubscribeResult((r, cups) => reported = true);
-		Wait(() => reported);
+		Play.Until(() => reported);
 		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
 	}
 
@@ -339,7 +324,7 @@ public class RideTests : System.IDisposable
 		Online();
 		var single = new SingleRide();
 		var ride = Level(single, "Desert1");
-		Enter(_start);
+		Play.Enter(_start);
 		var dynamic = ride.moto.GetComponent<MotoDynamic>();
 		dynamic.rearWheel.inContact = true;
 		for (int i = 0; i < 60; i++)
@@ -347,10 +332,10 @@ public class RideTests : System.IDisposable
 			ride.moto.transform.position += Vector3.forward * 0.1f;
 			EngineLoop.Frame();
 		}
-		Enter(_finish);
+		Play.Enter(_finish);
 		RideResult result = null;
 		single.SubscribeResult(r => result = r);
-		Wait(() => result != null);
+		Play.Until(() => result != null);
 		Assert.All(ride.level.starsAndStyle, task => Assert.True(task.isCompleted, task.name));
 		Assert.Equal(ride.level.starsAndStyle.Sum(task => task.prize), result.coinsForTasks);
 	}
@@ -371,7 +356,7 @@ public class RideTests : System.IDisposable
 		EngineLoop.Reset();
 		Online();
 		var ride = Level(new SingleRide());
-		Enter(_start);
+		Play.Enter(_start);
 		bool failed = false;
 		System.Action<Ride> onFail = r => failed = true;
 		Ride.rideFailed += onFail;
@@ -393,9 +378,9 @@ public class RideTests : System.IDisposable
 		Online();
 		var single = new SingleRide();
 		var ride = Level(single);
-		Enter(_start);
+		Play.Enter(_start);
 		EngineLoop.Run(1);
-		Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
+		Play.Enter(Place("Checkpoint", Vector3.forward * 40).GetComponent<RideCheckpoint>());
 		float time = ride.distanceTime;
 		ride.KillRider();
 		EngineLoop.Frame();
