@@ -50,6 +50,12 @@ public class CompeteTests : IDisposable
 		Until(() => Frame() == "MainMenu");
 	}
 
+	static void HostData()
+	{
+		TestSetup.NewGame();
+		Play.Menu(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "veteran.json")));
+	}
+
 	static string List(int count)
 	{
 		return "[\"" + string.Join("\", \"", Countries.Take(count)) + "\"]";
@@ -295,16 +301,21 @@ public class CompeteTests : IDisposable
 	}
 
 	[Fact]
-	public void ContestRidePausesFailsContinuesFromItsCheckpointAndFinishesWithItsPlaceAndPrize()
+	public void ContestRideShowsTheRivalPausesFailsContinuesFromItsCheckpointAndFinishesWithItsPlaceAndPrize()
 	{
-		Boot();
+		HostData();
+		int coins = Config.coins;
 		Click("Contests");
-		Until(() => Frame() == "Contests" && Find("Scroll/List/Item001") != null);
-		Assert.Equal("Forest trial", Label("Scroll/List/Item001/Title"));
-		Click("Scroll/List/Item001");
+		Until(() => Frame() == "Contests" && Find("Scroll/List/Item000") != null);
+		Assert.Equal("Forest sprint", Label("Scroll/List/Item000/Title"));
+		Click("Scroll/List/Item000");
 		Until(() => Frame() == "ContestScores" && Label("My/Place") == "-");
 		Click("Race");
 		Level();
+		Assert.Equal("OpponentInfo", Frame());
+		Assert.Contains(Label("Opponent/Name"), new[] { "Anna", "Boris", "Chen" });
+		Assert.Equal(1, Find("Opponent/Bike").childCount);
+		Click("Skip");
 		Assert.Equal("Ride", Frame());
 		Click("Pause");
 		Assert.Equal("ContestPause", Frame());
@@ -325,9 +336,9 @@ public class CompeteTests : IDisposable
 		Play.Enter(_finish);
 		Until(() => Frame() == "ContestFinish" && Label("Place") != "");
 		Assert.Equal("1", Label("Place"));
-		Assert.Equal("300", Label("Prize"));
+		Assert.Equal("1,000", Label("Prize"));
 		Assert.Equal(Vellatix.StringUtils.SecondsToString(Ride.instance.distanceTime), Label("Time"));
-		Assert.Equal(900, Config.coins);
+		Assert.Equal(coins - 100, Config.coins);
 		Click("Next");
 		Until(() => Frame() == "Contests");
 	}
@@ -335,18 +346,7 @@ public class CompeteTests : IDisposable
 	[Fact]
 	public void TopShadowPlaysOnTheObserverFrameFromTheStartToTheFinish()
 	{
-		Boot();
-		var bike = Config.currentMotoDescriptor.CreateMoto();
-		var writer = new Vellatix.TrialXtreme.Ghost.GhostWriter();
-		for (int i = 0; i <= 10; i++)
-		{
-			bike.transform.position = Vector3.forward * i * 10;
-			writer.Put(i * 0.2f, bike);
-		}
-		Object.Destroy(bike.gameObject);
-		AsRival("TakeContest", "\"contestId\": \"t1\", \"forFree\": true");
-		var report = new JsonHash { { "contestId", "t1" }, { "level", "Forest1" }, { "time", 2 }, { "record", writer.Compress() }, { "moto", Config.currentMotoDescriptor }, { "character", Config.currentCharacterDescriptor } }.ToString();
-		AsRival("ContestReport", report.Substring(1, report.Length - 2));
+		HostData();
 		Click("Contests");
 		Until(() => Frame() == "Contests" && Find("Scroll/List/Item000") != null);
 		Click("Scroll/List/Item000");
@@ -363,8 +363,8 @@ public class CompeteTests : IDisposable
 		Until(() => Ride.instance.opponentProgress > 0.99f);
 		Assert.InRange(Camera.main.transform.position.z, 80, 100);
 		Until(() => Frame() == "ViewShadowFinish");
-		Assert.Equal("Rival", Label("Opponent/Name"));
-		Until(() => Label("Time") == Vellatix.StringUtils.SecondsToString(2));
+		Assert.Equal("Anna", Label("Opponent/Name"));
+		Until(() => Label("Time") == Vellatix.StringUtils.SecondsToString(29.8f));
 		Click("Back");
 		Until(() => Frame() == "ContestScores" && Application.loadedLevelName == "_Main");
 	}
