@@ -69,7 +69,12 @@ public class OfferTests : IDisposable
 	public void APhotoFromTheBikeShopReachesTheShareScreenAndBackLeadsToTheShop()
 	{
 		Play.Menu(@"{""player"": {""tutorialComplete"": 1}}");
+		var console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
 		Play.Click("MainMenu(Clone)/BikeShop");
+		Console.SetOut(console);
+		Assert.Contains("Flurry event: Click ToBikeShop label=MainMenu ", log.ToString());
 		Play.Click("MotoChange(Clone)/Photo");
 		Play.Until(() => Play.Frame() == "ShareScreenshot");
 		Assert.Equal(Path.Combine(Application.persistentDataPath, "Screenshot.png"), UIShareScreenshot.filepath);

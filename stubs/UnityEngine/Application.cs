@@ -103,7 +103,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name)
 		{
 			foreach (var go in GameObject.all.ToArray())
-				if (go && go.transform.parent == null && !go._keepOnLoad) Object.Destroy(go);
+				if (go && go.transform.parent == null && !go._keepOnLoad) Object.DestroyImmediate(go);
 			loadedLevelName = name;
 			Time.LevelLoaded();
 			Debug.Log("Level loaded: " + name);

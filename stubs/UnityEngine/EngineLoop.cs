@@ -1,4 +1,4 @@
-// The engine stand-in's own player loop (not a Unity API): the host and tests call Frame() to run one frame of Start, Update, coroutines, timers and LateUpdate.
+// The engine stand-in's own player loop (not a Unity API): the host and tests call Frame() to run one frame of Start, Update, coroutines, timers, LateUpdate and the destroys deferred to the end of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
 		static readonly List<Timer> _timers = new List<Timer>();
+		internal static readonly List<Object> destroying = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> _methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		public const float defaultDeltaTime = 1f / 60f;
@@ -52,6 +53,7 @@ namespace UnityEngine
 			}
 			ResumeCoroutines(false);
 			Run("LateUpdate");
+			for (; destroying.Count > 0; destroying.RemoveAt(0)) Object.DestroyImmediate(destroying[0]);
 			ResumeCoroutines(true);
 			Input.EndFrame();
 		}
@@ -74,6 +76,7 @@ namespace UnityEngine
 			GameObject.all.Clear();
 			live.Clear();
 			_timers.Clear();
+			destroying.Clear();
 			Time.Reset();
 			Application.Reset();
 		}

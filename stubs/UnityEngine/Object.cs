@@ -41,8 +41,8 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (!obj) return;
-			if (t > 0f || obj is Component) EngineLoop.Schedule(t, () => DestroyImmediate(obj));
-			else DestroyImmediate(obj);
+			if (t > 0f) EngineLoop.Schedule(t, () => DestroyImmediate(obj));
+			else EngineLoop.destroying.Add(obj);
 		}
 
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }

@@ -55,13 +55,13 @@ namespace Vellatix.Gui
 
 		void HandleAnswer(bool ok)
 		{
-			gameObject.SetActive(false);
-			Destroy(gameObject);
 			if (_frame)
 			{
 				_frame.gameObject.SetActive(true);
 				_frame.ShowContext(true);
 			}
+			gameObject.SetActive(false);
+			Destroy(gameObject);
 			if (_answerHandler != null)
 			{
 				_answerHandler(ok);
