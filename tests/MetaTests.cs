@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 public class MetaTests : IDisposable
 {
 	const string Bob = @"""riders"": [{""deviceId"": ""bob"", ""userName"": ""Bob"", ""scores"": [{""level"": ""Forest1"", ""time"": 30}]}]";
-	const string Settings = @"""globalSettings"": {""shareMultiplier"": 2, ""googleLogin"": 100}, ";
+	const string Settings = @"""globalSettings"": {""shareMultiplier"": 2, ""googleLogin"": 0}, ";
 	readonly StringWriter _log = new StringWriter();
 	readonly TextWriter _console = Console.Out;
 

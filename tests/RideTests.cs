@@ -123,7 +123,7 @@ public class RideTests : System.IDisposable
 		var dummy = Object.FindObjectsOfType<Moto>().Single(moto => moto != ride.moto && !moto.transform.parent);
 		Assert.Equal(100 * ride.distanceTime / Ride.concreteRide.ghost.time, dummy.transform.position.z, 0);
 		Play.Enter(_finish);
-		Play.Until(() => Play.Frame() == "MainMenu" && Config.coins == 1500 && GameObject.Find("UnifiedMessage(Clone)"));
+		Play.Until(() => Play.Frame() == "MainMenu" && Config.coins == 1600 && GameObject.Find("UnifiedMessage(Clone)"));
 		Assert.True(Config.gotTutorialMoney);
 		Assert.StartsWith("Tutorial done!", GameObject.Find("UnifiedMessage(Clone)").transform.Find("Text").GetComponent<UILabel>().text);
 	}

@@ -14,7 +14,7 @@ using Xunit;
 public class SocialTests : IDisposable
 {
 	const string Data = @"{""player"": {""tutorialComplete"": 1, ""coins"": 1000, ""fame"": 100, ""rating"": 1200},
-		""globalSettings"": {""facebookLogin"": 100},
+		""globalSettings"": {""facebookLogin"": 100, ""googleLogin"": 100, ""twitterLogin"": 100},
 		""riders"": [{""deviceId"": ""rider-a"", ""userName"": ""Anna"", ""country"": ""de""}, {""deviceId"": ""rider-b"", ""userName"": ""Boris"", ""country"": ""it"", ""scores"": [{""level"": ""Forest1"", ""time"": 3}]}]}";
 
 	public SocialTests()
@@ -56,8 +56,10 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void FacebookLoginLinksTheProfileForFriendsInvitesSharesAndShowcase()
+	public void GoogleTwitterAndFacebookLoginsPayOnceAndFacebookLinksTheProfileForFriendsInvitesSharesAndShowcase()
 	{
+		Assert.Equal(1, Profile.GetInt("googleLogin"));
+		Assert.Equal(1100, Profile.GetInt("coins"));
 		Prime31.Facebook.friendIds.Clear();
 		Prime31.Facebook.friendIds.Add("1001");
 		bool loggedIn = false;
@@ -66,7 +68,7 @@ public class SocialTests : IDisposable
 		Assert.Contains(FacebookSocial.PureIdToWrapped(Environment.UserName), SocialManager.instance.ids);
 		Login();
 		Assert.Equal(1, Profile.GetInt("facebookLogin"));
-		Assert.Equal(1100, Profile.GetInt("coins"));
+		Assert.Equal(1200, Profile.GetInt("coins"));
 
 		string[] friends = null;
 		SocialManager.GetFriends(f => friends = f);
@@ -97,6 +99,12 @@ public class SocialTests : IDisposable
 		Click("Facebook");
 		Until(() => !UI.instance.currentFrame.transform.Find("Facebook").gameObject.activeSelf);
 		Assert.Equal("Your photo is shared on Facebook.", UI.instance.GetComponentInChildren<UIContextUnifiedMessage>().transform.Find("Text").GetComponent<UILabel>().text);
+		Play.Click("UnifiedMessage(Clone)/Yes");
+		Click("Twitter");
+		Until(() => !UI.instance.currentFrame.transform.Find("Twitter").gameObject.activeSelf);
+		Login();
+		Assert.Equal(1, Profile.GetInt("twitterLogin"));
+		Assert.Equal(1300, Profile.GetInt("coins"));
 
 		UIPlayerAvatar.ShowShowcase(GameServer.profileId);
 		Until(() => UI.instance.currentFrameInfo == UI.instance.showcase);

@@ -192,7 +192,11 @@ namespace GameServerStandIn
 			}
 			_asking = p;
 			League(p, 0);
-			if (p.ids.Any(i => Str(i)?.StartsWith("fb:") == true)) Once(p, "facebookLogin", Num(_data["globalSettings"]?["facebookLogin"]));
+			foreach (var id in p.ids.Select(Str).Where(i => i != null && i != device))
+			{
+				string key = id.StartsWith("fb:") ? "facebookLogin" : id.StartsWith("tw:") ? "twitterLogin" : "googleLogin";
+				Once(p, key, Num(_data["globalSettings"]?[key]));
+			}
 			_changes = p.profile.DeepClone().AsObject();
 			return new JsonObject
 			{
