@@ -114,18 +114,22 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRow()
 	{
-		Menu("");
+		Menu("", @"""riders"": [{""deviceId"": ""anna"", ""userName"": ""Anna""}, {""deviceId"": ""bob"", ""userName"": ""Bob""}]");
 		Play.Click("Showcase");
 		Play.Until(() => Play.Frame() == "Showcase");
 		Assert.Equal(GameServer.userName, Label("Player/Name"));
+		Assert.Equal("3", Label("Position"));
 
 		Play.Click("Back");
 		Registry.settings.Set("tutorial_LeaderboardKnockoutsLocal", true);
 		Play.Click("KnockoutsLeaderboard");
 		Play.Until(() => Play.Frame() == "KnockoutsLeaderboard");
-		Play.Click(Array.Find(UI.instance.currentFrame.GetComponentsInChildren<UIListItem>(), row => row.transform.Find("Widgets/Player/Name").GetComponent<UILabel>().text == "Anna").name);
+		var bob = Array.Find(UI.instance.currentFrame.GetComponentsInChildren<UIListItem>(), row => row.transform.Find("Widgets/Player/Name").GetComponent<UILabel>().text == "Bob");
+		Assert.Equal("2", bob.transform.Find("Widgets/Position").GetComponent<UILabel>().text);
+		Play.Click(bob.name);
 		Play.Until(() => Play.Frame() == "Showcase");
-		Assert.Equal("Anna", Label("Player/Name"));
+		Assert.Equal("Bob", Label("Player/Name"));
+		Assert.Equal("2", Label("Position"));
 	}
 
 	[Fact]

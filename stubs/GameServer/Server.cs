@@ -317,6 +317,7 @@ namespace GameServerStandIn
 			var info = x.profile.DeepClone().AsObject();
 			info["_id"] = x.id;
 			info["ids"] = x.ids.DeepClone();
+			info["leaguePos"] = _players.Where(o => Num(o.profile["league"]) == Num(x.profile["league"])).OrderByDescending(o => Num(o.profile["rating"])).ToList().IndexOf(x);
 			return new JsonObject { ["showcase"] = info };
 		}
 
