@@ -111,6 +111,10 @@ public class RideTests : System.IDisposable
 		Level(null);
 		Play.Click("UnifiedMessage(Clone)/Yes");
 		Play.Enter(_start);
+		Play.Click("Pause");
+		Play.Click("Restart");
+		Level(null);
+		Play.Enter(_start);
 		EngineLoop.Run(2);
 		Play.Enter(_finish);
 		Play.Click("UnifiedMessage(Clone)/Yes");
@@ -146,7 +150,8 @@ public class RideTests : System.IDisposable
 		Assert.Equal(ride.distanceTime, result.bestTime, 3);
 		var stars = Vellatix.Gui.UI.instance.currentFrame.GetComponentsInChildren<Vellatix.TrialXtreme.Gui.UITask>();
 		Assert.Equal(2, stars.Length);
-		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf));
+		Assert.All(stars, star => Assert.True(star.transform.Find("Done").gameObject.activeSelf && star.transform.Find("Reward").gameObject.activeSelf));
+		Assert.All(stars, star => Assert.Equal(StringUtils.FormatPrice(((Task)star.item).prize), star.transform.Find("Reward").GetComponent<UILabel>().text));
 		Play.Click("RideFinish(Clone)/Back");
 		Play.Until(() => Application.loadedLevelName == "_Main" && Play.Frame() == "MainMenu");
 	}

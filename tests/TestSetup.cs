@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -37,13 +38,16 @@ static class TestSetup
 		return server;
 	}
 
-	/// A new start in the same process: the objects, the session and the static event listeners of the last one are dropped.
+	/// A new start in the same process: the objects, the session and the static event listeners of the last one are dropped, but those of the assets, which stay loaded as a new process would load them again.
 	public static void NewGame()
 	{
 		EngineLoop.Reset();
 		foreach (var type in typeof(Vellatix.Asset).Assembly.GetTypes())
 			foreach (var e in type.GetEvents(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
-				type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+			{
+				var field = type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static);
+				field?.SetValue(null, Delegate.Combine((field.GetValue(null) as Delegate)?.GetInvocationList().Where(h => h.Target is Vellatix.Asset).ToArray() ?? new Delegate[0]));
+			}
 		Vellatix.TrialXtreme.GameServer.Logout();
 		FreshDevice();
 		typeof(Vellatix.Registry).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -140,6 +140,7 @@ namespace Vellatix.TrialXtreme.Gui
 			// Checkpoints are cleared so the tutorial ride starts from the beginning and is not
 			// taken as a resumed ride.
 			Ride.CleanCheckpoints();
+			UIHelper.instance.RestartCount = 0;
 
             // Both descriptors are parsed from these JSON strings, so empty values stop the ride
             // before any scene load.
