@@ -92,6 +92,8 @@ public class BillingTests : IDisposable
 		Action<InappItem> onSuccess = i => succeeded = i;
 		Messenger.AddListener(Billing.EventType.Success, onSuccess);
 		var buy = Shop("coins_small");
+		foreach (Transform view in UI.instance.currentFrame.transform.Find("List"))
+			Assert.NotEqual("0", view.Find("Title").GetComponent<UILabel>().text);
 		int coins = Config.coins;
 
 		Click(buy);
@@ -135,7 +137,7 @@ public class BillingTests : IDisposable
 	[Fact]
 	public void RestoreAndInventoryReportWhatTheStoreHolds()
 	{
-		Shop("remove_ads");
+		Assert.Null(Shop("remove_ads"));
 		var offer = UI.instance.currentFrame.transform.Find("RemoveAds").gameObject;
 		Assert.True(offer.activeSelf);
 		GoogleIAB.testAnswersPaid = true;
