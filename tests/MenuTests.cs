@@ -112,7 +112,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRow()
+	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRowAndTheLeaderboardsBackLeadsToTheMainMenu()
 	{
 		Menu("");
 		Play.Click("Showcase");
@@ -126,6 +126,10 @@ public class MenuTests : IDisposable
 		Play.Click(Array.Find(UI.instance.currentFrame.GetComponentsInChildren<UIListItem>(), row => row.transform.Find("Widgets/Player/Name").GetComponent<UILabel>().text == "Anna").name);
 		Play.Until(() => Play.Frame() == "Showcase");
 		Assert.Equal("Anna", Label("Player/Name"));
+		Play.Click("Back");
+		Play.Until(() => Play.Frame() == "KnockoutsLeaderboard");
+		Play.Click("Back");
+		Play.Until(() => Play.Frame() == "MainMenu");
 	}
 
 	[Fact]
