@@ -24,14 +24,14 @@ namespace Vellatix {
         }
 
         public static string SecondsToString( this float sec ) {
-            var time = TimeSpan.FromSeconds( sec );
+            var time = TimeSpan.FromMilliseconds( Math.Round( sec * 1000d ) );
             // Shows hundredths; 83.456 seconds gives "1:23.45". Hours are dropped, so 3,700
             // seconds shows as "1:40.00".
             return "{0:0}:{1:00}.{2:00}".Fmt( time.Minutes, time.Seconds, time.Milliseconds / 10 );
         }
 
         public static string SecondsToRaceTimeString( this float sec ) {
-            var time = TimeSpan.FromSeconds( sec );
+            var time = TimeSpan.FromMilliseconds( Math.Round( sec * 1000d ) );
             return "{0:0}:{1:00}.{2:000}".Fmt( time.Minutes, time.Seconds, time.Milliseconds );
         }
 
