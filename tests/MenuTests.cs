@@ -112,7 +112,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRow()
+	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRowAndTheLeaderboardsBackLeadsToTheMainMenu()
 	{
 		Menu("", @"""riders"": [{""deviceId"": ""anna"", ""userName"": ""Anna""}, {""deviceId"": ""bob"", ""userName"": ""Bob""}]");
 		Play.Click("Showcase");
@@ -130,6 +130,10 @@ public class MenuTests : IDisposable
 		Play.Until(() => Play.Frame() == "Showcase");
 		Assert.Equal("Bob", Label("Player/Name"));
 		Assert.Equal("2", Label("Position"));
+		Play.Click("Back");
+		Play.Until(() => Play.Frame() == "KnockoutsLeaderboard");
+		Play.Click("Back");
+		Play.Until(() => Play.Frame() == "MainMenu");
 	}
 
 	[Fact]
