@@ -273,6 +273,15 @@ public class CompeteTests : IDisposable
 		Assert.Equal("Rival", Label("Scores/List/Item000/Name"));
 		Assert.Equal("1 of top 10", Label("ProgressLeft/Left"));
 		Assert.Equal("0 of top 10", Label("ProgressLeft/Right"));
+		for (int entry = 1; entry <= 2; entry++)
+		{
+			Click("Race");
+			Until(() => Config.coins == 900 - 50 * entry && Application.loadedLevelName == "Forest2" && !Application.isLoadingLevel);
+			UIController.instance.ShowMainMenu();
+			Until(() => Frame() == "MainMenu" && Find("CountryVsCountry").gameObject.activeSelf);
+			Click("CountryVsCountry");
+			Until(() => Frame() == "ContestCountryVsCountry" && Find("Price").gameObject.activeSelf);
+		}
 	}
 
 	static string[] Flags(string round)
@@ -341,6 +350,8 @@ public class CompeteTests : IDisposable
 		Assert.Equal(coins - 100, Config.coins);
 		Click("Next");
 		Until(() => Frame() == "Contests");
+		Click("Back");
+		Until(() => Frame() == "MainMenu");
 	}
 
 	[Fact]
@@ -366,6 +377,6 @@ public class CompeteTests : IDisposable
 		Assert.Equal("Anna", Label("Opponent/Name"));
 		Until(() => Label("Time") == Vellatix.StringUtils.SecondsToString(29.8f));
 		Click("Back");
-		Until(() => Frame() == "ContestScores" && Application.loadedLevelName == "_Main");
+		Until(() => Frame() == "Contests" && Application.loadedLevelName == "_Main" && Find("Scroll/List/Item000") != null);
 	}
 }

@@ -12,6 +12,6 @@ public class FormatTests
 		Assert.Equal("0:33.10", StringUtils.SecondsToString(33.1f));
 		Assert.Equal("1:23.45", StringUtils.SecondsToString(83.456f));
 		Assert.Equal("-0:01.500", StringUtils.SecondsToRaceDiffString(-1.5f));
-		Assert.Equal("+0:02.250", StringUtils.SecondsToRaceDiffString(2.25f));
+		Assert.Equal("+0:01.300", StringUtils.SecondsToRaceDiffString(1.3f));
 	}
 }

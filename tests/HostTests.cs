@@ -57,14 +57,19 @@ public class HostTests
 	}
 
 	[Fact]
-	public void OptionsAreKeptAcrossANewStart()
+	public void OptionsAndATwitterSessionAreKeptAcrossANewStart()
 	{
-		var first = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click Options", "show", "click Music", "click Shadows", "show");
+		var first = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click BikeShop", "click Photo", "click Twitter", "wait 1", "click UnifiedMessage(Clone)/Yes", "click Back", "click Back", "wait 1",
+			"click Options", "show", "click Music", "click Shadows", "show");
+		Assert.Contains("TWITTER LOGIN FIRED", first);
 		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: on", first);
 		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: off", first);
-		var second = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click Options", "show");
+		var second = Run("veteran.json", "wait 3", "click Continue", "wait 2", "click Options", "show", "click Back", "wait 1", "click BikeShop", "click Photo", "click Twitter", "wait 1", "show");
 		Assert.Contains("toggle UI/Profile(Clone)/Options/Music: off", second);
 		Assert.Contains("toggle UI/Profile(Clone)/Options/Shadows: off", second);
 		Assert.Contains("toggle UI/Profile(Clone)/Options/Buttons: on", second);
+		Assert.DoesNotContain("TWITTER LOGIN FIRED", second);
+		Assert.DoesNotContain("Exception", second);
+		Assert.Contains("Your photo is shared on Twitter.", second);
 	}
 }

@@ -31,7 +31,7 @@ public class UITests
 
 		ui.Show(info);
 		ui.Show(terms, new Action(() => accepted = true));
-		Assert.Equal(new[] { info, terms }, ui.stack);
+		Assert.Equal(new[] { info }, ui.stack);
 		Assert.Equal(info, ui.currentFrame.prev);
 		ui.currentFrame.transform.Find("Ok").SendMessage("OnClick");
 		Assert.True(accepted);

@@ -38,7 +38,7 @@ namespace Vellatix {
         public static string SecondsToRaceDiffString( this float sec ) {
             // Zero counts as negative, so a gap of 0 shows "-0:00.000".
             var sign = ( sec > 0 ) ? ( "+" ) : ( "-" );
-            var time = TimeSpan.FromSeconds( Mathf.Abs( sec ) );
+            var time = TimeSpan.FromMilliseconds( Math.Round( Mathf.Abs( sec ) * 1000d ) );
             // Index 3 puts the sign first although it is passed last; -1.5 gives "-0:01.500".
             return "{3}{0:0}:{1:00}.{2:000}".Fmt( time.Minutes, time.Seconds, time.Milliseconds, sign );
         }

@@ -158,7 +158,7 @@ namespace GameServerStandIn
 				case "ConsumeRelegation": Set(p, "relegation", false); return Done(true);
 				case "ClaimPrize": return ClaimPrize(p, q);
 				case "LevelUnlock": case "AssetUnlock": Pay(p, Num(q["price"]), 0); Set(p, Str(q["level"]) + "@unlocked", true); return Done(true);
-				case "AssetsBuy": case "BuyPackageForCoins": return Buy(p, q);
+				case "AssetsBuy": case "BuyPackageForCoins": return Buy(p, q, command == "BuyPackageForCoins");
 				case "UpdateCustomization": Set(p, Str(q["key"]), Str(q["name"])); Set(p, Str(q["name"]) + "@descriptor", q["descriptor"]?.DeepClone()); return Done(true);
 				case "IncrementAchievementProgress": Add(p, Str(q["achievement"]) + "@progress", Num(q["increment"])); return Done(true);
 				case "CheckIfVideoAdAvailable": return Done(p.videoAds < Num(_data["videoAdsPerDay"]));
@@ -251,15 +251,17 @@ namespace GameServerStandIn
 			return Done(true);
 		}
 
-		JsonObject Buy(Player p, JsonObject q)
+		// An item takes the first live offer of the game's own shop that holds it or sells everything, as Shop.GetSpecialOffer picks it; a seasonal shop's offer goes first in a package bought for coins.
+		JsonObject Buy(Player p, JsonObject q, bool package)
 		{
 			var items = (q["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
 			var offers = Bool(q["offers"]) ? Offers(p).Where(o => Num(o["remain"]) > 0 && !Bool(o["bought"])).ToList() : new List<JsonObject>();
-			var saleAll = offers.FirstOrDefault(o => Num(o["type"]) == SaleAll || Str(o["type"]) == "SaleAll");
-			var used = offers.Where(o => o != saleAll && items.Any(i => Names(o["items"]).Contains(Str(i["name"])))).ToList();
-			var rest = items.Where(i => !used.Any(o => Names(o["items"]).Contains(Str(i["name"]))));
-			double factor = saleAll == null ? 1 : (100 - Num(saleAll["newPrice"])) * 0.01;
-			Pay(p, used.Sum(o => Num(o["newPrice"])) + rest.Sum(i => Math.Floor(factor * Num(i["price"]))), items.Sum(i => Num(i["fame"])));
+			Func<JsonObject, bool> saleAll = o => Num(o["type"]) == SaleAll || Str(o["type"]) == "SaleAll";
+			var priced = items.Select(i => (item: i, offer: offers.FirstOrDefault(o => package && o["shop"] != null && Names(o["items"]).Contains(Str(i["name"])))
+				?? offers.FirstOrDefault(o => o["shop"] == null && (saleAll(o) || Names(o["items"]).Contains(Str(i["name"])))))).ToList();
+			var used = priced.Select(x => x.offer).Where(o => o != null && !saleAll(o)).Distinct().ToList();
+			var rest = priced.Where(x => x.offer == null || saleAll(x.offer));
+			Pay(p, used.Sum(o => Num(o["newPrice"])) + rest.Sum(x => Math.Floor((x.offer == null ? 1 : (100 - Num(x.offer["newPrice"])) * 0.01) * Num(x.item["price"]))), items.Sum(i => Num(i["fame"])));
 			foreach (var o in used) Set(p, Str(o["_id"]) + "@soBought", true);
 			foreach (var item in items) Set(p, Str(item["name"]) + "@bought", true);
 			return Done(true);
@@ -668,7 +670,7 @@ namespace GameServerStandIn
 			var c = Contest(q);
 			if (Num(c["end"]) < Now) return Done(false);
 			bool entered = ContestScoresOf(c).Any(s => Str(s["profileId"]) == p.id) || Bool(p.profile[Str(c["_id"]) + "@entered"]);
-			double price = Bool(q["forFree"]) ? 0 : entered ? Num(c["secondBet"]) : Num(c["bet"]);
+			double price = Bool(q["forFree"]) ? 0 : entered && Num(c["secondBet"]) > 0 ? Num(c["secondBet"]) : Num(c["bet"]);
 			if (Num(p.profile["coins"]) < price) return Done(false);
 			Pay(p, price, 0);
 			Set(p, Str(c["_id"]) + "@entered", true);

@@ -1,12 +1,13 @@
-// Stand-in for Prime31's Twitter plugin: login succeeds as the local user, requests and posts answer at once, with no network.
+// Stand-in for Prime31's Twitter plugin: login succeeds as the local user and is kept on the device (PlayerPrefs) until logout, as the plugin keeps its session; a request answers on the next frame and a post at once, with no network.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Prime31
 {
 	public static class TwitterCombo
 	{
-		static bool _loggedIn;
+		const string SessionKey = "Prime31.TwitterSession";
 
 		public static void init(string consumerKey, string consumerSecret)
 		{
@@ -14,23 +15,25 @@ namespace Prime31
 
 		public static bool isLoggedIn()
 		{
-			return _loggedIn;
+			return PlayerPrefs.HasKey(SessionKey);
 		}
 
 		public static void showLoginDialog()
 		{
-			_loggedIn = true;
+			PlayerPrefs.SetString(SessionKey, Environment.UserName);
+			PlayerPrefs.Save();
 			TwitterManager.LoggedIn(Environment.UserName);
 		}
 
 		public static void logout()
 		{
-			_loggedIn = false;
+			PlayerPrefs.DeleteKey(SessionKey);
+			PlayerPrefs.Save();
 		}
 
 		public static void performRequest(string methodType, string path, Dictionary<string, string> parameters)
 		{
-			TwitterManager.RequestFinished(new Dictionary<string, object> { { "id_str", Environment.UserName }, { "name", Environment.UserName } });
+			EngineLoop.Schedule(0f, () => TwitterManager.RequestFinished(new Dictionary<string, object> { { "id_str", Environment.UserName }, { "name", Environment.UserName } }));
 		}
 
 		public static void postStatusUpdate(string status)
