@@ -23,22 +23,27 @@ namespace Vellatix {
             return Mathf.FloorToInt( price ).FormatPrice();
         }
 
+        // A float such as 29.8f lies just below its decimal value, so it is rounded, not truncated.
+        static TimeSpan ToNearestMillisecond( float sec ) {
+            return TimeSpan.FromMilliseconds( Math.Round( sec * 1000d ) );
+        }
+
         public static string SecondsToString( this float sec ) {
-            var time = TimeSpan.FromMilliseconds( Math.Round( sec * 1000d ) );
+            var time = ToNearestMillisecond( sec );
             // Shows hundredths; 83.456 seconds gives "1:23.45". Hours are dropped, so 3,700
             // seconds shows as "1:40.00".
             return "{0:0}:{1:00}.{2:00}".Fmt( time.Minutes, time.Seconds, time.Milliseconds / 10 );
         }
 
         public static string SecondsToRaceTimeString( this float sec ) {
-            var time = TimeSpan.FromMilliseconds( Math.Round( sec * 1000d ) );
+            var time = ToNearestMillisecond( sec );
             return "{0:0}:{1:00}.{2:000}".Fmt( time.Minutes, time.Seconds, time.Milliseconds );
         }
 
         public static string SecondsToRaceDiffString( this float sec ) {
             // Zero counts as negative, so a gap of 0 shows "-0:00.000".
             var sign = ( sec > 0 ) ? ( "+" ) : ( "-" );
-            var time = TimeSpan.FromMilliseconds( Math.Round( Mathf.Abs( sec ) * 1000d ) );
+            var time = ToNearestMillisecond( Mathf.Abs( sec ) );
             // Index 3 puts the sign first although it is passed last; -1.5 gives "-0:01.500".
             return "{3}{0:0}:{1:00}.{2:000}".Fmt( time.Minutes, time.Seconds, time.Milliseconds, sign );
         }

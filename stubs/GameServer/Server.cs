@@ -257,8 +257,9 @@ namespace GameServerStandIn
 			var items = (q["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
 			var offers = Bool(q["offers"]) ? Offers(p).Where(o => Num(o["remain"]) > 0 && !Bool(o["bought"])).ToList() : new List<JsonObject>();
 			Func<JsonObject, bool> saleAll = o => Num(o["type"]) == SaleAll || Str(o["type"]) == "SaleAll";
-			var priced = items.Select(i => (item: i, offer: offers.FirstOrDefault(o => package && o["shop"] != null && Names(o["items"]).Contains(Str(i["name"])))
-				?? offers.FirstOrDefault(o => o["shop"] == null && (saleAll(o) || Names(o["items"]).Contains(Str(i["name"])))))).ToList();
+			Func<string, JsonObject> offerOf = name => offers.FirstOrDefault(o => package && o["shop"] != null && Names(o["items"]).Contains(name))
+				?? offers.FirstOrDefault(o => o["shop"] == null && (saleAll(o) || Names(o["items"]).Contains(name)));
+			var priced = items.Select(i => (item: i, offer: offerOf(Str(i["name"])))).ToList();
 			var used = priced.Select(x => x.offer).Where(o => o != null && !saleAll(o)).Distinct().ToList();
 			var rest = priced.Where(x => x.offer == null || saleAll(x.offer));
 			Pay(p, used.Sum(o => Num(o["newPrice"])) + rest.Sum(x => Math.Floor((x.offer == null ? 1 : (100 - Num(x.offer["newPrice"])) * 0.01) * Num(x.item["price"]))), items.Sum(i => Num(i["fame"])));
