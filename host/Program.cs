@@ -29,7 +29,7 @@ public static class Program
 	/// Starts the server stand-in with its own player data (none: "off"), points the game at it and creates the first scene.
 	public static GameServerStandIn.Server Boot(string dataPath, string serverData, int port)
 	{
-		Application.persistentDataPath = dataPath;
+		Application.persistentDataPath = Path.GetFullPath(dataPath);
 		GameServerStandIn.Server server = null;
 		if (serverData != "off")
 		{

@@ -9,17 +9,19 @@ public class HostTests
 {
 	readonly string _data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
 
-	/// Starts the program as a player would, types the commands and returns what it printed.
+	/// Starts the program as a player would, from its own working directory with the README's relative --data, types the commands and returns what it printed.
 	string Run(string server, params string[] commands)
 	{
 		int port = TestSetup.FreePort();
+		Directory.CreateDirectory(_data);
 		var start = new ProcessStartInfo("dotnet")
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
-			WorkingDirectory = AppContext.BaseDirectory,
+			WorkingDirectory = _data,
 		};
-		foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", _data, "--server", server, "--port", port.ToString() })
+		if (server != "off") server = Path.Combine(AppContext.BaseDirectory, server);
+		foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", "host-data", "--server", server, "--port", port.ToString() })
 			start.ArgumentList.Add(arg);
 		using (var host = Process.Start(start))
 		{
