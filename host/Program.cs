@@ -16,7 +16,7 @@ public static class Program
 		for (int i = 0; i + 1 < args.Length; i += 2) options[args[i].TrimStart('-')] = args[i + 1];
 		if (options.TryGetValue("friends", out var friends)) Prime31.Facebook.friendIds.AddRange(friends.Split(','));
 		GameServerStandIn.Server server = Boot(
-			options.TryGetValue("data", out var data) ? data : Path.Combine(Directory.GetCurrentDirectory(), "host-data"),
+			options.TryGetValue("data", out var data) ? data : "host-data",
 			options.TryGetValue("server", out var serverData) ? serverData : Path.Combine(AppContext.BaseDirectory, "veteran.json"),
 			options.TryGetValue("port", out var port) ? int.Parse(port) : 8642);
 		Console.WriteLine("Commands: show | click <object path or name> | wait <seconds> | quit");
