@@ -9,7 +9,9 @@ public class Parallel {
     private Action _completed;
 
     public void Run<T>( Action<Action<T>> action, Action<T> handler ) {
-        _completed = null;
+        if ( 0 == _count ) {
+            _completed = null;
+        }
         ++_count;
         action( t => {
             --_count;
