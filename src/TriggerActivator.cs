@@ -65,7 +65,7 @@ public class TriggerActivator : MonoBehaviour
     {
         // After a reverse play reaches time 0, the clip plays forward once from the start and the
         // reverse flag is cleared, so this happens a single time.
-        if (_animationToActivate[_animationClipName].time <= 0.0f && _reverseAnimation && _started)
+        if (_reverseAnimation && _started && _animationToActivate[_animationClipName].time <= 0.0f)
         {
             _reverseAnimation = false;
             _animationToActivate.Stop();
