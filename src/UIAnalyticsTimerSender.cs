@@ -42,6 +42,14 @@ public class UIAnalyticsTimerSender : MonoBehaviour
         }
     }
 
+    void OnDisable()
+    {
+        if (_list != null)
+        {
+            _list.OnItemsUpdated -= AfterListUpdated;
+        }
+    }
+
     /// <summary>
     /// Runs on every list update, not only the first.
     /// </summary>
