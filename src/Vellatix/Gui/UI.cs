@@ -497,7 +497,7 @@ namespace Vellatix.Gui {
 			// Random.Range with ints excludes the maximum, so the key is one of tips_01 to
 			// tips_11.
 			_tips.text = "tips_{0:00}".Fmt(UnityEngine.Random.Range(1, 12)).Localize();
-			yield return new WaitForSeconds(0.1f);
+			yield return StartCoroutine(WaitForSecondsRealTime(0.1f));
 
 			// The fill starts at 0.5 during a preload, or at 0.1 otherwise, and the scene load
 			// fills the rest. Without a preload, progress 0.5 gives 0.5*0.9+0.1 = 0.55; with one
