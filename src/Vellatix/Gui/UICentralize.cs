@@ -31,7 +31,7 @@ namespace Vellatix.Gui {
 			if(_parentTransform) {
 				anchor = _parentTransform.TransformPoint(_anchor);
 			}
-			_transform.Translate(anchor - bounds.center);
+			_transform.Translate(anchor - bounds.center, Space.World);
 		}
 	}
 }
