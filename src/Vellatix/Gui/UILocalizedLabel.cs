@@ -7,7 +7,7 @@ namespace Vellatix.Gui
         public string key;
         
         /// <summary>
-        /// Start covers the first translation, since enabling alone does not translate.
+        /// Start covers the first translation; enabling also translates to pick up changes made while disabled.
         /// </summary>
         void Start()
         {
@@ -20,6 +20,7 @@ namespace Vellatix.Gui
         void OnEnable()
         {
             Language.languageChanged += Translate;
+            Translate();
         }
 
         void OnDisable()
