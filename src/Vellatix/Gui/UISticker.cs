@@ -43,14 +43,14 @@ namespace Vellatix.Gui
         }
 
         /// <summary>
-        /// Returns the host world position with only the axes named by the anchor moved to a bounds
+        /// Returns an offset from the host position with only the axes named by the anchor moved to a bounds
         /// edge. Center changes neither axis, and Left or Right leave y as it is.
         /// </summary>
         private Vector3 CalculateAnchorPos()
         {
             var bounds = NGUIMath.CalculateRelativeWidgetBounds(_hostWidget.cachedTransform);
 
-            var outVec = _hostWidget.transform.position;
+            var outVec = Vector3.zero;
 
             if (_anchor == UIWidget.Pivot.Bottom || _anchor == UIWidget.Pivot.BottomLeft ||
                 _anchor == UIWidget.Pivot.BottomRight)
