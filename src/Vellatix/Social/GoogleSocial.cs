@@ -119,6 +119,8 @@ namespace Vellatix.Social {
       GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
       this._avatar = null;
       this._avatarCompleted = null;
+      // Fresh caches so the next account does not see this account's friends or avatar.
+      Start();
       loggedOut();
     }
 
@@ -187,7 +189,7 @@ namespace Vellatix.Social {
       CheckLogin();
       GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(score, leaderboardId, delegate (bool success) {
         if(callback != null) {
-          callback(true);
+          callback(success);
         }
       });
     }
