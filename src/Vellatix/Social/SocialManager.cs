@@ -335,7 +335,10 @@ namespace Vellatix.Social {
         yield return new WaitForSeconds(0.3f);
       }
       if(twitterSocial.isLoggedIn) {
-        // Already logged in: returns without invoking callback.
+        // Already logged in: callback gets true at once.
+        if(callback != null) {
+          callback(true);
+        }
         yield break;
       }
       bool loginResponded = false, loginSuccess = false;
