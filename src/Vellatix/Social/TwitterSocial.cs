@@ -159,8 +159,11 @@ namespace Vellatix.Social
         void OnTwitterRequestSucceeded(object result)
         {
             Debug.Log("Twitter Request Succeeded");
-            if(CheckKey(result, IdProfileKey, ref _playerId) && CheckKey(result, NameProfileKey, ref _playerName))
+            string id = null, name = null;
+            if(CheckKey(result, IdProfileKey, ref id) && CheckKey(result, NameProfileKey, ref name))
             {
+                _playerId = id;
+                _playerName = name;
                 CheckKey(result, AvatarProfileKey, ref _playerAvatarUrl);
                 Debug.Log(string.Format("twitter user profile id = {0} ; name = {1}", _playerId, _playerName));
                 OnLoggedIn();
@@ -258,8 +261,8 @@ namespace Vellatix.Social
         /// </summary>
         public void ShareStatus(string messageBody, System.Action<object> onSuccess, System.Action<string> onFailed)
         {
-            _twitSendFailed = onFailed;
-            _twitSendSucceeded=onSuccess;
+            _twitSendFailed = Prime31.TwitterCombo.isLoggedIn() ? onFailed : null;
+            _twitSendSucceeded = Prime31.TwitterCombo.isLoggedIn() ? onSuccess : null;
             if (Prime31.TwitterCombo.isLoggedIn())
             {
                 Prime31.TwitterCombo.postStatusUpdate(messageBody);
@@ -299,10 +302,10 @@ namespace Vellatix.Social
                 if(failCallback!=null) failCallback();
             };
 
-            Prime31.TwitterManager.requestDidFinishEvent += success;
-            Prime31.TwitterManager.requestDidFailEvent += failed;
                 if (Prime31.TwitterCombo.isLoggedIn())
                 {
+                    Prime31.TwitterManager.requestDidFinishEvent += success;
+                    Prime31.TwitterManager.requestDidFailEvent += failed;
                     // Picks one of the keys postPhotoMessage_2 to postPhotoMessage_5, because the
                     // int overload of Range excludes its upper bound.
                     Prime31.TwitterCombo.postStatusUpdate(LanguageUtils.Localize("postPhotoMessage_" + UnityEngine.Random.Range(2, 6).ToString()), pathToImage);
