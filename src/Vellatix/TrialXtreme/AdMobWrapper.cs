@@ -31,6 +31,12 @@ namespace Vellatix.TrialXtreme
         private void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
         {
             Debug.Log("OnAdLoaded event received." + args.Message);
+            if (_preloadedAd != null && ReferenceEquals(sender, _preloadedAd))
+            {
+                _preloadedAd.OnAdFailedToLoad -= HandleOnAdFailedToLoad;
+                _preloadedAd.Destroy();
+                _preloadedAd = null;
+            }
             FireAdFailed();
         }
 
