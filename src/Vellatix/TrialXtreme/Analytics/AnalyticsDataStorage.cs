@@ -233,13 +233,12 @@ namespace Vellatix.TrialXtreme.Analytics
 			var action = new AnalyticsAction();
 			if (competition == null)
 			{
-				// Once the list holds _maxSavedRides, the oldest ride is dropped and the current
-				// one is not added on that call. A capacity of 0 with an empty list throws in
+				// Once the list holds _maxSavedRides, the oldest ride is dropped before the current
+				// one is added. A capacity of 0 with an empty list throws in
 				// First().
 				if ( _rides.Count >= _maxSavedRides )
 					_rides.Remove( _rides.First() );
-				else
-					_rides.Add( _currentAnalyticsRide );
+				_rides.Add( _currentAnalyticsRide );
 				action.type = AnalyticsAction.ActionType.Race;
 			}
 			else if (competition.type == AnalyticsCompetition.CompetitionType.Duel ) {
@@ -552,13 +551,16 @@ namespace Vellatix.TrialXtreme.Analytics
 		{
 			_tempData = _data.GetChild("temp", true);
 			DateTime lastSaveData = DateTime.Parse(_tempData.GetString("lastSaveData", DateTime.Now.ToString()));
+			if(!_tempData.ContainsKey("lastSaveData"))
+				_tempData.AddOrSet<string, object>("lastSaveData", lastSaveData.ToString());
 			// TimeSpan.Days counts whole days, so 6 days 23 hours does not reset the data but 7
 			// days 0 hours does.
 			if( (DateTime.Now - lastSaveData).Days >= 7 )
 			{
 				// clear
 				_tempData = new JsonHash();
-				_tempData.AddOrSet<string, object>("lastSaveData", DateTime.Now);
+				_tempData.AddOrSet<string, object>("lastSaveData", DateTime.Now.ToString());
+				_data.AddOrSet<string, object>("temp", _tempData);
 			}
 
 			
@@ -700,10 +702,11 @@ namespace Vellatix.TrialXtreme.Analytics
 			packageHash.Set("completed", completePack);
 			
 			var master = packageHash.GetBool("master", false);
-			// The stored master flag is read but never set to true here, so PackageMasterEvent
-			// fires on every call while all cups are held.
+			// The stored master flag is set once all cups are held, so PackageMasterEvent
+			// fires once.
 			if(levelPackage.levelCups == levelPackage.levels.Count && !master)
 			{
+				master = true;
 				AnalyticsHelper.instance.PackageMasterEvent(levelPackage);
 			}
 			packageHash.Set("master", master);
@@ -790,17 +793,17 @@ namespace Vellatix.TrialXtreme.Analytics
 		private void CleanCupsServerEventIds()
 		{
 			if(!AnalyticsHelper.isInitialized) return;
-			// The filter keeps the first 100 ids in order and drops the rest. With 101 ids, the
-			// newest one just added is dropped.
+			// The filter drops the oldest ids in order and keeps the last 100. With 101 ids, the
+			// oldest one is dropped.
 			var cleanIdsCount = 100;
 			if(_serverEventIds.Length > cleanIdsCount)
 			{
-				int removeValue = cleanIdsCount;
+				int removeValue = _serverEventIds.Length - cleanIdsCount;
 				_serverEventIds = _serverEventIds.ToList().Where(id =>
 				{
 					var removeId = removeValue > 0;
 					removeValue--;
-					return removeId;
+					return !removeId;
 				}).ToArray();
 			}
 		}
