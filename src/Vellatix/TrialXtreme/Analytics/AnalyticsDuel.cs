@@ -23,10 +23,10 @@ namespace Vellatix.TrialXtreme.Analytics {
 		private float[] _results = new float[0];
 
 		/// <summary>
-		/// A non-Knockout context leaves knockOut null, so opponentId access throws.
+		/// A non-Knockout context leaves knockOut null.
 		/// </summary>
 		public AnalyticsDuel (string id, CompetitionType type) : base(id, type) {
-			if (Ride.context != null) {
+			if (Ride.context is Knockout) {
 				knockOut = Ride.context as Knockout;
 				opponentId = knockOut.opponentId;
 				knockoutType = knockOut.knockoutType;
@@ -48,9 +48,9 @@ namespace Vellatix.TrialXtreme.Analytics {
 		public override int ridesCount {
 			get { 
 				var knockOutRides = knockOut.raceResults.Count * 1f;
-				// Player rides are half the results, plus one when the player moved first; e.g. 5
+				// Player rides are half the results, rounded up when the player moved first; e.g. 5
 				// results, first turn gives 3.
-				var alt = knockOut.myTurnIsFirst ? (knockOut.raceResults.Count / 2) + 1 : knockOut.raceResults.Count / 2;
+				var alt = knockOut.myTurnIsFirst ? (knockOut.raceResults.Count + 1) / 2 : knockOut.raceResults.Count / 2;
 
 				var baseRides = base.ridesCount;
 
