@@ -35,8 +35,8 @@ namespace Vellatix.TrialXtreme
         /// </summary>
         string placement
         {
-            // Always the Android placement; placementiOS is read nowhere here.
-            get { return this.placementAndroid; }
+            // The iOS placement on iOS, otherwise the Android placement.
+            get { return Application.platform == RuntimePlatform.IPhonePlayer ? this.placementiOS : this.placementAndroid; }
         }
 
         #region Public
