@@ -109,8 +109,8 @@ namespace Vellatix.TrialXtreme
 
         private void CreateBannerView(AdPosition position)
         {
-            // The Android unit id is used on every platform; the iPhone id is not read here.
-            string adUnitId = _customAdUnitIdAndroid;
+            // The iPhone unit id is used on iOS; the Android unit id is used elsewhere.
+            string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? _customAdUnitIdIphone : _customAdUnitIdAndroid;
             bannerView = new BannerView(adUnitId, AdSize.Banner, position);
             bannerView.OnAdLoaded += OnBannerLoaded;
             bannerView.OnAdFailedToLoad += (sender, e) =>
