@@ -194,9 +194,9 @@ namespace Vellatix.TrialXtreme
         {
           VellatixCommonWrapper.SetUserUDID(androidId);
         }
-        else if (Registry.settings.ContainsKey("deviceUids"))
+        else if (Registry.settings.ContainsKey("deviceUids") && Registry.settings.GetList("deviceUids").Count > 0)
         {
-          // Assumes the stored list has at least one entry; an empty list throws here.
+          // The stored list has at least one entry here.
           List<string> ids = new List<string>(Registry.settings.GetList("deviceUids").Cast<string>());
           AndroidId.Set(ids[0]);
           VellatixCommonWrapper.SetUserUDID(ids[0]);
