@@ -118,12 +118,17 @@ namespace Vellatix.TrialXtreme.Gui
             // These start hidden on every refresh and are shown again below only when they apply.
             _coinsIcon.SetActive(false);
             _dressedIcon.SetActive(false);
+            _dressedIconLocked = false;
             _soGameObject.SetActive(false);
+            _oldPriceGroup.SetActive(false);
 
             SpecialOffer so = Shop.GetSpecialOffer(_part);
 
-            // With no coin price, the coin labels, old price and sale offer all stay as they were
-            // left before.
+            // With no coin price, the labels show the list prices and no old price or sale offer
+            // is shown.
+            _priceCoinsDuoLabel.text = StringUtils.FormatPrice(_part.priceCoins);
+            _priceCoinsSingleLabel.text = StringUtils.FormatPrice(_part.priceCoins);
+            _priceFameLabel.text = StringUtils.FormatPrice(_part.priceFame);
             if (_part.priceCoins > 0)
             {
                 int oldPrice = _part.priceCoins;
@@ -165,8 +170,12 @@ namespace Vellatix.TrialXtreme.Gui
 
             _legueSprite.spriteName = _part.league.GetSpriteName();
 
-            // Seasonal marks are only ever switched on here, never off, so a reused entry keeps a
-            // mark from an earlier part.
+            // Seasonal marks are all switched off first, then the one for this part is switched on.
+            _halloweenMark.SetActive(false);
+            _christmasMark.SetActive(false);
+            _valentineMark.SetActive(false);
+            _patrickMark.SetActive(false);
+            _rusMark.SetActive(false);
             if (_part is HalloweenCharacterPartInfo)
             {
                 _halloweenMark.SetActive(true);
