@@ -133,10 +133,13 @@ namespace Vellatix.TrialXtreme.Gui
 
                     GameServer.GetWorldCup((WorldCup cup) =>
                         {
-                            // This early return leaves cupGotten false, but the scores callback
-                            // also checks the same destroyed state and releases the fade.
+                            // If the screen was destroyed before the reply came, the fade is still
+                            // released so it doesn't wait forever.
                             if(!this)
+                            {
+                                result.done = true;
                                 return;
+                            }
 
                             _cup = cup;
                             // The World Cup button appears only when this contest is the player's
@@ -192,11 +195,12 @@ namespace Vellatix.TrialXtreme.Gui
 
         void UpdateTimeLeftLabel()
         {
-           // The remaining time is in milliseconds. When it reaches zero, entry closes for good on
-           // this screen and the play button is hidden.
+           // The remaining time is in milliseconds. When it reaches zero, entry closes and the
+           // play button is hidden.
            if (_contest.remainTime > 0f)
            {
                _timeLeftLabel.text = StringUtils.MillisecondsToCountdown(_contest.remainTime);
+               _canClick = true;
                _playButton.SetActive(true);
            }
            else
