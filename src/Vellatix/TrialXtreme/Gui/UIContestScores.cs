@@ -239,14 +239,15 @@ namespace Vellatix.TrialXtreme.Gui
         }
 
         /// <summary>
-        /// Requires _contest to be set. Once remainTime reaches zero, _canClick stays false for the
-        /// life of this component.
+        /// Requires _contest to be set. _canClick is true while remainTime is above zero and false
+        /// once it reaches zero.
         /// </summary>
         void UpdateTimeLeftLabel()
         {
             if (_contest.remainTime > 0)
             {
                 _timeLeftLabel.text = StringUtils.MillisecondsToCountdown(_contest.remainTime);
+                _canClick = true;
             }
             else
             {
