@@ -40,8 +40,8 @@ namespace Vellatix.TrialXtreme.Gui
                 : LanguageUtils.Localize("DuelFinish_lost");
             _resultHeader.color = _ride.state == Ride.State.Victory ? Color.green : Color.red;
 
-            // The training screen needs DuelTrainingRide; any other ride type makes the avatar
-            // setup below dereference null.
+            // The training screen needs DuelTrainingRide; with any other ride type the avatar
+            // initialisation below is skipped.
             var duelTrainingRide = Ride.concreteRide as DuelTrainingRide;
 
             if (duelTrainingRide != null)
@@ -54,7 +54,10 @@ namespace Vellatix.TrialXtreme.Gui
             }
 
             var flag = CountryDetection.instance.LoadFlag(_ghost.country);
-            _playerAvatar.Init(_rideData.opponentName, flag,duelTrainingRide.ghost.league,null);
+            if (duelTrainingRide != null)
+            {
+                _playerAvatar.Init(_rideData.opponentName, flag,duelTrainingRide.ghost.league,null);
+            }
   
             Vellatix.Social.SocialManager.GetAvatar(_rideData.opponentIds, delegate(Texture2D tex)
             {
