@@ -67,9 +67,9 @@ namespace Vellatix.TrialXtreme.Gui
 		[SerializeField]
 		private GameObject _opponentBestTimeNoOpponentGameObject;
 		[SerializeField]
-		private Color _winColor = new Color(16, 152, 41);
+		private Color _winColor = new Color32(16, 152, 41, 255);
 		[SerializeField]
-		private Color _looseColor = new Color(194, 10, 0);
+		private Color _looseColor = new Color32(194, 10, 0, 255);
 		private Knockout _knockout;
 		private float _playerTotalScore;
 		private float _opponentTotalScore;
