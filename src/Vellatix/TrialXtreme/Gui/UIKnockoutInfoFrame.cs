@@ -91,6 +91,7 @@ namespace Vellatix.TrialXtreme.Gui
 			_payAndPlayButton.gameObject.SetActive(_knockout.state == KnockoutState.MyTurn &&(_knockout.CheckPendingKnockout() && CheckBike()));
 			ShowLabelAnimation(_payAndPlayPiceAnimation, _knockout.state == KnockoutState.MyTurn && _knockout.CheckPendingKnockout() );
 			ShowLabelAnimation(_wrongBikeAnimation, !CheckBike());
+			_canClick = true;
 			SetTimeRemain();
 		}
 		private bool CheckBike()
