@@ -102,12 +102,12 @@ namespace Vellatix.TrialXtreme.Gui
 			if(_knockout.remainTime > 0)
 			{
 				_remain.text = StringUtils.MillisecondsToCountdown(_knockout.remainTime);
+				_canClick = true;
 			}
 			else
 			{
 				_remain.text = LanguageUtils.Localize("closed");
-				// A duel that has run out stays unclickable, even if the row gets a different duel
-				// later.
+				// A duel that has run out is unclickable until the row shows a duel with time left.
 				_canClick = false;
 			}
 		}
