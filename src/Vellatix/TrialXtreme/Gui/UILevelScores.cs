@@ -81,8 +81,9 @@ namespace Vellatix.TrialXtreme.Gui
 					}
 					this.UpdateButtons();
 					this._uiList.GetParentComponent<UIScrollView>().Drag();
-					// scores is dereferenced here even though it is null-checked above, so a null
-					// list throws before done is set.
+					// Only a non-null list is scanned for the player's own profile, so done is
+					// always set below.
+					if (scores != null)
 					scores.ForEach(delegate(Score score)
 					{
 						if (score.profileId == GameServer.profileId)
