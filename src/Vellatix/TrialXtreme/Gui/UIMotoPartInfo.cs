@@ -109,6 +109,7 @@ namespace Vellatix.TrialXtreme.Gui
             // These start hidden on every refresh and are shown again below only when they apply.
             _coinsIcon.SetActive(false);
             _dressedIcon.SetActive(false);
+            _dressedIconLocked = false;
             _soGameObject.SetActive(false);
 
             SpecialOffer so = Shop.GetSpecialOffer(_part);
