@@ -89,6 +89,7 @@ namespace Vellatix.TrialXtreme.Gui
 	    private System.Collections.IEnumerator UpdateSeconds()
 		{
 			var update = true;
+			yield return new WaitForSeconds(1);
 			while (update)
 			{
 				// Counts down by one per second, whole seconds only. At zero the tile is
