@@ -237,8 +237,8 @@ namespace Vellatix.TrialXtreme.Gui
             {
                 _secondsRemain--;
 
-                // The last second skips the wait, so InitUI runs right after the value reaches
-                // zero.
+                // The last step waits only for the time left, so InitUI runs once the offer's
+                // time is up.
                 if (_secondsRemain <= 0f)
                 {
                     update = false;
@@ -254,6 +254,8 @@ namespace Vellatix.TrialXtreme.Gui
                 }
                 
             }
+
+            yield return new WaitForSeconds(_secondsRemain + 1f);
 
             InitUI();
         }
