@@ -33,6 +33,7 @@ namespace Vellatix.TrialXtreme.Gui
 				if(playerFlag)
 				{
 					UIUtils.SetTexture(_playerFlag, playerFlag);
+					_playerFlag.gameObject.SetActive(true);
 				}
 				else
 				{
