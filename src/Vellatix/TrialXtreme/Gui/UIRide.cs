@@ -72,6 +72,7 @@ namespace Vellatix.TrialXtreme.Gui
         UI.instance.ShowUnifiedMessage(LanguageUtils.Localize("tutorialHint_intro"), () => { Registry.settings.Set("tutorial_DonnaFirsTime_shown", true); });
 
       _ride = Ride.instance;
+      isFailed = false;
       rideStarted(_ride);
       _progress.InitializeCheckpoints(Ride.instance.checkpoints);
 
@@ -495,6 +496,7 @@ namespace Vellatix.TrialXtreme.Gui
 
     private void OnRideCreated(Ride ride)
     {
+      isFailed = false;
       updateRestartState();
     }
   }
