@@ -164,9 +164,9 @@ namespace Vellatix.TrialXtreme.Gui
                 if (!TwitterSocial.CheckLoggedIn())
                 {
                     TwitterSocial.autologin = true;
-                    // Unlike the Facebook branch, this coroutine runs on this component and stops
+                    // Like the Facebook branch, this coroutine runs on the UI so it keeps running
                     // if the screen is destroyed first.
-                    StartCoroutine(SocialManager.C_TwitterLogin(success =>
+                    UI.instance.StartCoroutine(SocialManager.C_TwitterLogin(success =>
                     {
                         if (success)
                         {
