@@ -79,6 +79,7 @@ namespace Vellatix.TrialXtreme.Gui
                 CupInfo cup = CupInfo.GetMaxCupForCategory(showcaseInfo.profile, cupView.name);
                 if (cup != null)
                 {
+                    cupView.gameObject.SetActive(true);
                     if (cup is CupLeagueInfo)
                     {
                         cupView.Init(cup.GetPlace(showcaseInfo.profile), (cup as CupLeagueInfo).league);
@@ -90,8 +91,8 @@ namespace Vellatix.TrialXtreme.Gui
                 }
                 else
                 {
-                    // Categories with no cup are hidden; nothing here reactivates a view that a
-                    // later player does have.
+                    // Categories with no cup are hidden; they are shown again for a player who
+                    // has one.
                     cupView.gameObject.SetActive(false);
                 }
             }
