@@ -72,11 +72,13 @@ namespace Vellatix.TrialXtreme.Gui
             if (_task.item is CharacterPartInfo)
             {
                 _riderTaskCondition = (CharacterPartInfo) _task.item;
+                _bikeTaskCondition = null;
                 UpdateRiderItemView();
             }
             else
             {
                 _bikeTaskCondition = (MotoPartInfo) _task.item;
+                _riderTaskCondition = null;
                 UpdateBikeItemView();
             }
         }
@@ -129,9 +131,8 @@ namespace Vellatix.TrialXtreme.Gui
         }
 
         /// <summary>
-        /// The check relies on the rider field being set. UpdateItemView sets one field and never
-        /// clears the other, so on a reused card an old rider condition would win over a new bike
-        /// task.
+        /// The check relies on the rider field being set. UpdateItemView sets one field and
+        /// clears the other, so a reused card follows its current task.
         /// </summary>
         private void C_BuyItem()
         {
@@ -175,6 +176,7 @@ namespace Vellatix.TrialXtreme.Gui
                                 // The rider model is rebuilt after the server switch because the
                                 // old skin still shows the previous character.
                                 _skin = MotoCustomizer.instance.ResetRider();
+                                _riderDescriptor = Config.GetCharacterDescriptor(_riderTaskCondition.character);
                                 _skin.SetParts(Config.currentCharacterDescriptor.activeParts);
                                 _customization.Show(_riderTaskCondition);
                                 response.done = true;
