@@ -15,16 +15,16 @@ namespace Vellatix.TrialXtreme
             var angle = 0f;
             while (true)
             {
-                // Sums unsigned turning angles frame to frame, so the total only grows while
-                // airborne.
-                angle += Vector3.Angle(motoTransform.forward, prevDirection);
+                // Sums signed turning angles about the bike's right axis frame to frame, so
+                // forward and backward rotation accumulate with opposite signs while airborne.
+                angle += Vector3.Angle(prevDirection, motoTransform.forward) * Mathf.Sign(Vector3.Dot(Vector3.Cross(prevDirection, motoTransform.forward), motoTransform.right));
                 prevDirection = motoTransform.forward;
                 // Any wheel contact resets the count, so every turn must happen in one jump.
                 if (dyno.rearWheel.inContact || dyno.frontWheel.inContact)
                     angle = 0;
 
-                // With count 2 the total must pass 720 degrees; the angle is never negative, so a
-                // negative count never passes.
+                // With count 2 the total must pass 720 degrees; a negative count needs the angle
+                // to pass the same total in the opposite direction.
                 yield return count * angle > 0 && Mathf.Abs(count * 360) < Mathf.Abs(angle);
             }
         }
