@@ -4,6 +4,7 @@ namespace Vellatix.TrialXtreme {
 	public class Mine : MonoBehaviour {
 		[SerializeField] private ParticleEmitter _explosionSource;
 		[SerializeField] private AudioClip[] _explosionSound;
+		private bool _exploded;
 		private void Start() {
 			gameObject.layer = 16;
 			GetComponent<Collider>().isTrigger = true;
@@ -14,6 +15,8 @@ namespace Vellatix.TrialXtreme {
 		/// get no error.
 		/// </summary>
 		private void OnTriggerEnter(Collider coll) {
+			if (_exploded) return;
+			_exploded = true;
 			coll.SendMessageUpwards("Kill", SendMessageOptions.DontRequireReceiver);
 			var ps = _explosionSource.Clone();
 			ps.emit = false;
