@@ -73,7 +73,7 @@ namespace Vellatix.TrialXtreme
 		{
 			//removing equal parts
 			foreach (var trans in GetComponentsInChildren<Transform>())
-				if (trans.gameObject.tag == part.type.name)
+				if (trans && trans.gameObject.tag == part.type.name)
 					DestroyImmediate (trans.gameObject);
 			
 			//combining parts
