@@ -257,6 +257,7 @@ namespace Vellatix.TrialXtreme {
             if ( _additionalFx && _additionalFxSource != additionalFxSource)
             {
 				Destroy(_additionalFx.gameObject);
+				_additionalFx = null;
             }
             if ( !_additionalFx || !_additionalFxSource )
 			{
