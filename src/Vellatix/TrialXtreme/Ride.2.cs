@@ -220,7 +220,7 @@ public class Ride : MonoBehaviour
 			if (!_finished)
 				return State.Undefined;
 			
-			return (concreteRide.state);
+			return concreteRide != null ? concreteRide.state : State.Single;
 			
 		}
 	}
@@ -473,7 +473,8 @@ public class Ride : MonoBehaviour
 			// finish.
 			_characterWriter.Put(distanceTime, _moto);
 			_lastCheckpoint = null;
-			concreteRide.Finish();
+			if (concreteRide != null)
+				concreteRide.Finish();
 			if (rideFinished != null)
 				rideFinished(this);
 			
@@ -521,11 +522,11 @@ public class Ride : MonoBehaviour
 			bikeSpeed = _bikeSpeed,
 			bikeJump = _bikeJump,
 			record = _characterWriter.Compress(),
-			isFriend = (concreteRide.vsFriend),
+			isFriend = (concreteRide != null && concreteRide.vsFriend),
 			completedTasks = _taskCompleted.ToArray()
 		};
 		
-		if(concreteRide.ghost != null)
+		if(concreteRide != null && concreteRide.ghost != null)
 		{
 			data.opponentId = concreteRide.ghost.playerId;
 			data.opponentIds = concreteRide.ghost.playerIds;
