@@ -57,6 +57,7 @@ namespace Vellatix.TrialXtreme
 
         private void OnEnable()
         {
+            if (_instance != this) return;
             UIFrame.onShow += OnFrameShow;
             UIFrame.onHide += OnFrameHide;
             UIFrame.onEnable += OnFrameEnable;
