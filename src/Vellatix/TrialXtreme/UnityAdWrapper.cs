@@ -16,8 +16,8 @@ namespace Vellatix.TrialXtreme {
 		/// </summary>
 		public override void InitProvider () {
 			if (!UnityEngine.Advertisements.Advertisement.isInitialized && UnityEngine.Advertisements.Advertisement.isSupported) {
-				// The Android game id is used on every platform.
-				UnityEngine.Advertisements.Advertisement.Initialize (gameIDAndroid);
+				// The iOS game id is used on iOS; the Android game id elsewhere.
+				UnityEngine.Advertisements.Advertisement.Initialize (Application.platform == RuntimePlatform.IPhonePlayer ? gameIDiOS : gameIDAndroid);
 			}
 		}
 
