@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Vellatix.TrialXtreme
@@ -22,6 +23,7 @@ namespace Vellatix.TrialXtreme
 
         ParticleEmitter _splash;
         BoxCollider _collider;
+        readonly HashSet<Rigidbody> _poppedBodies = new HashSet<Rigidbody>();
 
         #endregion
 
@@ -30,6 +32,12 @@ namespace Vellatix.TrialXtreme
         {
             GetComponent<Collider>().isTrigger = true;
             _collider = GetComponent<BoxCollider>();
+        }
+
+        void OnDisable()
+        {
+            // Coroutines end when the object is deactivated, so bodies must be able to start again.
+            _poppedBodies.Clear();
         }
 
         /// <summary>
@@ -50,7 +58,8 @@ namespace Vellatix.TrialXtreme
                 }
 
                 body.drag = 10f;
-                StartCoroutine(PopBody(body));
+                if (_poppedBodies.Add(body))
+                    StartCoroutine(PopBody(body));
 
                 var rider = ComponentUtils.GetParentComponent<MotoRider>(body);
                 if (rider)
