@@ -135,7 +135,8 @@ namespace Vellatix
                                     ClrUnityUtils.ForEach(_filters, b => b.tabActive = b == active);
                                     // The countdown restarts from the server reset time;
                                     // UpdateTimer takes off one second at once.
-                                    UpdateTimer();
+                                    StopCoroutine("updateSeconds");
+                                    StartCoroutine("updateSeconds");
                                     
                                     // Third from top and third from bottom bound the scroll; with
                                     // 2 items or fewer nothing scrolls.
