@@ -28,14 +28,18 @@ namespace Vellatix
                 UIWidget _backgroundWidget;
                 [SerializeField]
                 Color _highlightColor;
+                Color? _normalColor;
 
                 void UpdateItem()
                 {
                     LeaderboardItem li = (LeaderboardItem)item;
                     _pos.text = StringUtils.FormatPrice(li.position);
                     // Local player's row: highlight color and own avatar. Other rows load the
-                    // avatar by ids; the color is not reset, so a reused row keeps any earlier
-                    // highlight.
+                    // avatar by ids and get the row's original color back.
+                    if (_normalColor == null)
+                    {
+                        _normalColor = _backgroundWidget.color;
+                    }
                     if (li.profileId == GameServer.profileId)
                     {
                         _backgroundWidget.color = _highlightColor;
@@ -52,6 +56,7 @@ namespace Vellatix
                     }
                     else
                     {
+                        _backgroundWidget.color = _normalColor.Value;
                         SocialManager.GetAvatar(
                             li.ids,
                         tex =>
