@@ -12,12 +12,8 @@ namespace Vellatix.TrialXtreme.Gui
     /// </summary>
     public class UIKnockoutFastFinish : MonoBehaviour
     {
-        /// <summary>
-        /// Color takes components in the 0..1 range, so values like 152 are clamped to 1 unless the
-        /// serialized value overrides them.
-        /// </summary>
-        [SerializeField] private Color _winColor = new Color(16,152,41);
-        [SerializeField] private Color _looseColor = new Color(194, 10, 0);
+        [SerializeField] private Color _winColor = new Color32(16, 152, 41, 255);
+        [SerializeField] private Color _looseColor = new Color32(194, 10, 0, 255);
         [SerializeField] AudioClip[] _goods;
         [SerializeField] AudioClip[] _bads;
 
