@@ -61,6 +61,7 @@ namespace Vellatix.TrialXtreme.Gui
             _price.gameObject.SetActive(true);
             _coinsIcon.SetActive(false);
             _dressedIcon.SetActive(false);
+            dressedIconLocked = false;
 
             // Bought bikes hide the price and old price.
             if (info.isBought)
