@@ -19,7 +19,7 @@ namespace Vellatix.TrialXtreme
             // Only one ad is held at a time. Calls made while an ad exists do nothing.
             if (_preloadedAd == null)
             {
-                InterstitialAd interstitial = new InterstitialAd(_androidInterstitialId);
+                InterstitialAd interstitial = new InterstitialAd(Application.platform == RuntimePlatform.IPhonePlayer ? _iOSInterstitialId : _androidInterstitialId);
                 AdRequest request = new AdRequest.Builder().Build();
                 // Load the interstitial with the request.
                 interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;

@@ -81,8 +81,8 @@ namespace Vellatix.TrialXtreme
         /// </summary>
         void LoadBanner()
         {
-            // The Android unit id is used on every platform; the iPhone field is not read here.
-            string adUnitId = this._customAdUnitIdAndroid;
+            // The iPhone unit id is used on iOS; the Android unit id is used elsewhere.
+            string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? this._customAdUnitIdIphone : this._customAdUnitIdAndroid;
 
             // Shares nothing with BannerAdController: separate static view, centred, standard
             // size.

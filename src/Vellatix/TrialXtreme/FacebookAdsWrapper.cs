@@ -61,9 +61,9 @@ namespace Vellatix.TrialXtreme
 
         void Preload(Action<InterstitialAd> onLoad)
         {
-            // Always the Android placement id. The local shadows the field, which is set only in
-            // the load handler.
-            InterstitialAd _preloadedAd = new InterstitialAd(_placementIdAndroid);
+            // The iOS placement id on iOS, otherwise the Android one. The local shadows the field,
+            // which is set only in the load handler.
+            InterstitialAd _preloadedAd = new InterstitialAd(Application.platform == RuntimePlatform.IPhonePlayer ? _placementIdIos : _placementIdAndroid);
             _preloadedAd.Register(this.gameObject);
             _preloadedAd.InterstitialAdDidLoad = (delegate() {
                 global::Debug.Log(" === Interstitial ad loaded. === ");

@@ -73,8 +73,8 @@ namespace Vellatix.TrialXtreme {
 		}
 
 		private void Preload(Action<AudienceNetwork.InterstitialAd> onLoad) {
-			// The Android placement id is used on every platform.
-			var intersitialAd = new AudienceNetwork.InterstitialAd(_facebookIdAndroid);
+			// The iOS placement id is used on iOS; the Android one elsewhere.
+			var intersitialAd = new AudienceNetwork.InterstitialAd(Application.platform == RuntimePlatform.IPhonePlayer ? _facebookIdIos : _facebookIdAndroid);
 			intersitialAd.Register(gameObject);
 			intersitialAd.InterstitialAdDidLoad = () => {
 				Debug.Log(" === Interstitial ad loaded. === ");
