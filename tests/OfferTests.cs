@@ -96,4 +96,18 @@ public class OfferTests : IDisposable
 		Play.Click("ShareScreenshot(Clone)/Back");
 		Play.Until(() => Play.Frame() == "RidePause");
 	}
+
+	[Fact]
+	public void APackOfferInItsLastSecondRunsOutOnTheTileAndTheShopAndLeavesTheListPrice()
+	{
+		Play.Menu(@"{""player"": {""tutorialComplete"": 1, ""coins"": 5000, ""league"": 1}, ""specialOffers"": [{""_id"": ""sale"", ""type"": ""SaleAll"", ""remain"": 4, ""newPrice"": 30}]}");
+		var desert = Assets.GetItem<Package>("Desert");
+		Play.Until(() => Shop.GetSpecialOffer(desert) != null && Shop.GetSpecialOffer(desert).secondsRemain < 0.8f);
+		Play.Click("MainMenu(Clone)/Play");
+		var tile = UI.instance.currentFrame.GetComponentsInChildren<UIPackageInfo>().First(view => view.item == desert);
+		Play.Click(tile.transform.parent.name + "/" + tile.name);
+		Assert.Equal("PackageShop", Play.Frame());
+		Assert.Equal("2,100", Text("PackageShop(Clone)/Normal/Price"));
+		Play.Until(() => Text("PackageShop(Clone)/Normal/Price") == "3,000");
+	}
 }
