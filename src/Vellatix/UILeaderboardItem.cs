@@ -75,11 +75,12 @@ namespace Vellatix
                             _moneyEarnedLabel.text = li.moneyEarned > 0 ? StringUtils.FormatPrice(li.moneyEarned) : "0";
                             
                             Texture2D flag = CountryDetection.instance.LoadFlag(li.country);
-                        // A missing flag hides the flag object; it is not re-shown here, so it
-                        // stays hidden if the row is reused.
+                        // A missing flag hides the flag object; a reused row shows it again for a
+                        // known country.
                         if (flag)
                         {
                             UIUtils.SetTexture(_flag, flag);
+                            _flag.gameObject.SetActive(true);
                         }
                         else // if we are unable to set flag for country then hide flag. No need to confuse player.
                         {

@@ -76,11 +76,11 @@ namespace Vellatix.TrialXtreme.Gui
 			if(flag)
 			{
 				UIUtils.SetTexture(_flag, flag); 
+				_flag.gameObject.SetActive(true);
 			}
 			else
 			{
-				// Hidden when there is no flag. Nothing in this class turns it back on, so a
-				// reused row keeps it hidden.
+				// Hidden when there is no flag.
 				_flag.gameObject.SetActive(false);
 			}
 		}

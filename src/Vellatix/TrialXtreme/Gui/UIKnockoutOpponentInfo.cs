@@ -30,11 +30,10 @@ namespace Vellatix.TrialXtreme.Gui
 			if(flag)
 			{
 				UIUtils.SetTexture(_flag, flag);
+				_flag.gameObject.SetActive(true);
 			}
 			else
 			{
-				// Once hidden, the flag stays hidden if the row is later given a friend who has a
-				// flag.
 				_flag.gameObject.SetActive(false);
 			}
 			_userNameLabel.text = friend.userName;

@@ -84,10 +84,10 @@ namespace Vellatix.TrialXtreme.Gui
 			if (texture2D)
 			{
 				UIUtils.SetTexture(this._flag, texture2D);
+				this._flag.gameObject.SetActive(true);
 				return;
 			}
-			// With no flag texture for the country the flag is hidden, but it is never
-			// re-activated here, so a pooled item that later gets a known country stays hidden.
+			// With no flag texture for the country the flag is hidden.
 			this._flag.gameObject.SetActive(false);
 		}
 

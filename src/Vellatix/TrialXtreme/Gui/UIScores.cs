@@ -40,6 +40,7 @@ namespace Vellatix.TrialXtreme.Gui
             if (flag)
             {
                 UIUtils.SetTexture(_flag, flag);
+                _flag.gameObject.SetActive(true);
             }
             else
             {
