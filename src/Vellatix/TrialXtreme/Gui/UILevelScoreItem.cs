@@ -31,6 +31,8 @@ namespace Vellatix.TrialXtreme.Gui
 		[SerializeField]
 		private Color _highlightColor;
 
+		private Color? _normalColor;
+
 		[SerializeField]
 		private GameObject _selected,
 		_notSelected;
@@ -43,7 +45,11 @@ namespace Vellatix.TrialXtreme.Gui
 			// the price formatter for its digit grouping.
 			this._pos.text = StringUtils.FormatPrice(score.position + 1);
 			// The player's own row is highlighted and uses the player's own avatar; every other
-			// row fetches the avatar by the score's ids.
+			// row fetches the avatar by the score's ids and gets the row's original color back.
+			if (this._normalColor == null)
+			{
+				this._normalColor = this._backgroundWidget.color;
+			}
 			if (score.profileId == GameServer.profileId)
 			{
 				this._backgroundWidget.color = this._highlightColor;
@@ -60,6 +66,7 @@ namespace Vellatix.TrialXtreme.Gui
 			}
 			else
 			{
+				this._backgroundWidget.color = this._normalColor.Value;
 				SocialManager.GetAvatar(score.ids, delegate(Texture2D tex)
 				{
 					if (!this)
