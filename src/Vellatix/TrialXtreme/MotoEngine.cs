@@ -97,11 +97,11 @@ namespace Vellatix.TrialXtreme
             {
                 return;
             }
-            float num = 0f;
-            float num2 = 0f;
+            float throttle = 0f;
+            float speedWeight = 0f;
             if (this._dynamic)
             {
-                num = this._dynamic.throttle;
+                throttle = this._dynamic.throttle;
             }
             // Every 60 frames the pitch gets a random factor between 0.8 and 1.2 so the engine
             // does not sound constant.
@@ -109,12 +109,12 @@ namespace Vellatix.TrialXtreme
             {
                 this._throttleRandomK = UnityEngine.Random.Range(0.8f, 1.2f);
             }
-            float value = Mathf.Min(1f, Mathf.Abs(this._wheel.angularVelocity.x) / 60f);
-            // num2 stays 0 here, so num3 is always 0.7 times the random factor.
-            float num3 = Mathf.Lerp(0.7f, 1.4f, value * num2) * this._throttleRandomK;
+            float wheelSpin = Mathf.Min(1f, Mathf.Abs(this._wheel.angularVelocity.x) / 60f);
+            // speedWeight stays 0 here, so randomPitch is always 0.7 times the random factor.
+            float randomPitch = Mathf.Lerp(0.7f, 1.4f, wheelSpin * speedWeight) * this._throttleRandomK;
             // _time rises while throttle is held and falls twice as fast when released, clamped to
             // 0..5 s.
-            if (num > 0f)
+            if (throttle > 0f)
             {
                 this._time += Time.deltaTime;
             }
@@ -127,42 +127,42 @@ namespace Vellatix.TrialXtreme
                 this._time -= Time.deltaTime * 4f;
             }
             this._time = Mathf.Clamp(this._time, 0f, 5f);
-            int num4 = 0;
-            float num5 = 0f;
-            float num6 = 1f;
-            float num7 = 1f;
-            // _time below 0.2 s is gear 0, up to 2 s gear 1, beyond that gear 2; num7 is progress
-            // inside the band, e.g. _time 1.1 gives (1.1 - 0.2) / 1.8 = 0.5.
+            int gear = 0;
+            float bandStart = 0f;
+            float bandEnd = 1f;
+            float bandProgress = 1f;
+            // _time below 0.2 s is gear 0, up to 2 s gear 1, beyond that gear 2; bandProgress is
+            // progress inside the band, e.g. _time 1.1 gives (1.1 - 0.2) / 1.8 = 0.5.
             if (this._time < 0.2f)
             {
-                num4 = 0;
-                num7 = 1f;
+                gear = 0;
+                bandProgress = 1f;
             }
             else if (this._time < 2f)
             {
-                num4 = 1;
-                num5 = 0.2f;
-                num6 = 2f;
-                num7 = (this._time - num5) / (num6 - num5);
+                gear = 1;
+                bandStart = 0.2f;
+                bandEnd = 2f;
+                bandProgress = (this._time - bandStart) / (bandEnd - bandStart);
             }
             else
             {
-                num4 = 2;
-                num5 = 2f;
-                num6 = 4f;
-                num7 = (this._time - num5) / (num6 - num5);
+                gear = 2;
+                bandStart = 2f;
+                bandEnd = 4f;
+                bandProgress = (this._time - bandStart) / (bandEnd - bandStart);
             }
-            // Pitch mixes band progress with the random term, e.g. num7 0.5 and num3 0.7 give
-            // (0.75 + 1.4) / 3 ≈ 0.72.
-            float num8 = (Mathf.Lerp(0.5f, 1f, num7) + 2f * num3) / 3f;
+            // Pitch mixes band progress with the random term, e.g. bandProgress 0.5 and randomPitch
+            // 0.7 give (0.75 + 1.4) / 3 ≈ 0.72.
+            float pitch = (Mathf.Lerp(0.5f, 1f, bandProgress) + 2f * randomPitch) / 3f;
             // A gear change plays a clutch clip and restarts the engine loop; _gears needs at
             // least three clips.
-            if (this._currentGear != num4)
+            if (this._currentGear != gear)
             {
                 this._clutchSource.Stop();
                 // Dropping to a lower gear plays a _clutchUp clip and rising plays a _clutchDown
                 // clip.
-                if (this._currentGear > num4)
+                if (this._currentGear > gear)
                 {
                     this._clutchSource.clip = ArrayUtils.RandomItem<AudioClip>(this._clutchUp);
                 }
@@ -171,11 +171,11 @@ namespace Vellatix.TrialXtreme
                     this._clutchSource.clip = ArrayUtils.RandomItem<AudioClip>(this._clutchDown);
                 }
                 this._clutchSource.Play();
-                this._currentGear = num4;
+                this._currentGear = gear;
                 this._engineSource.clip = this._gears[this._currentGear];
                 this._engineSource.Play();
             }
-            this._engineSource.pitch = Mathf.Lerp(this._engineSource.pitch, num8, Time.deltaTime * 5f);
+            this._engineSource.pitch = Mathf.Lerp(this._engineSource.pitch, pitch, Time.deltaTime * 5f);
         }
 
         private void AlterNativeSoundManager()
@@ -185,9 +185,7 @@ namespace Vellatix.TrialXtreme
                 this.useOriginalSound = true;
                 return;
             }
-            Transform transform = this._wheel.transform;
-            float newRpm = this.CalculateRPM(transform, out this.previousEuler);
-            Vector3 eulerAngles = transform.rotation.eulerAngles;
+            float newRpm = this.CalculateRPM(this._wheel.transform, out this.previousEuler);
             // Throttle 0..1 maps to gears 0..3, with 3 reached only at full throttle.
             this._currentGear = (int)(this._dynamic.throttle * 9f / 3f);
             if (this._dynamic.throttle <= 0.1f && !this.coolDownFromRiding)
@@ -214,23 +212,20 @@ namespace Vellatix.TrialXtreme
                 }
                 this.gearIndex = this._currentGear;
             }
-            bool flag = false;
-            float max = 1f;
             // Wheel speed estimate is clamped to 5..100 before conversion to pitch, giving pitch
             // 0.25 to 0.4 from this path.
-            float f = this._wheel.velocity.magnitude * 3.14159274f * this._wheel.gameObject.GetComponent<SphereCollider>().radius * 10f;
-            float value = Mathf.Clamp(f, 5f, 100f);
-            float num2 = Mathf.Clamp(value * 0.004f, 0.25f, 2.3f);
-            float target = Mathf.Lerp(this._engineSource.pitch, this.initialPitchOfEngine / 2f + num2 - UnityEngine.Random.Range(0.01f, 0.05f), Time.deltaTime * 5f);
-            float target2 = Mathf.Lerp(target, num2 / 2f, Time.deltaTime * 2f);
-            float num3 = Mathf.Lerp(target2, target, Time.deltaTime * 5f);
+            float wheelSpeed = this._wheel.velocity.magnitude * Mathf.PI * this._wheel.gameObject.GetComponent<SphereCollider>().radius * 10f;
+            float clampedSpeed = Mathf.Clamp(wheelSpeed, 5f, 100f);
+            float speedPitch = Mathf.Clamp(clampedSpeed * 0.004f, 0.25f, 2.3f);
+            float idlePitch = Mathf.Lerp(this._engineSource.pitch, this.initialPitchOfEngine / 2f + speedPitch - UnityEngine.Random.Range(0.01f, 0.05f), Time.deltaTime * 5f);
+            float ridingPitch = Mathf.Lerp(idlePitch, speedPitch / 2f, Time.deltaTime * 2f);
+            float velocityLossPitch = Mathf.Lerp(ridingPitch, idlePitch, Time.deltaTime * 5f);
             if (this.currentState != this.previousState)
             {
                 switch (this.currentState)
                 {
                     case MotoEngine.SoundState.IDLE:
                         this.SoundIDLE();
-                        flag = true;
                         break;
                     case MotoEngine.SoundState.VELOCITY_LOSS:
                         break;
@@ -239,19 +234,15 @@ namespace Vellatix.TrialXtreme
                         this.initialCoolDownTimerValue = this._engineSource.clip.length * 5f;
                         this.coolDownTimer = this.initialCoolDownTimerValue;
                         this.SoundRIDING(this.gearIndex);
-                        flag = true;
                         break;
                     case MotoEngine.SoundState.ACCELERATE:
                         base.StartCoroutine(this.SoundACCELERATE());
-                        flag = true;
                         break;
                     case MotoEngine.SoundState.BREAKING:
                         base.StartCoroutine(this.SoundBREAKING());
-                        flag = false;
                         break;
                     default:
                         this.SoundIDLE();
-                        flag = false;
                         break;
                 }
                 this.previousState = this.currentState;
@@ -260,16 +251,16 @@ namespace Vellatix.TrialXtreme
             {
                 if (newRpm <= 0.1f)
                 {
-                    this._engineSource.pitch = target;
+                    this._engineSource.pitch = idlePitch;
                 }
             }
             else if (this.currentState == MotoEngine.SoundState.RIDING)
             {
-                this._engineSource.pitch = target2;
+                this._engineSource.pitch = ridingPitch;
             }
             else if (this.currentState == MotoEngine.SoundState.VELOCITY_LOSS && this.coolDownFromRiding)
             {
-                this.SOUNDVelocityLoss(this._currentGear, num3);
+                this.SOUNDVelocityLoss(this._currentGear, velocityLossPitch);
                 // The cooldown drops a fixed 0.35 per call, regardless of frame time.
                 this.coolDownTimer -= 0.35f;
                 if (this.coolDownTimer <= 0f)
@@ -287,8 +278,8 @@ namespace Vellatix.TrialXtreme
         private float CalculateRPM(Transform _obj, out Vector3 _previousEuler)
         {
             Vector3 eulerAngles = _obj.rotation.eulerAngles;
-            float num = Mathf.Abs(eulerAngles.x - this.previousEuler.x);
-            float result = 0.16666667f * num;
+            float eulerDelta = Mathf.Abs(eulerAngles.x - this.previousEuler.x);
+            float result = 0.16666667f * eulerDelta;
             _previousEuler = eulerAngles;
             return result;
         }
