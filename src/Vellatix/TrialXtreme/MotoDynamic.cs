@@ -111,8 +111,6 @@ namespace Vellatix.TrialXtreme
             {
                 this._features = base.gameObject.AddComponent<Features>();
             }
-            Rigidbody connectedBody = this._bodyJoint.connectedBody;
-            Transform transform = connectedBody.transform;
         }
 
         private void Start()
@@ -133,8 +131,8 @@ namespace Vellatix.TrialXtreme
                 this.throttle = Mathf.Clamp01(this.throttle);
                 // Tilt 0.5 is neutral: tilt 1 with tiltPower 20 gives (1 - 0.5) * 20 * 2.5 = 25 of
                 // pitch acceleration, and tilt 0 gives -25.
-                float num = (this.tilt - 0.5f) * this.tiltPower * 2.5f;
-                this._rigidbody.AddTorque(new Vector3(num, 0f, 0f), ForceMode.Acceleration);
+                float tiltTorque = (this.tilt - 0.5f) * this.tiltPower * 2.5f;
+                this._rigidbody.AddTorque(new Vector3(tiltTorque, 0f, 0f), ForceMode.Acceleration);
                 // Angular damping proportional to spin keeps the tilt torque from building up
                 // unbounded rotation.
                 this._rigidbody.AddTorque(-this._rigidbody.angularVelocity * 10f, ForceMode.Acceleration);
@@ -178,14 +176,14 @@ namespace Vellatix.TrialXtreme
             this.brake = 0f;
             this._rearWheel.UpdateMotor(0f, 0f, 0f);
             this._frontWheel.UpdateMotor(0f, 0f, 0f);
-            Character component = base.GetComponent<Moto>().character;
+            Character rider = base.GetComponent<Moto>().character;
             // The ragdoll is cloned before the rider and the joint's connected body are destroyed,
             // so it can take over their pose and skin.
-            CharacterRagdoll component2 = ComponentUtils.Clone<CharacterRagdoll>(component.info.GetComponent<CharacterRagdoll>("ragdoll"));
-            component2.Initialize(component.transform, this._bodyJoint.connectedBody);
-            component2.Launch();
-            component.GetComponent<CharacterSkin>().CopyTo(component2.GetComponent<CharacterSkin>());
-            UnityEngine.Object.Destroy(component.gameObject);
+            CharacterRagdoll ragdoll = ComponentUtils.Clone<CharacterRagdoll>(rider.info.GetComponent<CharacterRagdoll>("ragdoll"));
+            ragdoll.Initialize(rider.transform, this._bodyJoint.connectedBody);
+            ragdoll.Launch();
+            rider.GetComponent<CharacterSkin>().CopyTo(ragdoll.GetComponent<CharacterSkin>());
+            UnityEngine.Object.Destroy(rider.gameObject);
             UnityEngine.Object.Destroy(this._bodyJoint.connectedBody.gameObject);
             ClrUnityUtils.ForEach<Joint>(base.GetComponents<Joint>(), delegate(Joint j)
             {
