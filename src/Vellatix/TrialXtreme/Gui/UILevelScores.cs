@@ -99,8 +99,8 @@ namespace Vellatix.TrialXtreme.Gui
 
 		private void UpdateButtons()
 		{
-			UIFrame component = base.GetComponent<UIFrame>();
-			component.title = Ride.selectedPackage.GetString("title");
+			UIFrame frame = base.GetComponent<UIFrame>();
+			frame.title = Ride.selectedPackage.GetString("title");
 			this._price.text = StringUtils.FormatPrice(this.ridePrice);
 			// A ride is open with a subscription or once the cooldown has run out; otherwise the
 			// countdown shows instead.

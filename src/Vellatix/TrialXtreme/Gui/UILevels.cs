@@ -51,8 +51,8 @@ namespace Vellatix.TrialXtreme.Gui
 
 		private void OnShow()
 		{
-			UIFrame component = base.GetComponent<UIFrame>();
-			component.title = Ride.selectedPackage.GetString("title");
+			UIFrame frame = base.GetComponent<UIFrame>();
+			frame.title = Ride.selectedPackage.GetString("title");
 			_pack = Ride.selectedPackage;
 
 			// A pack with its own levels frame redirects there, and none of this generic grid is
@@ -69,41 +69,41 @@ namespace Vellatix.TrialXtreme.Gui
 				// Reposition below do not see them.
 				UnityEngine.Object.DestroyImmediate(item.gameObject);
 			}
-			UIChooseList component2 = this._grid.GetComponent<UIChooseList>();
-			Transform transform = this._grid.transform;
-			int num = 0;
+			UIChooseList chooseList = this._grid.GetComponent<UIChooseList>();
+			Transform grid = this._grid.transform;
+			int index = 0;
 			StringBuilder stringBuilder = new StringBuilder();
 			// Picks the first playable uncompleted level whose predecessor is done or unlocked, or
 			// a finished level whose next level needs it completed; none when every level is done.
-			LevelInfo c = _pack.levels.Where(level=>
+			LevelInfo focusLevel = _pack.levels.Where(level=>
 			{
 				return !level.isCompleted && (level.prevLevel == null || level.prevLevel.isCompleted ||level.prevLevel.unlocked) ||
 				       (level.isCompleted || level.unlocked) && level.nextLevel != null && level.nextLevel.NeedComplelePrevious();
 			}).FirstOrDefault();
-			Transform transform2 = null;
-			foreach (LevelInfo current in this._pack.levels)
+			Transform firstTile = null;
+			foreach (LevelInfo level in this._pack.levels)
 			{
-				stringBuilder.AppendFormat("{0} - {1}\n", num, current.name);
-				UILevelInfo uILevelInfo = this._levelVeiwSource.Clone(transform);
-				uILevelInfo.transform.localScale = Vector3.one;
-				uILevelInfo.name = string.Format("Level{0:000}", num);
-				uILevelInfo.Init(component2, current);
+				stringBuilder.AppendFormat("{0} - {1}\n", index, level.name);
+				UILevelInfo levelView = this._levelVeiwSource.Clone(grid);
+				levelView.transform.localScale = Vector3.one;
+				levelView.name = string.Format("Level{0:000}", index);
+				levelView.Init(chooseList, level);
                 // The focus marker goes only to that level, and only when it can actually be
                 // played.
-                uILevelInfo.isFirst = current == c && current.playState == LevelPlayState.CanPlay;
-				if (uILevelInfo.isFirst)
+                levelView.isFirst = level == focusLevel && level.playState == LevelPlayState.CanPlay;
+				if (levelView.isFirst)
 				{
-					transform2 = uILevelInfo.transform;
+					firstTile = levelView.transform;
 				}
-				uILevelInfo.UpdateItem(num++, this);
+				levelView.UpdateItem(index++, this);
 			}
 			print(stringBuilder.ToString());
 			this._grid.Reposition();
-			component2.Init(this._grid.arrangement, this._grid.pageRealWidth, this._grid.pageRealHeight);
-			if (transform2)
+			chooseList.Init(this._grid.arrangement, this._grid.pageRealWidth, this._grid.pageRealHeight);
+			if (firstTile)
 			{
 				// Selects the tile's parent cell, which is the element the paged chooser tracks.
-				this._grid.GetComponent<UIChooseList>().SelectItem(transform2.parent, true, true);
+				this._grid.GetComponent<UIChooseList>().SelectItem(firstTile.parent, true, true);
 			}
 			updatePrize();
 			SocialManager.GetFriends(delegate(string[] friends)
