@@ -76,21 +76,17 @@ namespace Vellatix.TrialXtreme.Gui
 					UIUtils.SetTexture(this._avatar, tex);
 				});
 			}
-			string text2;
-			string text = text2 = score.userName;
-			this._userName.text = text;
-			text = text2;
-			this._userNameSelected.text = text;
+			this._userName.text = score.userName;
+			this._userNameSelected.text = score.userName;
 			// The selected and unselected labels must carry the same name and time, because
 			// SelectedChanged only toggles which group is visible.
-			text2 = (text = StringUtils.SecondsToRaceTimeString(score.time));
-			this._timeLabel.text = text;
-			text = text2;
-			this._timeLabelSelected.text = text;
-			Texture2D texture2D = CountryDetection.instance.LoadFlag(score.country);
-			if (texture2D)
+			string time = StringUtils.SecondsToRaceTimeString(score.time);
+			this._timeLabel.text = time;
+			this._timeLabelSelected.text = time;
+			Texture2D flag = CountryDetection.instance.LoadFlag(score.country);
+			if (flag)
 			{
-				UIUtils.SetTexture(this._flag, texture2D);
+				UIUtils.SetTexture(this._flag, flag);
 				this._flag.gameObject.SetActive(true);
 				return;
 			}
