@@ -231,9 +231,9 @@ namespace Vellatix.TrialXtreme.Gui
 												}
 												var count = knockouts.Where(knockout => knockout.state != KnockoutState.Finished).Count();
 
-												// 99 or more unfinished knockouts opens the list
-												// instead of the creator.
-												if (count >= 99) _knockoutsFrame.Show(result);
+												// MaxKnockouts or more unfinished knockouts opens the
+												// list instead of the creator.
+												if (count >= UIKnockouts.MaxKnockouts) _knockoutsFrame.Show(result);
 												else _knockoutsCreatorFrame.Show(result);
 											}, true);
 											return result;
