@@ -84,13 +84,13 @@ namespace Vellatix.TrialXtreme.Gui
 					// Only a non-null list is scanned for the player's own profile, so done is
 					// always set below.
 					if (scores != null)
-					scores.ForEach(delegate(Score score)
-					{
-						if (score.profileId == GameServer.profileId)
+						scores.ForEach(delegate(Score score)
 						{
-							this._nearTab.gameObject.SetActive(true);
-						}
-					});
+							if (score.profileId == GameServer.profileId)
+							{
+								this._nearTab.gameObject.SetActive(true);
+							}
+						});
 					requestResult.done = true;
 				});
 				return requestResult;
