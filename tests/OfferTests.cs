@@ -102,7 +102,7 @@ public class OfferTests : IDisposable
 	{
 		Play.Menu(@"{""player"": {""tutorialComplete"": 1, ""coins"": 5000, ""league"": 1}, ""specialOffers"": [{""_id"": ""sale"", ""type"": ""SaleAll"", ""remain"": 4, ""newPrice"": 30}]}");
 		var desert = Assets.GetItem<Package>("Desert");
-		Play.Until(() => Shop.GetSpecialOffer(desert) != null && Shop.GetSpecialOffer(desert).secondsRemain < 0.8f);
+		Play.Until(() => Shop.GetSpecialOffer(desert) != null && Shop.GetSpecialOffer(desert).secondsRemain < 1f);
 		Play.Click("MainMenu(Clone)/Play");
 		var tile = UI.instance.currentFrame.GetComponentsInChildren<UIPackageInfo>().First(view => view.item == desert);
 		Play.Click(tile.transform.parent.name + "/" + tile.name);
