@@ -53,19 +53,14 @@ namespace Vellatix.TrialXtreme
 
         private void OnGhost()
         {
-            if (this._idle)
-            {
-                UnityEngine.Object.Destroy(this._idle);
-            }
-            if (this._gear)
-            {
-                UnityEngine.Object.Destroy(this._gear);
-            }
-            if (this._forsage)
-            {
-                UnityEngine.Object.Destroy(this._forsage);
-            }
             UnityEngine.Object.Destroy(this);
+        }
+
+        private void OnDestroy()
+        {
+            UnityEngine.Object.Destroy(this._idle);
+            UnityEngine.Object.Destroy(this._gear);
+            UnityEngine.Object.Destroy(this._forsage);
         }
 
         private void Update()
