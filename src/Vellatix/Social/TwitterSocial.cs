@@ -261,9 +261,10 @@ namespace Vellatix.Social
         /// </summary>
         public void ShareStatus(string messageBody, System.Action<object> onSuccess, System.Action<string> onFailed)
         {
-            _twitSendFailed = Prime31.TwitterCombo.isLoggedIn() ? onFailed : null;
-            _twitSendSucceeded = Prime31.TwitterCombo.isLoggedIn() ? onSuccess : null;
-            if (Prime31.TwitterCombo.isLoggedIn())
+            bool loggedIn = Prime31.TwitterCombo.isLoggedIn();
+            _twitSendFailed = loggedIn ? onFailed : null;
+            _twitSendSucceeded = loggedIn ? onSuccess : null;
+            if (loggedIn)
             {
                 Prime31.TwitterCombo.postStatusUpdate(messageBody);
             }
