@@ -112,6 +112,30 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
+	public void TheBikeShopFillsWhenTheRiddenBikeIsHidden()
+	{
+		var bike = Assets.GetItem<MotoInfo>("Bike1");
+		var console = Console.Out;
+		var log = new System.IO.StringWriter();
+		bike.hidden = true;
+		try
+		{
+			Menu("");
+			Console.SetOut(log);
+			Play.Click("BikeShop");
+			Play.Until(() => Play.Frame() == "MotoChange");
+		}
+		finally
+		{
+			Console.SetOut(console);
+			bike.hidden = false;
+		}
+		Assert.NotNull(View("Bike2"));
+		Assert.Null(View("Bike1"));
+		Assert.DoesNotContain("Exception", log.ToString());
+	}
+
+	[Fact]
 	public void ShowcaseOpensFromTheMainMenuAndAKnockoutsLeaderboardRowAndTheLeaderboardsBackLeadsToTheMainMenu()
 	{
 		Menu("", @"""riders"": [{""deviceId"": ""anna"", ""userName"": ""Anna""}, {""deviceId"": ""bob"", ""userName"": ""Bob""}]");

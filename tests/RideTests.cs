@@ -255,6 +255,35 @@ public class RideTests : System.IDisposable
 	}
 
 	[Fact]
+	public void ALostDuelsSkipMovesOnOnlyWhenTheServerGrantsTheNextLevel()
+	{
+		Registry.settings.Set("lastPlayedLevel", "Canyon1");
+		Registry.settings.Set("failsCount", 3);
+		Play.Menu(Rival(1, "Canyon1", new JsonHash { { "coins", 1000 }, { "tutorialComplete", 1 }, { "Canyon1_Finish@completed", true } }));
+		Play.Click("Play");
+		Play.Click("Extra");
+		Play.Click("Pack000");
+		Play.Click("Level000");
+		Play.Click("ForMoney");
+		Level(null, "Canyon1");
+		Play.Click("Skip");
+		Play.Enter(_start);
+		EngineLoop.Run(2);
+		Play.Enter(_finish);
+		Play.Until(() => Play.Frame() == "DuelFinish" && Vellatix.Gui.UI.instance.currentFrame.transform.Find("Skip").gameObject.activeSelf);
+		string url = Registry.settings.GetString("serverUrl");
+		Registry.settings.Set("serverUrl", "http://127.0.0.1:" + TestSetup.FreePort() + "/");
+		Play.Click("Skip");
+		Play.Until(() => !Vellatix.Gui.UI.instance.transform.Find("EndlessProgress").gameObject.activeSelf);
+		EngineLoop.Run(1);
+		Assert.Equal("DuelFinish", Play.Frame());
+		Registry.settings.Set("serverUrl", url);
+		Play.Click("Skip");
+		Play.Until(() => Play.Frame() != "DuelFinish");
+		Assert.True(Profile.GetBool("Canyon2@unlocked"));
+	}
+
+	[Fact]
 	public void DuelThatDoesTheLevelsLastTaskRaisesItsCupAndTheLevelsCount()
 	{
 		DuelFromTheMenus();

@@ -207,7 +207,7 @@ namespace Vellatix.Analytics
 		void OnDisable()
 		{
 			Messenger.RemoveListener<bool>(TrialXtreme.Gui.UIHelper.EventType.NoMoneyGoToShop, OnNoMoneyGoToShop);
-			Messenger.RemoveListener<Exception>(TrialXtreme.Gui.UILogin.EventType.Login, OnLogin);
+			Messenger.RemoveListener<UnityException>(TrialXtreme.Gui.UILogin.EventType.Login, OnLogin);
 			Ride.rideCreated -= OnRideCreated;
 			Ride.rideStarted -= OnRideStarted;
 			Ride.rideFinished -= OnRideFinished;

@@ -398,9 +398,10 @@ namespace Vellatix.Gui {
       animation.Play("list", PlayMode.StopAll);
       if (delayedAnimations) {
         var children = GetChildren();
+        Animation anim = null;
         foreach (var child in children) {
           var item = child.GetComponent<UIListItem>();
-          var anim = item.GetComponent<Animation>();
+          anim = item.GetComponent<Animation>();
           if (anim == null) {
             anim = item.gameObject.AddComponent<Animation>();
           }
@@ -410,14 +411,16 @@ namespace Vellatix.Gui {
           // The child's clip starts at the elapsed time, wrapped to the clip length, which
           // staggers the children.
           anim["delayed"].time =  (Time.realtimeSinceStartup - startTime) % clip.length;
-          while ((Time.realtimeSinceStartup - startTime) <= maxTime) {
-            yield return null;
-          }
-          anim["delayed"].time = Time.realtimeSinceStartup - startTime - maxTime;
 
           if ((Time.realtimeSinceStartup - startTime) > maxTime) {
             break;
           }
+        }
+        while ((Time.realtimeSinceStartup - startTime) <= maxTime) {
+          yield return null;
+        }
+        if (anim != null) {
+          anim["delayed"].time = Time.realtimeSinceStartup - startTime - maxTime;
         }
       } else {
         while ((Time.realtimeSinceStartup - startTime) <= maxTime) {

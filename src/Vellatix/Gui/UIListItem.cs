@@ -78,10 +78,10 @@ namespace Vellatix.Gui
             set
             {
                 // Only a change is written, so setting true again leaves the list alone. Setting
-                // false on a selected item writes this item back, so it stays selected.
+                // false on a selected item clears the list's selection.
                 if (selected != value)
                 {
-                    list.selectedItem = item;
+                    list.selectedItem = value ? item : null;
                 }
             }
         }

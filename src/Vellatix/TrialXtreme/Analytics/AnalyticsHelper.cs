@@ -130,8 +130,8 @@ namespace Vellatix.TrialXtreme.Analytics
 
 		private static IEnumerator C_GetSessionCount(System.Action<long> callback)
 		{
-			// The loop ends as soon as either instance exists, not both.
-			while (instance == null && AnalyticsDataStorage.instance == null)
+			// The loop ends once both instances exist.
+			while (instance == null || AnalyticsDataStorage.instance == null)
 			{
 				yield return 0;
 			}

@@ -274,12 +274,15 @@ namespace Vellatix.TrialXtreme.Gui
 
                 VideoAdsController.ShowSkipLevelVideo(() =>
                 {
-                    // The reward is claimed for the next level; navigation happens only after the
-                    // server answers.
+                    // The reward is claimed for the next level; navigation happens only when the
+                    // server grants it.
                     GameServer.GetUnlimitedRewardForVideoAd(done =>
                     {
                         response.done = true;
-                        PressNext();
+                        if (done)
+                        {
+                            PressNext();
+                        }
                     }, _ride.level.nextLevel.name);
                 }, () =>
                 {

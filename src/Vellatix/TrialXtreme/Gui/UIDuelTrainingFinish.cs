@@ -137,10 +137,13 @@ namespace Vellatix.TrialXtreme.Gui
                 {
                     GameServer.GetUnlimitedRewardForVideoAd(done =>
                     {
-                        // The fade is released and play moves on only after the server grants the
-                        // reward.
+                        // The fade is released when the server answers, and play moves on only
+                        // when it grants the reward.
                         response.done = true;
-                        PressNext();
+                        if (done)
+                        {
+                            PressNext();
+                        }
                     }, _ride.level.name);
                 }, () =>
                 {

@@ -274,7 +274,7 @@ namespace Vellatix.TrialXtreme.Gui
 			foreach(var toDelete in _motosGrid.GetComponentsInChildren<UIMotoInfoStub>()) {
 				// Old cells are destroyed immediately so the grid does not count them during
 				// Reposition.
-				DestroyImmediate(toDelete);
+				DestroyImmediate(toDelete.gameObject);
 			}
 			
 			var selectList = _motosGrid.GetComponent<UIChooseList>();
@@ -298,8 +298,10 @@ namespace Vellatix.TrialXtreme.Gui
 
 			selectList.Init(_motosGrid.arrangement, _motosGrid.pageRealWidth, _motosGrid.pageRealHeight);
 			// selectedNode stays null when the current bike is not in the list, for example when
-			// it is hidden.
-			_motosGrid.GetComponent<UIChooseList>().SelectItem(selectedNode.parent, true, true);
+			// it is hidden, and then no page is selected.
+			if (selectedNode) {
+				_motosGrid.GetComponent<UIChooseList>().SelectItem(selectedNode.parent, true, true);
+			}
 
 			updateControls();
 		}

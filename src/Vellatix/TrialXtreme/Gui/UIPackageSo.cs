@@ -46,13 +46,14 @@ namespace Vellatix.TrialXtreme.Gui
         public override void UpdateItem (UISpecialOffers specialOffersFrame)
         {
             _specialOffer = (SpecialOffer)item;
-            var itemsAssets = _specialOffer.itemsAssets;
 
             // Init timer
             _timer.InitTimer(specialOffersFrame.gameObject, _specialOffer);
 
             if (_specialOffer == null || _specialOffer.items == null || _specialOffer.items.Length <= 0)
                 return;
+
+            var itemsAssets = _specialOffer.itemsAssets;
 
             _specialOfferItem = itemsAssets.FirstOrDefault();
 
